@@ -1,0 +1,60 @@
+using System;
+using System.ComponentModel;
+using Zenvatec.Rules;
+
+namespace Zenvatec.Mixins
+{
+    [Serializable]
+    public class RuleableMixin : IRuleable, IDataErrorInfo
+    {
+        public IRule Rule { get; set; }
+
+        /// <summary>
+        /// Leaves Rule unchanged when there is no provider catalog; if the provider returns
+        /// something that is not an IRule, Rule becomes null.
+        /// </summary>
+        public void InitializeRule(object target)
+        {
+            if (ApplicationContext.ProviderCatalog != null)
+            {
+                var instance = ApplicationContext.ProviderCatalog.RuleProvider.GetInstance(target.GetEntityType());
+                this.Rule = instance as IRule;
+                if (this.Rule != null)
+                {
+                    this.Rule.Initialize(target);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns an empty string rather than null when there is no rule, which data binding reads
+        /// as having no error.
+        /// </summary>
+        public string Error
+        {
+            get 
+            {
+                if (this.Rule != null)
+                {
+                    return this.Rule.EntityError;
+                }
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// A column with no entry in the rule's errors reads as valid.
+        /// </summary>
+        public string this[string columnName]
+        {
+            get 
+            {
+                if (this.Rule != null && this.Rule.PropertyErrors.ContainsKey(columnName))
+                {
+                    return this.Rule.PropertyErrors[columnName];
+                }
+                return string.Empty;
+            }
+        }
+    }
+}

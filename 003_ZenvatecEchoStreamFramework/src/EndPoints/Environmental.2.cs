@@ -1,0 +1,7 @@
+using Zenvatec.EchoStream.Framework.Messages;
+using Zenvatec.EchoStream.Framework.Support;
+
+namespace Zenvatec.EchoStream.Framework.EndPoints {
+    // Delegates
+    public delegate void EnvironmentalEvent(Environmental environmental, EnvironmentalEventInfo evt);
+}

@@ -1,0 +1,22 @@
+using Zenvatec.EchoStream.Framework.Networks;
+using Zenvatec.EchoStream.Framework.Support;
+
+namespace Zenvatec.EchoStream.Framework.EndPoints
+{
+	public class Ex1216 : Security
+	{
+		#region Constructors
+		
+		// Create an end point without a parent network set.
+		public Ex1216() : base()
+		{
+			// This model's defaults replace the base ones before updateProduct publishes its
+			// product identity.
+			defaults = new Ex1216Defaults();
+			
+			updateProduct(defaults);
+		}
+		
+		#endregion
+	}
+}

@@ -1,0 +1,23 @@
+using Zenvatec.EchoStream.Framework.Networks;
+using Zenvatec.EchoStream.Framework.Support;
+
+namespace Zenvatec.EchoStream.Framework.EndPoints
+{
+	public class FA202 : Security
+	{
+		#region Constructors
+		
+		// Create an end point without a parent network set.
+		public FA202() : base()
+		{
+			// This model's defaults replace the base ones before updateProduct publishes its
+			// identity.
+			defaults = new FA202Defaults();
+			
+			updateProduct(defaults);
+		}
+		
+		#endregion
+	}
+	
+}

@@ -1,0 +1,22 @@
+using Zenvatec.EchoStream.Framework.Networks;
+using Zenvatec.EchoStream.Framework.Support;
+
+namespace Zenvatec.EchoStream.Framework.EndPoints
+{
+	public class FA223D : Security
+	{
+		#region Constructors
+		
+		// Create an end point without a parent network set.
+		public FA223D() : base()
+		{
+			// This model's defaults replace the base ones before updateProduct publishes its
+			// product identity.
+			defaults = new FA223DDefaults();
+			
+			updateProduct(defaults);
+		}
+		
+		#endregion
+	}
+}

@@ -1,0 +1,16 @@
+using Zenvatec.EchoStream.Framework.Messages;
+using Zenvatec.EchoStream.Framework.Support;
+
+namespace Zenvatec.EchoStream.Framework.EndPoints {
+    /// <summary>
+    /// The defaults must be set before updateProduct so the product fields come from this model.
+    /// </summary>
+    public class FA5200M : Submetering {
+        public FA5200M()
+            : base() {
+            this.defaults = new FA5200MDefaults();
+
+            this.updateProduct(this.defaults);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace Zenvatec
+{
+	using System;
+
+	using Databases;
+
+	/// <summary>
+	/// Reason stays null, and the other members keep their defaults, until assigned.
+	/// </summary>
+	public class DatabaseStatus
+	{
+		public DatabaseResult Result { get; set; }
+
+		public DatabaseCode Code { get; set; }
+
+		public String Reason { get; set; }
+	}
+}
