@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Zenvatec.EchoStream.Framework.Exceptions;
-using Zenvatec.EchoStream.Framework.Diagnostics;
 using Zenvatec.EchoStream.Framework.Support;
 
 namespace Zenvatec.EchoStream.Framework.Messages

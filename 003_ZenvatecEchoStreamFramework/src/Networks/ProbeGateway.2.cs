@@ -1,6 +1,4 @@
 using System;
-using Zenvatec.EchoStream.Framework.Exceptions;
-using Zenvatec.EchoStream.Framework.Diagnostics;
 using Zenvatec.EchoStream.Framework.Support;
 
 namespace Zenvatec.EchoStream.Framework.Networks

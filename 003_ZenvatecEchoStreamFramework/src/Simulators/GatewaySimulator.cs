@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Zenvatec.EchoStream.Framework.Messages;
 using Zenvatec.EchoStream.Framework.Support;
-using Zenvatec.EchoStream.Framework.Diagnostics;
 
 namespace Zenvatec.EchoStream.Framework.Simulators
 {

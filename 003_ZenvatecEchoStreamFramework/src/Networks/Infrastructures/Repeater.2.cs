@@ -1,5 +1,4 @@
 using Zenvatec.EchoStream.Framework.Messages;
-using Zenvatec.EchoStream.Framework.Exceptions;
 using Zenvatec.EchoStream.Framework.Simulators;
 using Zenvatec.EchoStream.Framework.Support;
 
