@@ -140,7 +140,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase {
             // the NOT NULL primary key.
             parameters[Columns.SerialNumber.ToString()].Value = SerialNumber == 0 ? DBNull.Value : (object)SerialNumber;
             // Kind is NOT NULL in the table, so a row with no Kind cannot be stored.
-            parameters[Columns.Kind.ToString()].Value = (Kind == null) ? DBNull.Value : (object)Kind;
+            parameters[Columns.Kind.ToString()].Value = (Kind == null) ? DBNull.Value : (object)(short)Kind;
             parameters[Columns.FirstHop.ToString()].Value = (FirstHop == null) ? DBNull.Value : (object)FirstHop;
             parameters[Columns.HopCount.ToString()].Value = (HopCount == null) ? DBNull.Value : (object)HopCount;
             parameters[Columns.SubmeterCount.ToString()].Value = (SubmeterCount == null) ? DBNull.Value : (object)SubmeterCount;
@@ -227,13 +227,13 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase {
 
             //cleanUps maintains a dictionary
             //Each command removes all records that match the SN and Kind, but don't show up in the associated table
-            string cleanUpFormat = "DELETE FROM {0} WHERE {1} = {2} AND {3} NOT IN (SELECT {4} FROM {5})";
+            string cleanUpFormat = "DELETE FROM {0} WHERE {1} = {2} AND {3} NOT IN (SELECT {4} FROM {5} WHERE {4} IS NOT NULL)";
             cleanUps = new Dictionary<string, NpgsqlCommand>();
             foreach (string name in Enum.GetNames(typeof(CheckInState.Kinds))) {
                 CheckInState.Kinds kind = (CheckInState.Kinds)Enum.Parse(typeof(CheckInState.Kinds), name);
                 // An example for Repeater (2): DELETE FROM CheckInState WHERE Kind = 2 AND
-                // SerialNumber NOT IN (SELECT SerialNumber FROM Repeater). The id column name is
-                // assumed to be the same in both tables.
+                // SerialNumber NOT IN (SELECT SerialNumber FROM Repeater WHERE SerialNumber IS NOT
+                // NULL). The id column name is assumed to be the same in both tables.
                 cleanUps[name] = new NpgsqlCommand(string.Format(cleanUpFormat, schema.TableName, schema.KindName, (int)kind, schema.IdName, schema.IdName, name));
             }
 

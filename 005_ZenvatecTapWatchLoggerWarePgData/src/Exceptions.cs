@@ -206,8 +206,8 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase {
             parameters[Columns.IsSystem.ToString()].Value = IsSystem;
             // Kind and Code are NOT NULL in the schema, so an insert with either one left null
             // fails. Call Defaults() first to get Other and Unknown.
-            parameters[Columns.Kind.ToString()].Value = Kind == null ? (object)DBNull.Value : Kind;
-            parameters[Columns.Code.ToString()].Value = Code == null ? (object)DBNull.Value : Code;
+            parameters[Columns.Kind.ToString()].Value = Kind == null ? (object)DBNull.Value : (short)Kind;
+            parameters[Columns.Code.ToString()].Value = Code == null ? (object)DBNull.Value : (short)Code;
             parameters[Columns.SerialNumber.ToString()].Value = SerialNumber == null ? (object)DBNull.Value : SerialNumber;
             // Empty strings are stored as NULL. After a round trip they come back as null, not "".
             parameters[Columns.RepeaterLocation.ToString()].Value = String.IsNullOrEmpty(RepeaterLocation) ? (object)DBNull.Value : RepeaterLocation;
@@ -237,10 +237,6 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase {
         public Kinds? Kind;
         public Codes? Code;
         
-        /// <summary>
-        /// The narrowing casts in Gateway, Repeater and Transmitter below assume the serial fits
-        /// the target type. The cast to short for Gateway silently wraps values above 32767.
-        /// </summary>
         public int? SerialNumber { get; set; }  // Dependends on Kind. Index may be null even if included in log message (like "No Network Connection").
 
         /// <summary>
@@ -248,7 +244,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase {
         /// rather than null, so callers can read members without a null check.
         /// </summary>
         public Gateway Gateway {  get {
-                if (SerialNumber != null && Kind == Exception.Kinds.Gateway) return PgTables.Gateways.GetBySerialNumber((short)SerialNumber);
+                if (SerialNumber != null && Kind == Exception.Kinds.Gateway) return PgTables.Gateways.GetBySerialNumber((int)SerialNumber);
                 else return new Gateway();
             } 
         }

@@ -260,13 +260,12 @@ public class Gateway : IPgRow
 		// Serial 0 means "unknown gateway" and is written as null. The UNIQUE constraint allows
 		// many nulls but only one row per actual serial.
 		parameters[Columns.SerialNumber.ToString()].Value = (SerialNumber == 0 ? DBNull.Value : (object)SerialNumber);
-		// The nullable enum is boxed as the enum itself. It goes into a parameter declared as
-		// Int16.
-		parameters[Columns.DriverKind.ToString()].Value = (DriverKind == null ? DBNull.Value : (object)DriverKind);
+		// The nullable enum goes in as its number, into a parameter declared as Int16.
+		parameters[Columns.DriverKind.ToString()].Value = (DriverKind == null ? DBNull.Value : (object)(short)DriverKind);
         parameters[Columns.DriverDevice.ToString()].Value =
             (!string.IsNullOrEmpty(DriverDevice) ? DriverDevice : (object) DBNull.Value);
 		parameters[Columns.MultiplexerType.ToString()].Value =
-			(MultiplexerType == null ? DBNull.Value:(object)MultiplexerType);
+			(MultiplexerType == null ? DBNull.Value:(object)(short)MultiplexerType);
 	}
 #endregion
 }

@@ -156,10 +156,9 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase {
             // SslMode settings.
             if (Local) connectionString += ";Server=localhost";
             else connectionString += String.Format(";Password={0};Server={1};SslMode={2}", Password, Server, SslMode);
-            if (sync) connectionString += ";SyncNotification=True";
-            // One value drives three settings. For example, Timeout=15 gives a 15-second connect
-            // timeout, a 15-second command timeout and a 15-second connection lifetime.
-            connectionString += String.Format(";Timeout={0};CommandTimeout={0};ConnectionLifeTime={0}", Timeout);
+            // One value drives both settings. For example, Timeout=15 gives a 15-second connect
+            // timeout and a 15-second command timeout.
+            connectionString += String.Format(";Timeout={0};CommandTimeout={0}", Timeout);
             NpgsqlConnection connection = new NpgsqlConnection(connectionString);
 
             // If every attempt fails, or Retries is 0 or less, the connection is still returned

@@ -34,8 +34,8 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
       foreach (var item in (schema as IPgRow).ReadOnlyColumnNames) { rowText += string.Format(" {0},", item); }
       rowText = rowText.TrimEnd(new char[] { ',' });
 
-      var limitParameter = new NpgsqlParameter(limitName, DbType.Int64);
-      var alreadyHaveParameter = new NpgsqlParameter(alreadyHaveName, NpgsqlTypes.NpgsqlDbType.Array | NpgsqlTypes.NpgsqlDbType.Bigint);
+      NpgsqlParameter limitParameter() => new NpgsqlParameter(limitName, DbType.Int64);
+      NpgsqlParameter alreadyHaveParameter() => new NpgsqlParameter(alreadyHaveName, NpgsqlTypes.NpgsqlDbType.Array | NpgsqlTypes.NpgsqlDbType.Bigint);
 
       // Removes the id column and its parameter from the inherited INSERT, so the database assigns
       // the id. This matches only when the id is the first entry inside the parentheses.
@@ -44,7 +44,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
 
       { var a = "SELECT {1} FROM {0} WHERE ({2} > @{2}) ORDER BY {2} DESC LIMIT @{3}";
         newerIds = new NpgsqlCommand(string.Format(a, schema.TableName, schema.IdName, schema.IdName, limitName));
-        newerIds.Parameters.AddRange(new NpgsqlParameter[] { schema.IdParameter, limitParameter });
+        newerIds.Parameters.AddRange(new NpgsqlParameter[] { schema.IdParameter, limitParameter() });
 
         // Cutting everything from ORDER BY onward leaves a plain count with the same WHERE clause,
         // so the count takes no limit parameter.
@@ -52,25 +52,25 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
         newerCount.Parameters.Add(schema.IdParameter);
 
         newer = new NpgsqlCommand(string.Format(a, schema.TableName, rowText, schema.IdName, limitName));
-        newer.Parameters.AddRange(new NpgsqlParameter[] { schema.IdParameter, limitParameter });
+        newer.Parameters.AddRange(new NpgsqlParameter[] { schema.IdParameter, limitParameter() });
       }
 
-      { var a = "SELECT {1} FROM {0} WHERE ({2} <> ALL @{3}) ORDER BY {2} DESC LIMIT @{4}";
+      { var a = "SELECT {1} FROM {0} WHERE ({2} <> ALL (@{3})) ORDER BY {2} DESC LIMIT @{4}";
         missingIds = new NpgsqlCommand(string.Format(a, schema.TableName, schema.IdName, schema.IdName,alreadyHaveName, limitName));
-        missingIds.Parameters.AddRange(new NpgsqlParameter[] { alreadyHaveParameter, limitParameter });
+        missingIds.Parameters.AddRange(new NpgsqlParameter[] { alreadyHaveParameter(), limitParameter() });
 
         missingCount = new NpgsqlCommand(string.Format(Regex.Replace(a, @"ORDER BY.*", string.Empty), schema.TableName, "count(1)", schema.IdName,alreadyHaveName));
-        missingCount.Parameters.AddRange(new NpgsqlParameter[] { alreadyHaveParameter });
+        missingCount.Parameters.AddRange(new NpgsqlParameter[] { alreadyHaveParameter() });
 
         missing = new NpgsqlCommand(string.Format(a, schema.TableName, rowText, schema.IdName,alreadyHaveName, limitName));
-        missing.Parameters.AddRange(new NpgsqlParameter[] { alreadyHaveParameter, limitParameter });
+        missing.Parameters.AddRange(new NpgsqlParameter[] { alreadyHaveParameter(), limitParameter() });
       }
 
       // Finds the smallest id among the newest @Limit rows and deletes every row below it. With
       // ids 1..10 and a limit of 3, the cutoff is 8 and rows 1..7 are deleted. A limit of 0 yields
       // no cutoff, so nothing is deleted.
       older = new NpgsqlCommand(string.Format("DELETE FROM {0} WHERE {1} <(SELECT {1} FROM (SELECT {1} FROM {0} ORDER BY {1} DESC LIMIT @{2}) AS Newest ORDER BY {1} ASC LIMIT 1)", (schema as IPgRow).TableName, (schema as IPgRow).IdName, limitName));
-      older.Parameters.Add(limitParameter);
+      older.Parameters.Add(limitParameter());
     }
     NpgsqlCommand newerIds;
     NpgsqlCommand newerCount;
@@ -110,7 +110,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
     }
     public long GetMissingCount(List<long> alreadyHave)
     {
-      missingIds.Parameters[alreadyHaveName].Value = alreadyHave.ToArray(); // have to pass an array.
+      missingCount.Parameters[alreadyHaveName].Value = alreadyHave.ToArray(); // have to pass an array.
       return (long)singleReader(missingCount);
     }
     public IEnumerable<T> GetMissing(List<long> alreadyHave, int limit)

@@ -114,9 +114,9 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
 			parameters[Columns.ID                                .ToString()].Value      = this.ID        == Guid.Empty       ? (object)DBNull.Value : this.ID;
       // The Username column is NOT NULL, so an empty name makes the write fail.
       parameters[Columns.Username                          .ToString()].Value      = String.IsNullOrEmpty(this.Username) ? (object)DBNull.Value : this.Username;
-      // The enum is passed as its boxed value into an Int32 parameter.
-      parameters[Columns.Code                              .ToString()].Value      = this.Code      == null             ? (object)DBNull.Value : this.Code;
-      parameters[Columns.Result                            .ToString()].Value      = this.Result    == null             ? (object)DBNull.Value : this.Result;
+      // The enum is passed as its number into an Int32 parameter.
+      parameters[Columns.Code                              .ToString()].Value      = this.Code      == null             ? (object)DBNull.Value : (int)this.Code;
+      parameters[Columns.Result                            .ToString()].Value      = this.Result    == null             ? (object)DBNull.Value : (int)this.Result;
       parameters[Columns.Data                              .ToString()].Value      = this.Data      == null             ? (object)DBNull.Value : this.Data.ToArray();
     }
     #endregion

@@ -289,13 +289,13 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
             ModemPhoneNumber = row.IsDBNull((int)Columns.ModemPhoneNumber) ? null : row.GetString((int)Columns.ModemPhoneNumber);
             ModemPhoneNumberAreaCode = row.IsDBNull((int)Columns.ModemPhoneNumberAreaCode) ? null : row.GetString((int)Columns.ModemPhoneNumberAreaCode);
             // For an inet column only the address is kept and any mask is dropped. The IsDBNull
-            // check comes first, so .Value here is not applied to a null column.
-            InternetAddress = row.IsDBNull((int)Columns.InternetAddress) ? null : (row.GetValue((int)Columns.InternetAddress) as NpgsqlTypes.NpgsqlInet?).Value.addr;
+            // check comes first, so the value is not read from a null column.
+            InternetAddress = row.IsDBNull((int)Columns.InternetAddress) ? null : row.GetFieldValue<NpgsqlTypes.NpgsqlInet>((int)Columns.InternetAddress).Address;
             ModemRings = row.IsDBNull((int)Columns.ModemRings) ? null as int? : row.GetInt32((int)Columns.ModemRings);
             ServerPhoneNumberPrimary = row.IsDBNull((int)Columns.ServerPhoneNumberPrimary) ? null : row.GetString((int)Columns.ServerPhoneNumberPrimary);
             ServerPhoneNumberSecondary = row.IsDBNull((int)Columns.ServerPhoneNumberSecondary) ? null : row.GetString((int)Columns.ServerPhoneNumberSecondary);
-            ServerInternetAddressPrimary = row.IsDBNull((int)Columns.ServerInternetAddressPrimary) ? null : (row.GetValue((int)Columns.ServerInternetAddressPrimary) as NpgsqlTypes.NpgsqlInet?).Value.addr;
-            ServerInternetAddressSecondary = row.IsDBNull((int)Columns.ServerInternetAddressSecondary) ? null : (row.GetValue((int)Columns.ServerInternetAddressSecondary) as NpgsqlTypes.NpgsqlInet?).Value.addr;
+            ServerInternetAddressPrimary = row.IsDBNull((int)Columns.ServerInternetAddressPrimary) ? null : row.GetFieldValue<NpgsqlTypes.NpgsqlInet>((int)Columns.ServerInternetAddressPrimary).Address;
+            ServerInternetAddressSecondary = row.IsDBNull((int)Columns.ServerInternetAddressSecondary) ? null : row.GetFieldValue<NpgsqlTypes.NpgsqlInet>((int)Columns.ServerInternetAddressSecondary).Address;
             GatewayLocation = row.IsDBNull((int)Columns.GatewayLocation) ? null : row.GetString((int)Columns.GatewayLocation);
             DataLoggerLocation = row.IsDBNull((int)Columns.DataLoggerLocation) ? null : row.GetString((int)Columns.DataLoggerLocation);
             // A null enum column reads as Enhanced, which is also the constructor default.
@@ -353,15 +353,15 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
             parameters[Columns.DataLoggerLocation.ToString()].Value = string.IsNullOrEmpty(DataLoggerLocation) ? DBNull.Value : (object)DataLoggerLocation;
             // The enum values go into Int16 parameters with no null case, so these four columns
             // are always written with a value.
-            parameters[Columns.TxIdType.ToString()].Value = TxIdType;
-            parameters[Columns.FASiteType.ToString()].Value = FASiteType;
+            parameters[Columns.TxIdType.ToString()].Value = (short)TxIdType;
+            parameters[Columns.FASiteType.ToString()].Value = (short)FASiteType;
             parameters[Columns.GatewaysInstalled.ToString()].Value = GatewaysInstalled;
             parameters[Columns.DaylightSavingsEnabled.ToString()].Value = DaylightSavingsEnabled;
             parameters[Columns.SiteSchemaVersion.ToString()].Value = string.IsNullOrEmpty(SiteSchemaVersion) ? DBNull.Value : (object)SiteSchemaVersion;
             // NetworkKey is always written, so Guid.Empty goes in as a value, not as NULL. This
             // differs from ID.
             parameters[Columns.NetworkKey.ToString()].Value = NetworkKey;
-            parameters[Columns.SecureMode.ToString()].Value = SecureMode.HasValue ? (object)SecureMode : DBNull.Value;
+            parameters[Columns.SecureMode.ToString()].Value = SecureMode.HasValue ? (object)(short)SecureMode : DBNull.Value;
             parameters[Columns.FieldsChanged.ToString()].Value = string.IsNullOrEmpty(FieldsChanged) ? DBNull.Value : (object)FieldsChanged;
             parameters[Columns.ReadsPeriod.ToString()].Value = ReadsPeriod.HasValue ? (object)ReadsPeriod : DBNull.Value;
         }
