@@ -3781,5 +3781,270 @@ namespace Zenvatec.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        // The entries below are read by 001 (grids, trees, child forms, logging) and 004
+        // (SqlCeMaintenance) but were missing from this generated list.
+        /// <summary>
+        ///   Looks up a localized string similar to Save Changes.
+        /// </summary>
+        internal static string ChildFormCloseMessageCaption {
+            get {
+                return ResourceManager.GetString("ChildFormCloseMessageCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to save your changes before closing?
+        ///
+        ///Click Yes to save and close, No to close without saving, or Cancel to keep working..
+        /// </summary>
+        internal static string ChildFormCloseMessageText {
+            get {
+                return ResourceManager.GetString("ChildFormCloseMessageText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Click here to filter data.
+        /// </summary>
+        internal static string ClickToFilter {
+            get {
+                return ResourceManager.GetString("ClickToFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Compact Cancelled.
+        /// </summary>
+        internal static string DbMaintCompactCancelled {
+            get {
+                return ResourceManager.GetString("DbMaintCompactCancelled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Compact Complete.
+        /// </summary>
+        internal static string DbMaintCompactComplete {
+            get {
+                return ResourceManager.GetString("DbMaintCompactComplete", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Compact Failed: {0}.
+        /// </summary>
+        internal static string DbMaintCompactFailed {
+            get {
+                return ResourceManager.GetString("DbMaintCompactFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database size before compact: {0} MB, after: {1} MB, regained: {2:0.00} MB.
+        /// </summary>
+        internal static string DbMaintCompactResults {
+            get {
+                return ResourceManager.GetString("DbMaintCompactResults", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creating maintenance copy of the database....
+        /// </summary>
+        internal static string DbMaintCreateDb {
+            get {
+                return ResourceManager.GetString("DbMaintCreateDb", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Maintenance copy of the database created.
+        /// </summary>
+        internal static string DbMaintCreateDbComplete {
+            get {
+                return ResourceManager.GetString("DbMaintCreateDbComplete", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Maintenance is already in progress.
+        /// </summary>
+        internal static string DbMaintInProgress {
+            get {
+                return ResourceManager.GetString("DbMaintInProgress", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No maintenance task selected; nothing was done.
+        /// </summary>
+        internal static string DbMaintNoOperation {
+            get {
+                return ResourceManager.GetString("DbMaintNoOperation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not enough disk space to maintain {0}: {1} bytes needed, {2} bytes available.
+        /// </summary>
+        internal static string DbMaintNotEnoughSpace {
+            get {
+                return ResourceManager.GetString("DbMaintNotEnoughSpace", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Repair Cancelled.
+        /// </summary>
+        internal static string DbMaintRepairCancelled {
+            get {
+                return ResourceManager.GetString("DbMaintRepairCancelled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Repair Complete.
+        /// </summary>
+        internal static string DbMaintRepairComplete {
+            get {
+                return ResourceManager.GetString("DbMaintRepairComplete", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Repair Failed: {0}.
+        /// </summary>
+        internal static string DbMaintRepairFailed {
+            get {
+                return ResourceManager.GetString("DbMaintRepairFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Repair phase 1 failed: {0}.
+        /// </summary>
+        internal static string DbMaintRepairPhase1Failed {
+            get {
+                return ResourceManager.GetString("DbMaintRepairPhase1Failed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Repair phase 1 started: recover all possible rows.
+        /// </summary>
+        internal static string DbMaintRepairPhase1Start {
+            get {
+                return ResourceManager.GetString("DbMaintRepairPhase1Start", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Repair phase 2 started: recover corrupted rows.
+        /// </summary>
+        internal static string DbMaintRepairPhase2Start {
+            get {
+                return ResourceManager.GetString("DbMaintRepairPhase2Start", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Repair phase 3 started: delete corrupted rows.
+        /// </summary>
+        internal static string DbMaintRepairPhase3Start {
+            get {
+                return ResourceManager.GetString("DbMaintRepairPhase3Start", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copying the maintained database back....
+        /// </summary>
+        internal static string DbMaintRestoreDb {
+            get {
+                return ResourceManager.GetString("DbMaintRestoreDb", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Maintained database copied back.
+        /// </summary>
+        internal static string DbMaintRestoreDbComplete {
+            get {
+                return ResourceManager.GetString("DbMaintRestoreDbComplete", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Compact Started.
+        /// </summary>
+        internal static string DbMaintStartCompact {
+            get {
+                return ResourceManager.GetString("DbMaintStartCompact", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Database Maintenance Starting.
+        /// </summary>
+        internal static string DbMaintStarting {
+            get {
+                return ResourceManager.GetString("DbMaintStarting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New Group.
+        /// </summary>
+        internal static string DefaultNewGroupName {
+            get {
+                return ResourceManager.GetString("DefaultNewGroupName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Grid..
+        /// </summary>
+        internal static string GridSettingsPrefix {
+            get {
+                return ResourceManager.GetString("GridSettingsPrefix", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to TapWatch.log.
+        /// </summary>
+        internal static string LogFileName {
+            get {
+                return ResourceManager.GetString("LogFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to [Property {0} not found].
+        /// </summary>
+        internal static string ReflectedPropertyTokenNotFound {
+            get {
+                return ResourceManager.GetString("ReflectedPropertyTokenNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Settings..
+        /// </summary>
+        internal static string SettingsFileNamePrefix {
+            get {
+                return ResourceManager.GetString("SettingsFileNamePrefix", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to .xml.
+        /// </summary>
+        internal static string XmlSettingsPrefix {
+            get {
+                return ResourceManager.GetString("XmlSettingsPrefix", resourceCulture);
+            }
+        }
     }
 }
