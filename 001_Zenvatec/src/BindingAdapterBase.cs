@@ -267,7 +267,7 @@ namespace Zenvatec
 			setter.Invoke( DataSource );
 
 			// Append the dat source to the parent's list data source, if there is one.
-			object listDataSource = boundEntity.GetParent<IBindable>().DataSource;
+			object listDataSource = boundEntity.GetParent<IBindable>()?.DataSource;
 
 			if( listDataSource != null &&
 				listDataSource.Implements( typeof( IList<TDataSource> ) ) )

@@ -75,6 +75,9 @@ namespace Zenvatec
 			{
 				this.BindingAdapter.CancelChanges();
 			}
+
+			// The stored values are back, so nothing is left to save.
+			MarkClean();
 		}
 
 		/// <summary>
@@ -155,6 +158,21 @@ namespace Zenvatec
 			if( ApplicationContext.PresentationContext.ContextChanged != null ) {
 				ApplicationContext.PresentationContext.ContextChanged( this, new EventArgs() );
 			}
+		}
+
+		public void MarkFilled()
+		{
+			IsFilled = true;
+		}
+
+		public void MarkNotFilled()
+		{
+			IsFilled = false;
+		}
+
+		public void MarkOld()
+		{
+			IsNew = false;
 		}
 
 		/// <summary>

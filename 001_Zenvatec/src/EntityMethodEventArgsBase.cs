@@ -3,6 +3,25 @@ using System.Reflection;
 
 namespace Zenvatec
 {
+    /// <summary>
+    /// Base for the data of a method call on an entity: the entity, the method and its arguments.
+    /// </summary>
+    public abstract class EntityMethodEventArgsBase : System.EventArgs
+    {
+        protected EntityMethodEventArgsBase(object entity, MethodInfo methodInfo, object[] methodArguments)
+        {
+            Entity = entity;
+            MethodInfo = methodInfo;
+            MethodArguments = methodArguments;
+        }
+
+        public object Entity { get; private set; }
+
+        public object[] MethodArguments { get; private set; }
+
+        public MethodInfo MethodInfo { get; private set; }
+    }
+
     public class MethodCalledEventArgs : EntityMethodEventArgsBase
     {
         /// <summary>

@@ -1,5 +1,5 @@
 using System;
-using Excel;
+using ExcelDataReader;
 using System.IO;
 using System.Data;
 
@@ -31,9 +31,7 @@ namespace Zenvatec
                     return null;
 
                 // With headers, the first row becomes the column names instead of a data row.
-                reader.IsFirstRowAsColumnNames = hasHeaders;
-
-                return reader.AsDataSet();
+                return reader.AsDataSet( new ExcelDataSetConfiguration { ConfigureDataTable = _ => new ExcelDataTableConfiguration { UseHeaderRow = hasHeaders } } );
             }
         }
     }

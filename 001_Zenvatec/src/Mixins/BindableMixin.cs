@@ -63,6 +63,8 @@ namespace Zenvatec.Mixins
             {
                 this.BindingAdapter.CancelChanges();
             }
+            // The stored values are back, so nothing is left to save.
+            MarkClean();
         }
 
         /// <summary>

@@ -1,0 +1,10 @@
+namespace Zenvatec.Logging.Formatters
+{
+    /// <summary>
+    /// Formats a log entry as text.
+    /// </summary>
+    public interface ILogFormatter
+    {
+        string Format(LogEntry log);
+    }
+}

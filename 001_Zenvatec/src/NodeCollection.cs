@@ -1,0 +1,9 @@
+namespace Zenvatec
+{
+    /// <summary>
+    /// The children of a node.
+    /// </summary>
+    public class NodeCollection : EntityCollection<Node>
+    {
+    }
+}
