@@ -8,6 +8,8 @@ using Zenvatec.EchoStream.Framework.Support;
 
 namespace Zenvatec.Tests
 {
+    using Security = Zenvatec.EchoStream.Framework.EndPoints.Security; // not the namespace Zenvatec.Security
+
     public class EchoStreamTests
     {
         [Fact]
