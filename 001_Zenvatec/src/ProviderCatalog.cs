@@ -11,6 +11,7 @@ namespace Zenvatec
         public ProviderCatalog()
         {
             BindingAdapterProvider = new TypeProvider<IBindingAdapter>();
+            PresentationControlProvider = new Presentation.Windows.PresentationControlProvider(this);
             PresentationProvider = new TypeProvider<PresentationBase>();
             RuleProvider = new TypeProvider<IRule>();
         }

@@ -10,9 +10,11 @@ namespace Zenvatec.Presentation
     {
         public PresentationField()
         {
+            FileBrowserInfo = new FileBrowserInfo();
         }
 
         public PresentationField(PresentationFieldGroup group, string name, string displayName, FieldSize size, Type componentType, Type propertyType)
+            : this()
         {
             Group = group;
             Name = name;
@@ -26,9 +28,25 @@ namespace Zenvatec.Presentation
 
         public string DisplayName { get; set; }
 
+        /// <summary>
+        /// A file picker for the field's value is offered when its InitialDirectory is set.
+        /// </summary>
+        public FileBrowserInfo FileBrowserInfo { get; set; }
+
         public Func<object, object> Getter { get; set; }
 
         public PresentationFieldGroup Group { get; set; }
+
+        /// <summary>
+        /// Hides the field's grid column, as IsShownInGrid false does.
+        /// </summary>
+        public bool Hidden { get; set; }
+
+        /// <summary>
+        /// Whether a value from outside (InputRequested of the presentation) may be entered into
+        /// the field's active grid cell.
+        /// </summary>
+        public bool IsExternalInputAllowed { get; set; }
 
         public bool IsSelectionDisplayMember { get; private set; }
 
@@ -42,7 +60,18 @@ namespace Zenvatec.Presentation
 
         public string Name { get; set; }
 
+        /// <summary>
+        /// The character that masks the field's value; char.MinValue shows it plain.
+        /// </summary>
+        public char PasswordCharacter { get; set; }
+
         public Type PropertyType { get; set; }
+
+        /// <summary>
+        /// The list that the field's value is chosen from (its presentation gives the value and
+        /// display members), or null.
+        /// </summary>
+        public object SelectionDataSource { get; set; }
 
         public Action<object, object> Setter { get; set; }
 

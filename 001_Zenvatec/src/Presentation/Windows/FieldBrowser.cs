@@ -1,11 +1,9 @@
 using System;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
-using Zenvatec.Extensions;
 using Zenvatec.Properties;
 using Infragistics.Win.UltraWinTree;
 using Infragistics.Win;
-using Zenvatec.Display;
 
 namespace Zenvatec.Presentation.Windows
 {

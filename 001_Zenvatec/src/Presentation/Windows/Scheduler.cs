@@ -9,6 +9,7 @@ namespace Zenvatec.Presentation.Windows
 
     using Infragistics.Win;
     using Infragistics.Win.UltraWinSchedule;
+    using ApplicationContext = Zenvatec.ApplicationContext;
 
     /// <summary>
     /// Displays a schedule in month view.
@@ -204,7 +205,7 @@ namespace Zenvatec.Presentation.Windows
 
             // Every call to Initialize adds one more subscription, so calling it twice attaches
             // the handler twice.
-            ApplicationContext.PresentationContext.RefreshRequested += this.PresentationContext_RefreshRequested;
+            ApplicationContext.PresentationContext.RefreshRequested += PresentationContext_RefreshRequested;
         }
 
         private static void PresentationContext_RefreshRequested(Object sender, PresentationContextRefreshRequestedEventArgs e)

@@ -8,7 +8,7 @@ namespace Zenvatec.Presentation.Windows
     using System.Linq;
     using System.Windows.Forms;
 
-    using Infragistics.Shared;
+    using ApplicationContext = Zenvatec.ApplicationContext;
     using Infragistics.Win;
     using Infragistics.Win.UltraWinTree;
 
@@ -267,7 +267,7 @@ namespace Zenvatec.Presentation.Windows
             // take their sorted place.
             this.Override.Sort = SortType.Ascending;
 
-            ApplicationContext.PresentationContext.RefreshRequested += this.PresentationContext_RefreshRequested;
+            ApplicationContext.PresentationContext.RefreshRequested += PresentationContext_RefreshRequested;
 
             // Each add, rename or removal raises one of the Node events, and each of those is
             // routed to UpdateAction. UpdateAction must therefore be set before any edit.
