@@ -131,15 +131,13 @@ namespace Zenvatec.Tests
 
                     // An empty name breaks the widget's rule: the row is not saved and stays active.
                     grid.ActiveCell = a.Cells["Name"];
-                    grid.BeginEdit(true);
-                    grid.EditingControl.Text = "";
+                    a.Cells["Name"].SetValue("", true);
                     grid.ActiveCell = b.Cells["Name"];
                     Assert.Same(a, grid.ActiveRow);
                     using (var other = new WidgetDataContext("Data Source=" + sdf))
                         Assert.Equal(new[] { "A", "B" }, other.Widgets.Select(w => w.Name).ToList().OrderBy(n => n));
 
-                    grid.BeginEdit(true);
-                    grid.EditingControl.Text = "Pump";
+                    a.Cells["Name"].SetValue("Pump", true);
                     grid.ActiveCell = b.Cells["Name"];
                     Assert.Same(b, grid.ActiveRow);
                     Assert.Equal("Pump", ((Widget)a.ListObject).Name);

@@ -339,7 +339,7 @@ namespace Infragistics.Win.UltraWinGrid
 
     /// <summary>
     /// The columns that the rows are sorted by; a group-by column also groups them under group-by
-    /// rows (the grid shows one level of grouping).
+    /// rows (the grid shows one level of grouping), and is not shown in the rows.
     /// </summary>
     public class SortedColumnsCollection : IEnumerable<UltraGridColumn>
     {
@@ -357,11 +357,13 @@ namespace Infragistics.Win.UltraWinGrid
             UltraGridColumn column = Band.Columns[key];
             column.SortDescending = descending;
             column.IsGroupByColumn = groupBy;
+            column.Apply();
             columns.Remove(column);
             columns.Add(column);
             if (Band.Layout.Grid != null)
             {
                 Band.Layout.Grid.FillRows();
+                Band.Layout.Grid.ApplyLayout();
             }
             return column;
         }
@@ -470,7 +472,7 @@ namespace Infragistics.Win.UltraWinGrid
             if (GridColumn != null)
             {
                 GridColumn.Width = width;
-                GridColumn.Visible = !hidden;
+                GridColumn.Visible = !hidden && !IsGroupByColumn;
             }
         }
     }

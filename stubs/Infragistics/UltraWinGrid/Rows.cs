@@ -227,7 +227,7 @@ namespace Infragistics.Win.UltraWinGrid
             get
             {
                 var rows = new RowsCollection();
-                foreach (DataGridViewRow gridRow in grid.BaseRows)
+                foreach (DataGridViewRow gridRow in grid.View.Rows)
                 {
                     var row = gridRow.Tag as UltraGridRow;
                     if (gridRow.Selected && row != null && row.ListObject != null)

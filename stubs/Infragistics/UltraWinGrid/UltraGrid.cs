@@ -1,6 +1,6 @@
-// Stand-in for the Infragistics WinForms controls (Infragistics.Win.UltraWinGrid.UltraGrid): a
-// DataGridView that shows its DataSource (a list, or a list source) one row per item and one column per
-// item property, writes edited cells back to the items, and raises the grid's events.
+// Stand-in for the Infragistics WinForms controls (Infragistics.Win.UltraWinGrid.UltraGrid): a user
+// control over a DataGridView that shows its DataSource (a list, or a list source) one row per item
+// and one column per item property, writes edited cells back to the items, and raises the grid's events.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,25 +12,47 @@ using Infragistics.Win.UltraWinEditors;
 
 namespace Infragistics.Win.UltraWinGrid
 {
-    public class UltraGrid : DataGridView
+    public class UltraGrid : UserControl, ISupportInitialize
     {
         private object dataSource;
-        private IList list;
         private UltraGridRow editedRow;
+        private bool forwardingFocus;
         private UltraGridRow lastActiveRow;
+        private IList list;
         private bool reading;
         private bool selecting;
 
         public UltraGrid()
         {
+            View = new GridView(this)
+            {
+                Dock = DockStyle.Fill,
+                AutoGenerateColumns = false,
+                AllowUserToAddRows = false,
+                AllowUserToDeleteRows = false,
+                BackgroundColor = SystemColors.Window,
+                SelectionMode = DataGridViewSelectionMode.RowHeaderSelect,
+            };
+            Controls.Add(View);
             DisplayLayout = new UltraGridLayout(this);
             Rows = new RowsCollection();
             Selected = new Selected(this);
-            AutoGenerateColumns = false;
-            AllowUserToAddRows = false;
-            AllowUserToDeleteRows = false;
-            BackgroundColor = SystemColors.Window;
-            SelectionMode = DataGridViewSelectionMode.RowHeaderSelect;
+
+            View.CellBeginEdit += View_CellBeginEdit;
+            View.CellContentClick += View_CellContentClick;
+            View.CellDoubleClick += View_CellDoubleClick;
+            View.CellFormatting += View_CellFormatting;
+            View.CellParsing += View_CellParsing;
+            View.CellValidating += View_CellValidating;
+            View.CellValueChanged += View_CellValueChanged;
+            View.CurrentCellChanged += View_CurrentCellChanged;
+            View.EditingControlShowing += View_EditingControlShowing;
+            View.GotFocus += View_GotFocus;
+            View.KeyDown += View_KeyDown;
+            View.Leave += View_Leave;
+            View.MouseDown += (sender, e) => OnMouseDown(e);
+            View.SelectionChanged += View_SelectionChanged;
+            View.UserAddedRow += View_UserAddedRow;
         }
 
         public event AfterSelectChangeEventHandler AfterSelectChange;
@@ -60,28 +82,27 @@ namespace Infragistics.Win.UltraWinGrid
             get
             {
                 UltraGridRow row = ActiveRow;
-                UltraGridColumn column = CurrentCell == null ? null : ColumnOf(CurrentCell.OwningColumn);
+                UltraGridColumn column = View.CurrentCell == null ? null : ColumnOf(View.CurrentCell.OwningColumn);
                 return row == null || row.Cells == null || column == null ? null : row.Cells[column.Key];
             }
             set
             {
                 // Leaving the edited cell commits it; a hidden cell cannot be current.
-                EndEdit();
+                View.EndEdit();
                 if (value != null && !value.Column.Hidden && !value.Row.Hidden)
                 {
-                    CurrentCell = value.GridCell;
+                    View.CurrentCell = value.GridCell;
                 }
             }
         }
 
         public UltraGridRow ActiveRow
         {
-            get { return CurrentCell == null ? null : base.Rows[CurrentCell.RowIndex].Tag as UltraGridRow; }
+            get { return View.CurrentCell == null ? null : View.Rows[View.CurrentCell.RowIndex].Tag as UltraGridRow; }
             set
             {
-                EndEdit();
-                DataGridViewCell cell = value == null ? null : value.GridRow.Cells.Cast<DataGridViewCell>().FirstOrDefault(c => c.Visible);
-                CurrentCell = cell;
+                View.EndEdit();
+                View.CurrentCell = value == null ? null : value.GridRow.Cells.Cast<DataGridViewCell>().FirstOrDefault(c => c.Visible);
             }
         }
 
@@ -89,7 +110,7 @@ namespace Infragistics.Win.UltraWinGrid
         /// The list that the grid shows, or an IListSource of one. A list that raises ListChanged
         /// (an IBindingList) is shown anew when items are added or removed.
         /// </summary>
-        public new object DataSource
+        public object DataSource
         {
             get { return dataSource; }
             set
@@ -115,16 +136,13 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>
         /// The top rows: the data rows, or the group-by rows when the band is grouped.
         /// </summary>
-        public new RowsCollection Rows { get; private set; }
+        public RowsCollection Rows { get; private set; }
 
         public Selected Selected { get; private set; }
 
         public UpdateMode UpdateMode { get; set; }
 
-        internal DataGridViewRowCollection BaseRows
-        {
-            get { return base.Rows; }
-        }
+        internal GridView View { get; private set; }
 
         /// <summary>
         /// Removes the selected rows' items from the list, after asking when displayPrompt is set,
@@ -143,10 +161,12 @@ namespace Infragistics.Win.UltraWinGrid
                 return;
             }
             editedRow = null;
+            reading = true;
             foreach (UltraGridRow row in rows)
             {
                 list.Remove(row.ListObject);
             }
+            reading = false;
             FillRows();
             AfterRowsDeleted?.Invoke(this, EventArgs.Empty);
         }
@@ -156,7 +176,7 @@ namespace Infragistics.Win.UltraWinGrid
         /// </summary>
         public override void Refresh()
         {
-            if (!IsCurrentCellInEditMode)
+            if (!View.IsCurrentCellInEditMode)
             {
                 FillRows();
             }
@@ -166,6 +186,53 @@ namespace Infragistics.Win.UltraWinGrid
         protected virtual void OnClickCellButton(CellEventArgs e)
         {
             ClickCellButton?.Invoke(this, e);
+        }
+
+        /// <summary>
+        /// The grid's GotFocus is raised when its view takes the focus, which a focused grid passes
+        /// on to.
+        /// </summary>
+        protected override void OnGotFocus(EventArgs e)
+        {
+            if (forwardingFocus)
+            {
+                base.OnGotFocus(e);
+            }
+            else
+            {
+                View.Focus();
+            }
+        }
+
+        /// <summary>
+        /// Selecting the grid while it holds the focus does nothing. And Mono fires Enter on the
+        /// grid's containers again while it makes the grid their active control: a container that
+        /// selects the grid on Enter would recurse without the guard.
+        /// </summary>
+        protected override void Select(bool directed, bool forward)
+        {
+            if (!selecting && !ContainsFocus)
+            {
+                selecting = true;
+                try
+                {
+                    base.Select(directed, forward);
+                }
+                finally
+                {
+                    selecting = false;
+                }
+            }
+        }
+
+        void ISupportInitialize.BeginInit()
+        {
+            ((ISupportInitialize)View).BeginInit();
+        }
+
+        void ISupportInitialize.EndInit()
+        {
+            ((ISupportInitialize)View).EndInit();
         }
 
         internal void AddGridColumn(UltraGridColumn column)
@@ -181,28 +248,28 @@ namespace Infragistics.Win.UltraWinGrid
             gridColumn.ReadOnly = column.PropertyDescriptor != null && column.PropertyDescriptor.IsReadOnly;
             column.GridColumn = gridColumn;
             column.Apply();
-            Columns.Add(gridColumn);
+            View.Columns.Add(gridColumn);
         }
 
         internal void ApplyLayout()
         {
             UltraGridOverride settings = DisplayLayout.Override;
-            ColumnHeadersVisible = DisplayLayout.Bands[0].ColHeadersVisible;
-            RowHeadersVisible = settings.RowSelectors != DefaultableBoolean.False;
-            AllowUserToAddRows = list is IBindingList && (settings.AllowAddNew == AllowAddNew.Yes
+            View.ColumnHeadersVisible = DisplayLayout.Bands[0].ColHeadersVisible;
+            View.RowHeadersVisible = settings.RowSelectors != DefaultableBoolean.False;
+            View.AllowUserToAddRows = list is IBindingList && (settings.AllowAddNew == AllowAddNew.Yes
                 || settings.AllowAddNew == AllowAddNew.TemplateOnBottom || settings.AllowAddNew == AllowAddNew.FixedAddRowOnTop);
-            SelectionMode = settings.CellClickAction == CellClickAction.RowSelect ? DataGridViewSelectionMode.FullRowSelect : DataGridViewSelectionMode.RowHeaderSelect;
-            MultiSelect = settings.SelectTypeRow != SelectType.Single && settings.SelectTypeRow != SelectType.SingleAutoDrag;
+            View.SelectionMode = settings.CellClickAction == CellClickAction.RowSelect ? DataGridViewSelectionMode.FullRowSelect : DataGridViewSelectionMode.RowHeaderSelect;
+            View.MultiSelect = settings.SelectTypeRow != SelectType.Single && settings.SelectTypeRow != SelectType.SingleAutoDrag;
             if (!settings.ActiveRowAppearance.BackColor.IsEmpty)
             {
-                DefaultCellStyle.SelectionBackColor = settings.ActiveRowAppearance.BackColor;
+                View.DefaultCellStyle.SelectionBackColor = settings.ActiveRowAppearance.BackColor;
             }
             if (!settings.ActiveRowAppearance.ForeColor.IsEmpty)
             {
-                DefaultCellStyle.SelectionForeColor = settings.ActiveRowAppearance.ForeColor;
+                View.DefaultCellStyle.SelectionForeColor = settings.ActiveRowAppearance.ForeColor;
             }
-            DataGridViewColumn last = Columns.GetLastColumn(DataGridViewElementStates.Visible, DataGridViewElementStates.None);
-            foreach (DataGridViewColumn column in Columns)
+            DataGridViewColumn last = VisibleColumns().LastOrDefault();
+            foreach (DataGridViewColumn column in View.Columns)
             {
                 column.AutoSizeMode = column == last && DisplayLayout.AutoFitStyle == AutoFitStyle.ExtendLastColumn
                     ? DataGridViewAutoSizeColumnMode.Fill : DataGridViewAutoSizeColumnMode.NotSet;
@@ -214,14 +281,13 @@ namespace Infragistics.Win.UltraWinGrid
         /// </summary>
         internal void FillRows(bool initializeRows = true)
         {
-            int activeIndex = CurrentCell == null ? -1 : CurrentCell.RowIndex;
+            int activeIndex = View.CurrentCell == null ? -1 : View.CurrentCell.RowIndex;
             reading = true;
-            base.Rows.Clear();
+            View.Rows.Clear();
             Rows.Clear();
             editedRow = null;
             if (list != null)
             {
-                UltraGridColumn[] columns = DisplayLayout.Bands[0].Columns.ToArray();
                 var dataRows = list.Cast<object>().Select(item => new UltraGridRow(this, item)).ToList();
                 UltraGridColumn groupBy = DisplayLayout.Bands[0].SortedColumns.FirstOrDefault(c => c.IsGroupByColumn && c.PropertyDescriptor != null);
                 if (groupBy == null)
@@ -250,9 +316,9 @@ namespace Infragistics.Win.UltraWinGrid
                 }
             }
             reading = false;
-            if (activeIndex >= 0 && activeIndex < base.Rows.Count && base.Rows[activeIndex].Visible)
+            if (activeIndex >= 0 && activeIndex < View.Rows.Count && View.Rows[activeIndex].Visible)
             {
-                ActiveRow = (UltraGridRow)base.Rows[activeIndex].Tag;
+                ActiveRow = (UltraGridRow)View.Rows[activeIndex].Tag;
             }
             if (initializeRows)
             {
@@ -260,274 +326,38 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
-        private void InitializeRows()
+        /// <summary>
+        /// Leaving a row commits its edited cell and updates the row; a row whose update is
+        /// cancelled (BeforeRowUpdate) stays active.
+        /// </summary>
+        internal bool CanLeaveRow(int rowIndex)
         {
-            foreach (DataGridViewRow gridRow in base.Rows)
+            return reading || View.CurrentCell == null || rowIndex == View.CurrentCell.RowIndex || (View.EndEdit() && UpdateRow(editedRow));
+        }
+
+        internal static PropertyDescriptorCollection GetItemProperties(IList list)
+        {
+            var typedList = list as ITypedList;
+            if (typedList != null)
             {
-                UltraGridRow row = gridRow.Tag as UltraGridRow;
-                if (row != null && row.ListObject != null)
-                {
-                    InitializeRow?.Invoke(this, new InitializeRowEventArgs(row));
-                }
+                return typedList.GetItemProperties(null);
             }
+            Type itemType = list.GetType().GetInterfaces()
+                .Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>))
+                .Select(i => i.GetGenericArguments()[0]).FirstOrDefault();
+            if (itemType == null || itemType == typeof(object))
+            {
+                itemType = list.Count > 0 ? list[0].GetType() : typeof(object);
+            }
+            return TypeDescriptor.GetProperties(itemType);
         }
 
         internal void ReplaceGridColumn(UltraGridColumn column)
         {
             int index = column.GridColumn.Index;
-            Columns.Remove(column.GridColumn);
+            View.Columns.Remove(column.GridColumn);
             AddGridColumn(column);
             column.GridColumn.DisplayIndex = index;
-        }
-
-        protected override void OnCellBeginEdit(DataGridViewCellCancelEventArgs e)
-        {
-            UltraGridRow row = base.Rows[e.RowIndex].Tag as UltraGridRow;
-            if (DisplayLayout.Override.AllowUpdate == DefaultableBoolean.False || (row != null && row.Cells == null))
-            {
-                e.Cancel = true;
-            }
-            base.OnCellBeginEdit(e);
-        }
-
-        protected override void OnCellContentClick(DataGridViewCellEventArgs e)
-        {
-            base.OnCellContentClick(e);
-            UltraGridColumn column = e.ColumnIndex < 0 ? null : ColumnOf(Columns[e.ColumnIndex]);
-            UltraGridRow row = e.RowIndex < 0 ? null : base.Rows[e.RowIndex].Tag as UltraGridRow;
-            if (column != null && column.Style == ColumnStyle.Button && row != null && row.Cells != null)
-            {
-                OnClickCellButton(new CellEventArgs(row.Cells[column.Key]));
-            }
-        }
-
-        protected override void OnCellDoubleClick(DataGridViewCellEventArgs e)
-        {
-            base.OnCellDoubleClick(e);
-            UltraGridRow row = e.RowIndex < 0 ? null : base.Rows[e.RowIndex].Tag as UltraGridRow;
-            if (row != null && row.ListObject != null)
-            {
-                DoubleClickRow?.Invoke(this, new DoubleClickRowEventArgs(row));
-            }
-        }
-
-        protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
-        {
-            base.OnCellFormatting(e);
-            if (e.ColumnIndex < 0)
-            {
-                return;
-            }
-            UltraGridRow row = e.RowIndex < 0 ? null : base.Rows[e.RowIndex].Tag as UltraGridRow;
-            UltraGridColumn column = ColumnOf(Columns[e.ColumnIndex]);
-            var groupRow = row as UltraGridGroupByRow;
-            if (groupRow != null)
-            {
-                // A group-by row shows its description in its first visible cell.
-                bool first = Columns[e.ColumnIndex] == Columns.GetFirstColumn(DataGridViewElementStates.Visible);
-                e.Value = first ? DisplayLayout.Override.GroupByRowDescriptionMask.Replace("[COLUMN]", groupRow.Column.Caption)
-                    .Replace("[VALUE]", Convert.ToString(groupRow.Value)).Replace("[COUNT]", groupRow.ChildBands[0].Rows.Count.ToString()) : null;
-                e.CellStyle.Font = new Font(Font, FontStyle.Bold);
-                e.CellStyle.BackColor = DisplayLayout.Override.GroupByRowAppearance.BackColor.IsEmpty ? SystemColors.Control : DisplayLayout.Override.GroupByRowAppearance.BackColor;
-                e.FormattingApplied = true;
-            }
-            else if (row != null && row.Cells != null && column != null)
-            {
-                UltraGridCell cell = row.Cells[column.Key];
-                UltraTextEditor editor = (cell.EditorControl ?? column.EditorComponent) as UltraTextEditor;
-                UltraCombo combo = (cell.EditorControl ?? column.ValueList) as UltraCombo;
-                if (editor != null && editor.PasswordChar != '\0' && e.Value != null)
-                {
-                    e.Value = new string(editor.PasswordChar, Convert.ToString(e.Value).Length);
-                    e.FormattingApplied = true;
-                }
-                else if (combo != null)
-                {
-                    e.Value = combo.GetDisplayText(e.Value);
-                    e.FormattingApplied = true;
-                }
-            }
-        }
-
-        protected override void OnCellParsing(DataGridViewCellParsingEventArgs e)
-        {
-            base.OnCellParsing(e);
-            UltraGridRow row = base.Rows[e.RowIndex].Tag as UltraGridRow;
-            UltraGridColumn column = ColumnOf(Columns[e.ColumnIndex]);
-            UltraCombo combo = row == null || row.Cells == null || column == null ? null : (row.Cells[column.Key].EditorControl ?? column.ValueList) as UltraCombo;
-            object value;
-            if (combo != null && combo.TryGetValue(Convert.ToString(e.Value), out value))
-            {
-                e.Value = value;
-                e.ParsingApplied = true;
-            }
-        }
-
-        protected override void OnCellValidating(DataGridViewCellValidatingEventArgs e)
-        {
-            base.OnCellValidating(e);
-            // A cell whose value list is limited (or whose column validates against it) takes only
-            // a text that the list holds.
-            UltraGridRow row = base.Rows[e.RowIndex].Tag as UltraGridRow;
-            UltraGridColumn column = ColumnOf(Columns[e.ColumnIndex]);
-            UltraCombo combo = row == null || row.Cells == null || column == null || !IsCurrentCellInEditMode ? null : (row.Cells[column.Key].EditorControl ?? column.ValueList) as UltraCombo;
-            object value;
-            if (combo != null && (combo.LimitToList || column.Style == ColumnStyle.DropDownValidate) && !combo.TryGetValue(Convert.ToString(e.FormattedValue), out value))
-            {
-                e.Cancel = true;
-            }
-        }
-
-        protected override void OnCellValueChanged(DataGridViewCellEventArgs e)
-        {
-            base.OnCellValueChanged(e);
-            if (reading || e.RowIndex < 0 || e.ColumnIndex < 0)
-            {
-                return;
-            }
-            UltraGridRow row = base.Rows[e.RowIndex].Tag as UltraGridRow;
-            UltraGridColumn column = ColumnOf(Columns[e.ColumnIndex]);
-            if (row == null || row.ListObject == null || column == null || column.PropertyDescriptor == null)
-            {
-                return;
-            }
-            object value = base.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
-            column.PropertyDescriptor.SetValue(row.ListObject, ToPropertyType(value, column.PropertyDescriptor.PropertyType));
-            editedRow = row;
-            ReadRow(row);
-        }
-
-        protected override void OnCurrentCellChanged(EventArgs e)
-        {
-            base.OnCurrentCellChanged(e);
-            if (reading)
-            {
-                return;
-            }
-            UltraGridRow row = ActiveRow;
-            if (row != lastActiveRow)
-            {
-                lastActiveRow = row;
-                AfterRowActivate?.Invoke(this, EventArgs.Empty);
-            }
-            if (ActiveCell != null)
-            {
-                AfterCellActivate?.Invoke(this, EventArgs.Empty);
-            }
-        }
-
-        /// <summary>
-        /// A cell edited through an UltraTextEditor is masked with its PasswordChar and gets its
-        /// buttons, which raise its EditorButtonClick with the cell as the context.
-        /// </summary>
-        protected override void OnEditingControlShowing(DataGridViewEditingControlShowingEventArgs e)
-        {
-            base.OnEditingControlShowing(e);
-            var textBox = e.Control as TextBox;
-            UltraGridCell cell = ActiveCell;
-            if (textBox == null || cell == null)
-            {
-                return;
-            }
-            foreach (Button old in textBox.Controls.OfType<Button>().ToList())
-            {
-                textBox.Controls.Remove(old);
-            }
-            UltraTextEditor editor = (cell.EditorControl ?? cell.Column.EditorComponent) as UltraTextEditor;
-            textBox.PasswordChar = editor == null ? '\0' : editor.PasswordChar;
-            if (editor != null)
-            {
-                foreach (EditorButton editorButton in editor.ButtonsRight)
-                {
-                    EditorButton clicked = editorButton;
-                    var button = new Button { Text = editorButton.Text, Dock = DockStyle.Right, Width = 24, Cursor = Cursors.Default };
-                    button.Click += (sender, args) => editor.OnEditorButtonClick(new EditorButtonEventArgs(clicked, cell));
-                    textBox.Controls.Add(button);
-                }
-            }
-        }
-
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            if (e.KeyCode == Keys.Delete && !IsCurrentCellInEditMode && DisplayLayout.Override.AllowDelete == DefaultableBoolean.True)
-            {
-                DeleteSelectedRows(true);
-                e.Handled = true;
-            }
-            base.OnKeyDown(e);
-        }
-
-        protected override void OnLeave(EventArgs e)
-        {
-            if (UpdateMode == UpdateMode.OnRowChangeOrLostFocus && EndEdit())
-            {
-                UpdateRow(editedRow);
-            }
-            base.OnLeave(e);
-        }
-
-        /// <summary>
-        /// Mono fires Enter on the grid's containers again while it makes the grid their active
-        /// control; a container that selects the grid on Enter would recurse without this guard.
-        /// </summary>
-        protected override void Select(bool directed, bool forward)
-        {
-            if (!selecting)
-            {
-                selecting = true;
-                try
-                {
-                    base.Select(directed, forward);
-                }
-                finally
-                {
-                    selecting = false;
-                }
-            }
-        }
-
-        /// <summary>
-        /// Leaving a row commits its edited cell and updates the row; a row whose update is
-        /// cancelled (BeforeRowUpdate) stays active.
-        /// </summary>
-        protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
-        {
-            if (!reading && CurrentCell != null && rowIndex != CurrentCell.RowIndex && (!EndEdit() || !UpdateRow(editedRow)))
-            {
-                return false;
-            }
-            return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
-        }
-
-        protected override void OnSelectionChanged(EventArgs e)
-        {
-            base.OnSelectionChanged(e);
-            if (!reading)
-            {
-                AfterSelectChange?.Invoke(this, new AfterSelectChangeEventArgs());
-            }
-        }
-
-        /// <summary>
-        /// A row typed into the grid's new row becomes a new item of the list (IBindingList.AddNew),
-        /// with the columns' default values.
-        /// </summary>
-        protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
-        {
-            base.OnUserAddedRow(e);
-            var bindingList = (IBindingList)list;
-            bindingList.ListChanged -= List_ListChanged;
-            object item = bindingList.AddNew();
-            bindingList.ListChanged += List_ListChanged;
-            var row = new UltraGridRow(this, item) { GridRow = base.Rows[e.Row.Index - 1] };
-            row.GridRow.Tag = row;
-            Rows.Add(row);
-            foreach (UltraGridColumn column in DisplayLayout.Bands[0].Columns.Where(c => c.PropertyDescriptor != null && c.DefaultCellValue != null))
-            {
-                column.PropertyDescriptor.SetValue(item, column.DefaultCellValue);
-            }
-            editedRow = row;
-            AfterRowInsert?.Invoke(this, new RowEventArgs(row));
         }
 
         private static object ToPropertyType(object value, Type type)
@@ -546,7 +376,7 @@ namespace Infragistics.Win.UltraWinGrid
 
         private void AddGridRow(UltraGridRow row)
         {
-            row.GridRow = base.Rows[base.Rows.Add()];
+            row.GridRow = View.Rows[View.Rows.Add()];
             row.GridRow.Tag = row;
             if (row.ListObject == null)
             {
@@ -562,8 +392,8 @@ namespace Infragistics.Win.UltraWinGrid
         private void Bind()
         {
             reading = true;
-            base.Rows.Clear();
-            Columns.Clear();
+            View.Rows.Clear();
+            View.Columns.Clear();
             UltraGridBand band = DisplayLayout.Bands[0];
             band.Columns.Clear();
             band.SortedColumns.Clear();
@@ -584,21 +414,9 @@ namespace Infragistics.Win.UltraWinGrid
             InitializeRows();
         }
 
-        internal static PropertyDescriptorCollection GetItemProperties(IList list)
+        private IEnumerable<DataGridViewColumn> VisibleColumns()
         {
-            var typedList = list as ITypedList;
-            if (typedList != null)
-            {
-                return typedList.GetItemProperties(null);
-            }
-            Type itemType = list.GetType().GetInterfaces()
-                .Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>))
-                .Select(i => i.GetGenericArguments()[0]).FirstOrDefault();
-            if (itemType == null || itemType == typeof(object))
-            {
-                itemType = list.Count > 0 ? list[0].GetType() : typeof(object);
-            }
-            return TypeDescriptor.GetProperties(itemType);
+            return View.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex);
         }
 
         private UltraGridColumn ColumnOf(DataGridViewColumn gridColumn)
@@ -606,14 +424,42 @@ namespace Infragistics.Win.UltraWinGrid
             return DisplayLayout.Bands[0].Columns.FirstOrDefault(c => c.GridColumn == gridColumn);
         }
 
+        /// <summary>
+        /// The cell's row and column, and the editor that edits it (the cell's own, else the
+        /// column's): null parts for a group-by row or an unknown column.
+        /// </summary>
+        private UltraGridCell CellAt(int rowIndex, int columnIndex)
+        {
+            UltraGridRow row = rowIndex < 0 ? null : View.Rows[rowIndex].Tag as UltraGridRow;
+            UltraGridColumn column = columnIndex < 0 ? null : ColumnOf(View.Columns[columnIndex]);
+            return row == null || row.Cells == null || column == null ? null : row.Cells[column.Key];
+        }
+
+        private static UltraCombo ValueListOf(UltraGridCell cell)
+        {
+            return cell == null ? null : (cell.EditorControl ?? cell.Column.ValueList) as UltraCombo;
+        }
+
+        private void InitializeRows()
+        {
+            foreach (DataGridViewRow gridRow in View.Rows)
+            {
+                UltraGridRow row = gridRow.Tag as UltraGridRow;
+                if (row != null && row.ListObject != null)
+                {
+                    InitializeRow?.Invoke(this, new InitializeRowEventArgs(row));
+                }
+            }
+        }
+
         private void List_ListChanged(object sender, ListChangedEventArgs e)
         {
-            if (reading || IsCurrentCellInEditMode)
+            if (reading || View.IsCurrentCellInEditMode)
             {
                 return;
             }
             UltraGridRow row = e.ListChangedType != ListChangedType.ItemChanged ? null
-                : base.Rows.Cast<DataGridViewRow>().Select(r => r.Tag as UltraGridRow).FirstOrDefault(r => r != null && r.ListObject == list[e.NewIndex]);
+                : View.Rows.Cast<DataGridViewRow>().Select(r => r.Tag as UltraGridRow).FirstOrDefault(r => r != null && r.ListObject == list[e.NewIndex]);
             if (row != null)
             {
                 ReadRow(row);
@@ -671,6 +517,228 @@ namespace Infragistics.Win.UltraWinGrid
             editedRow = null;
             AfterRowUpdate?.Invoke(this, new RowEventArgs(row));
             return true;
+        }
+
+        private void View_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
+        {
+            UltraGridRow row = View.Rows[e.RowIndex].Tag as UltraGridRow;
+            if (DisplayLayout.Override.AllowUpdate == DefaultableBoolean.False || (row != null && row.Cells == null))
+            {
+                e.Cancel = true;
+            }
+        }
+
+        private void View_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        {
+            UltraGridCell cell = CellAt(e.RowIndex, e.ColumnIndex);
+            if (cell != null && cell.Column.Style == ColumnStyle.Button)
+            {
+                OnClickCellButton(new CellEventArgs(cell));
+            }
+        }
+
+        private void View_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
+        {
+            UltraGridRow row = e.RowIndex < 0 ? null : View.Rows[e.RowIndex].Tag as UltraGridRow;
+            if (row != null && row.ListObject != null)
+            {
+                DoubleClickRow?.Invoke(this, new DoubleClickRowEventArgs(row));
+            }
+        }
+
+        private void View_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            var groupRow = e.RowIndex < 0 || e.ColumnIndex < 0 ? null : View.Rows[e.RowIndex].Tag as UltraGridGroupByRow;
+            UltraGridCell cell = CellAt(e.RowIndex, e.ColumnIndex);
+            if (groupRow != null)
+            {
+                // A group-by row shows its description in its first visible cell.
+                bool first = View.Columns[e.ColumnIndex] == VisibleColumns().FirstOrDefault();
+                e.Value = first ? DisplayLayout.Override.GroupByRowDescriptionMask.Replace("[COLUMN]", groupRow.Column.Caption)
+                    .Replace("[VALUE]", Convert.ToString(groupRow.Value)).Replace("[COUNT]", groupRow.ChildBands[0].Rows.Count.ToString()) : null;
+                e.CellStyle.Font = new Font(Font, FontStyle.Bold);
+                e.CellStyle.BackColor = DisplayLayout.Override.GroupByRowAppearance.BackColor.IsEmpty ? SystemColors.Control : DisplayLayout.Override.GroupByRowAppearance.BackColor;
+                e.FormattingApplied = true;
+            }
+            else if (cell != null)
+            {
+                UltraTextEditor editor = (cell.EditorControl ?? cell.Column.EditorComponent) as UltraTextEditor;
+                UltraCombo combo = ValueListOf(cell);
+                if (editor != null && editor.PasswordChar != '\0' && e.Value != null)
+                {
+                    e.Value = new string(editor.PasswordChar, Convert.ToString(e.Value).Length);
+                    e.FormattingApplied = true;
+                }
+                else if (combo != null)
+                {
+                    e.Value = combo.GetDisplayText(e.Value);
+                    e.FormattingApplied = true;
+                }
+            }
+        }
+
+        private void View_CellParsing(object sender, DataGridViewCellParsingEventArgs e)
+        {
+            UltraCombo combo = ValueListOf(CellAt(e.RowIndex, e.ColumnIndex));
+            object value;
+            if (combo != null && combo.TryGetValue(Convert.ToString(e.Value), out value))
+            {
+                e.Value = value;
+                e.ParsingApplied = true;
+            }
+        }
+
+        /// <summary>
+        /// A cell whose value list is limited (or whose column validates against it) takes only a
+        /// text that the list holds.
+        /// </summary>
+        private void View_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
+        {
+            UltraGridCell cell = View.IsCurrentCellInEditMode ? CellAt(e.RowIndex, e.ColumnIndex) : null;
+            UltraCombo combo = ValueListOf(cell);
+            object value;
+            if (combo != null && (combo.LimitToList || cell.Column.Style == ColumnStyle.DropDownValidate) && !combo.TryGetValue(Convert.ToString(e.FormattedValue), out value))
+            {
+                e.Cancel = true;
+            }
+        }
+
+        private void View_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            UltraGridCell cell = reading ? null : CellAt(e.RowIndex, e.ColumnIndex);
+            if (cell == null || cell.Column.PropertyDescriptor == null)
+            {
+                return;
+            }
+            PropertyDescriptor property = cell.Column.PropertyDescriptor;
+            property.SetValue(cell.Row.ListObject, ToPropertyType(cell.GridCell.Value, property.PropertyType));
+            editedRow = cell.Row;
+            ReadRow(cell.Row);
+        }
+
+        private void View_CurrentCellChanged(object sender, EventArgs e)
+        {
+            if (reading)
+            {
+                return;
+            }
+            UltraGridRow row = ActiveRow;
+            if (row != lastActiveRow)
+            {
+                lastActiveRow = row;
+                AfterRowActivate?.Invoke(this, EventArgs.Empty);
+            }
+            if (ActiveCell != null)
+            {
+                AfterCellActivate?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// A cell edited through an UltraTextEditor is masked with its PasswordChar and gets its
+        /// buttons, which raise its EditorButtonClick with the cell as the context.
+        /// </summary>
+        private void View_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            var textBox = e.Control as TextBox;
+            UltraGridCell cell = ActiveCell;
+            if (textBox == null || cell == null)
+            {
+                return;
+            }
+            foreach (Button old in textBox.Controls.OfType<Button>().ToList())
+            {
+                textBox.Controls.Remove(old);
+            }
+            UltraTextEditor editor = (cell.EditorControl ?? cell.Column.EditorComponent) as UltraTextEditor;
+            textBox.PasswordChar = editor == null ? '\0' : editor.PasswordChar;
+            if (editor != null)
+            {
+                foreach (EditorButton editorButton in editor.ButtonsRight)
+                {
+                    EditorButton clicked = editorButton;
+                    var button = new Button { Text = editorButton.Text, Dock = DockStyle.Right, Width = 24, Cursor = Cursors.Default };
+                    button.Click += (s, args) => editor.OnEditorButtonClick(new EditorButtonEventArgs(clicked, cell));
+                    textBox.Controls.Add(button);
+                }
+            }
+        }
+
+        private void View_GotFocus(object sender, EventArgs e)
+        {
+            forwardingFocus = true;
+            try
+            {
+                OnGotFocus(e);
+            }
+            finally
+            {
+                forwardingFocus = false;
+            }
+        }
+
+        private void View_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Delete && !View.IsCurrentCellInEditMode && DisplayLayout.Override.AllowDelete == DefaultableBoolean.True)
+            {
+                DeleteSelectedRows(true);
+                e.Handled = true;
+            }
+        }
+
+        private void View_Leave(object sender, EventArgs e)
+        {
+            if (UpdateMode == UpdateMode.OnRowChangeOrLostFocus && View.EndEdit())
+            {
+                UpdateRow(editedRow);
+            }
+        }
+
+        private void View_SelectionChanged(object sender, EventArgs e)
+        {
+            if (!reading)
+            {
+                AfterSelectChange?.Invoke(this, new AfterSelectChangeEventArgs());
+            }
+        }
+
+        /// <summary>
+        /// A row typed into the grid's new row becomes a new item of the list (IBindingList.AddNew),
+        /// with the columns' default values.
+        /// </summary>
+        private void View_UserAddedRow(object sender, DataGridViewRowEventArgs e)
+        {
+            var bindingList = (IBindingList)list;
+            reading = true;
+            object item = bindingList.AddNew();
+            reading = false;
+            var row = new UltraGridRow(this, item) { GridRow = View.Rows[e.Row.Index - 1] };
+            row.GridRow.Tag = row;
+            Rows.Add(row);
+            foreach (UltraGridColumn column in DisplayLayout.Bands[0].Columns.Where(c => c.PropertyDescriptor != null && c.DefaultCellValue != null))
+            {
+                column.PropertyDescriptor.SetValue(item, column.DefaultCellValue);
+            }
+            editedRow = row;
+            AfterRowInsert?.Invoke(this, new RowEventArgs(row));
+        }
+    }
+
+    /// <summary>
+    /// The grid's DataGridView: it asks the grid before the current row changes.
+    /// </summary>
+    internal class GridView : DataGridView
+    {
+        private readonly UltraGrid owner;
+
+        internal GridView(UltraGrid owner)
+        {
+            this.owner = owner;
+        }
+
+        protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
+        {
+            return owner.CanLeaveRow(rowIndex) && base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
         }
     }
 }

@@ -1,10 +1,13 @@
 // Stand-in for the Infragistics WinForms controls (Infragistics.Win.UltraWinGrid.ExcelExport): writes
-// a grid's visible columns and data rows to an Excel workbook (.xlsx, through ClosedXML).
+// a grid's visible columns and data rows to an Excel workbook through NPOI: an .xls file in the binary
+// format, any other name as .xlsx.
 using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using ClosedXML.Excel;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
 
 namespace Infragistics.Win.UltraWinGrid.ExcelExport
 {
@@ -16,38 +19,60 @@ namespace Infragistics.Win.UltraWinGrid.ExcelExport
         /// </summary>
         public void Export(UltraGrid grid, string fileName)
         {
-            DataGridViewColumn[] columns = grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).ToArray();
-            using (var workbook = new XLWorkbook())
+            IWorkbook workbook = string.Equals(Path.GetExtension(fileName), ".xls", StringComparison.OrdinalIgnoreCase) ? (IWorkbook)new HSSFWorkbook() : new XSSFWorkbook();
+            ISheet sheet = workbook.CreateSheet("Sheet1");
+            ICellStyle headerStyle = workbook.CreateCellStyle();
+            IFont bold = workbook.CreateFont();
+            bold.Boldweight = (short)FontBoldWeight.Bold;
+            headerStyle.SetFont(bold);
+            ICellStyle dateStyle = workbook.CreateCellStyle();
+            dateStyle.DataFormat = workbook.CreateDataFormat().GetFormat("yyyy-mm-dd hh:mm:ss");
+
+            DataGridViewColumn[] columns = grid.View.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).ToArray();
+            IRow header = sheet.CreateRow(0);
+            for (int c = 0; c < columns.Length; c++)
             {
-                IXLWorksheet sheet = workbook.AddWorksheet("Sheet1");
+                ICell cell = header.CreateCell(c);
+                cell.SetCellValue(columns[c].HeaderText);
+                cell.CellStyle = headerStyle;
+            }
+            foreach (DataGridViewRow gridRow in grid.View.Rows)
+            {
+                var row = gridRow.Tag as UltraGridRow;
+                if (!gridRow.Visible || row == null || row.ListObject == null)
+                {
+                    continue;
+                }
+                IRow sheetRow = sheet.CreateRow(sheet.LastRowNum + 1);
                 for (int c = 0; c < columns.Length; c++)
                 {
-                    sheet.Cell(1, c + 1).Value = columns[c].HeaderText;
-                    sheet.Cell(1, c + 1).Style.Font.Bold = true;
-                }
-                int r = 2;
-                foreach (DataGridViewRow gridRow in grid.BaseRows)
-                {
-                    var row = gridRow.Tag as UltraGridRow;
-                    if (!gridRow.Visible || row == null || row.ListObject == null)
+                    DataGridViewCell gridCell = gridRow.Cells[columns[c].Index];
+                    object value = gridCell.Value;
+                    string shown = Convert.ToString(gridCell.FormattedValue);
+                    ICell cell = sheetRow.CreateCell(c);
+                    // Numbers, dates and flags keep their type unless the grid shows another text.
+                    if (value is DateTime)
                     {
-                        continue;
+                        cell.SetCellValue((DateTime)value);
+                        cell.CellStyle = dateStyle;
                     }
-                    for (int c = 0; c < columns.Length; c++)
+                    else if (value is bool)
                     {
-                        // Numbers, dates and flags keep their type unless the grid shows another text.
-                        DataGridViewCell cell = gridRow.Cells[columns[c].Index];
-                        string shown = Convert.ToString(cell.FormattedValue);
-                        bool typed = cell.Value is IConvertible && !(cell.Value is string) && Convert.ToString(cell.Value) == shown;
-                        sheet.Cell(r, c + 1).Value = typed ? cell.Value : shown;
+                        cell.SetCellValue((bool)value);
                     }
-                    r++;
+                    else if (!(value is Enum) && Convert.GetTypeCode(value) >= TypeCode.SByte && Convert.GetTypeCode(value) <= TypeCode.Decimal && Convert.ToString(value) == shown)
+                    {
+                        cell.SetCellValue(Convert.ToDouble(value));
+                    }
+                    else
+                    {
+                        cell.SetCellValue(shown);
+                    }
                 }
-                // Saved through a stream, so that any file name (.xls too) takes the workbook.
-                using (var stream = new FileStream(fileName, FileMode.Create))
-                {
-                    workbook.SaveAs(stream);
-                }
+            }
+            using (var stream = new FileStream(fileName, FileMode.Create))
+            {
+                workbook.Write(stream);
             }
         }
     }
