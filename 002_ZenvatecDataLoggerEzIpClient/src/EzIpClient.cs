@@ -836,6 +836,9 @@ namespace Zenvatec.DataLogger.EzIpClient
                 }
             }
             Tracing.LogResponse(headers);
+            // The timeout is for the headers only: under Mono it would also end the relay's reads
+            // after RelayTimeout of quiet.
+            conn.ReceiveTimeout = 0;
 
             // validate correct response was given and return the stream
 

@@ -272,7 +272,7 @@ namespace Zenvatec.DataLogger.EzIpClient
             int inCount = 0;
             int localCount = 0;
             this.inComplete = false;
-            bool pendingRead = false;
+            bool pendingRead = true;  // the first read is issued just before the loop
             Exception operationException = null;
             ushort connectionId = 0, serviceId = 0;
             ProxyMessages.Actions action = ProxyMessages.Actions.None;
@@ -319,7 +319,7 @@ namespace Zenvatec.DataLogger.EzIpClient
                 bool active = false;
                 if( this.inComplete )
                 {
-                    pendingRead = false;
+                    pendingRead = false; this.inComplete = false;
                     if( this.inException != null ) { operationException = this.inException; break; } //something bad happened?
                     // A completed read of zero bytes means the proxy server closed the link.
                     if( this.inCount == 0 ) { operationException = new Exception( "Connection closed by peer." ); break; } //something less bad happened, but it ends us anyway
@@ -346,19 +346,6 @@ namespace Zenvatec.DataLogger.EzIpClient
                     // remaining 30 - P bytes shift to the front of inStream.
                     Array.Copy( inStream, consumed, inStream, 0, inCount - consumed );
                     inCount -= consumed;
-                    // Only one relay read is outstanding at a time. A new one is issued only after
-                    // the previous one has completed and a full message has been taken out of the
-                    // buffer.
-                    if( ! pendingRead )
-                    {
-                        this.inComplete = false;
-                        // This read is limited to the free space left in inStream, so the
-                        // Array.Copy that appends the received bytes after the buffered ones can
-                        // never run past the end of inStream.
-                        this.relay.BeginRead( this.inBuffer, 0, inStream.Length - inCount, new AsyncCallback( this.receiveFromRelay ), this.relay );
-                        pendingRead = true;
-                    }
-
                     switch( action )
                     {
                         //if we get a message with a connection id indicating a new tunnel, or existing
@@ -439,6 +426,18 @@ namespace Zenvatec.DataLogger.EzIpClient
                     }
                     if( operationException != null ) break;
                     active = true;
+                }
+
+                // Only one relay read is outstanding at a time. A new one is issued only after
+                // the previous one has completed and any full message has been taken out of the
+                // buffer; a partial message waits in inStream for the rest.
+                if( ! pendingRead )
+                {
+                    // This read is limited to the free space left in inStream, so the
+                    // Array.Copy that appends the received bytes after the buffered ones can
+                    // never run past the end of inStream.
+                    this.relay.BeginRead( this.inBuffer, 0, inStream.Length - inCount, new AsyncCallback( this.receiveFromRelay ), this.relay );
+                    pendingRead = true;
                 }
 
                 if( ! this.deviceMode )

@@ -28,43 +28,43 @@ namespace Zenvatec.DataLogger.EzIpClient
         /// <summary>
         /// Listen notification.
         /// </summary>
-        ClientListen = 5,
+        ServiceStart = 5,
         /// <summary>
         /// Deaf notification.
         /// </summary>
-        ClientDeaf = 6,
+        ServiceStop = 6,
         /// <summary>
         /// Connection notification.
         /// </summary>
-        ClientOpen = 7,
+        ClientConnect = 7,
         /// <summary>
         /// Connection failure notification.
         /// </summary>
-        ClientFail = 8,
+        ClientWarning = 8,
         /// <summary>
         /// Disconnection notification.
         /// </summary>
-        ClientClose = 9,
+        ClientDisconnect = 9,
         /// <summary>
         /// Device connection notification.
         /// </summary>
-        DeviceOpen = 10,
+        ProxyConnect = 10,
         /// <summary>
         /// Device connection failure notification.
         /// </summary>
-        DeviceFail = 11,
+        ProxyWarning = 11,
         /// <summary>
         /// Device disconnection notification.
         /// </summary>
-        DeviceClose = 12,
+        ProxyDisconnect = 12,
         /// <summary>
         /// Ping notification.
         /// </summary>
-        Ping = 13,
+        ProxyPing = 13,
         /// <summary>
         /// Ping response notification.
         /// </summary>
-        PingBack = 14,
+        ProxyPingBack = 14,
         /// <summary>
         /// Dropped client notification.
         /// </summary>
