@@ -2,10 +2,8 @@ using System;
 using System.Data.Linq;
 using System.Globalization;
 using System.IO;
-using Zenvatec.TapWatch.Databases.Data;
 using Zenvatec.TapWatch.Databases.DataEntities;
 using Zenvatec.TapWatch.Databases.Initializers;
-using Zenvatec.TapWatch.Databases.Update;
 using Zenvatec.TapWatch.Databases.Properties;
 using Zenvatec.TapWatch.MultiWindow;
 

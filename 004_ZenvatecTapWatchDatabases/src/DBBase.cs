@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Zenvatec.TapWatch.Databases.DataEntities;
-using Zenvatec.Utility;
+using static Zenvatec.Utility;
 
 namespace Zenvatec.TapWatch.Databases {
     public abstract class DBBase

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Data.SqlServerCe;
 using System.Windows.Forms;
-using LoggerWare.PgFramework;
 using System.Threading;
 
 using System.Data.SqlClient;

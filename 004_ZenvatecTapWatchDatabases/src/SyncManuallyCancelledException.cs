@@ -1,5 +1,4 @@
 using System;
-using LoggerWare.PgFramework;
 
 namespace Zenvatec.TapWatch.Databases
 {

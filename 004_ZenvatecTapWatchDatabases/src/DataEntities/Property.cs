@@ -6,7 +6,6 @@ using System.Data.Linq.Mapping;
 using System.Linq;
 using System.Net;
 using System.Runtime.Serialization;
-using Zenvatec.Core;
 using Zenvatec.DataLogger.EzIpClient;
 using Zenvatec.TapWatch.LoggerWare.PgDatabase;
 using Zenvatec.TapWatch.Databases.Properties;

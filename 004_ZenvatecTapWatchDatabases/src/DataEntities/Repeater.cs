@@ -7,7 +7,6 @@ using System.Runtime.Serialization;
 using Zenvatec;
 using Zenvatec.TapWatch.LoggerWare.PgDatabase;
 using DB = Zenvatec.TapWatch.LoggerWare.PgDatabase;
-using Zenvatec.DataLogger.EzIpClient.ResponsePackets;
 
 namespace Zenvatec.TapWatch.Databases.DataEntities
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using System.Runtime.Serialization;
-using Zenvatec.Business;
 
 namespace Zenvatec.TapWatch.Databases.DataEntities
 {

@@ -17,6 +17,8 @@ namespace Zenvatec.TapWatch.Databases.Initializers
 
 		public TapWatchDataContext DataContext { get; private set; }
 
+		public bool RequiresInitialization { get { return DataContext.MeterModels.Count() == 0; } }
+
 		public void Initialize()
 		{
 			Initialize(false);

@@ -38,6 +38,8 @@ namespace Zenvatec.TapWatch.Databases.Initializers
 
 		#region Public Methods
 
+		public bool RequiresInitialization { get { return DataContext.MeterModelTransmitterModels.Count() == 0; } }
+
 		public void Initialize()
 		{
 			Initialize(false);

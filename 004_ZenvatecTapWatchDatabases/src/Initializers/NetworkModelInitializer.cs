@@ -16,6 +16,8 @@ namespace Zenvatec.TapWatch.Databases.Initializers
 
         public  TapWatchDataContext DataContext { get; private set; }
 
+        public bool RequiresInitialization { get { return DataContext.NetworkModels.Count() <= 9; } }
+
         public void Initialize()
         {
             Initialize(false);

@@ -36,6 +36,8 @@ namespace Zenvatec.TapWatch.Databases.Initializers
 
 		#region Public Methods
 
+		public bool RequiresInitialization { get { return DataContext.UtilityTypes.Count() == 0; } }
+
 		public void Initialize()
 		{
 			Initialize(false);
