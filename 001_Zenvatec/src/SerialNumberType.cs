@@ -3,7 +3,6 @@
 //---------------------------------------------------------------
 
 using System;
-using Zenvatec.TapWatch.LoggerWare.PgDatabase;
 using Zenvatec.EchoStream.Framework.Messages;
 
 // Define/declare:
@@ -52,11 +51,11 @@ namespace Zenvatec
         public static TxIdTypes SerialNumberTypeToLoggerwareTxIdFormat(string serialNumberType)
             {
             if (String.IsNullOrEmpty(serialNumberType))
-                return TxIdTypes.EnhancedOnly;
+                return TxIdTypes.Enhanced;
             if (serialNumberType == "Enhanced")
-                return TxIdTypes.EnhancedOnly;
+                return TxIdTypes.Enhanced;
             if (serialNumberType == "Enhanced + Offset")
-                return TxIdTypes.EchostreamTW2;
+                return TxIdTypes.EnhancedPlusOffset;
             throw new Exception("Undefined TW3 SerialNumberType");
             }
 

@@ -58,7 +58,7 @@ namespace Zenvatec.TapWatch.Databases
                     // A fixed en-US culture keeps the LCID written into the max-size part the same
                     // whatever the user's regional settings are.
                     CultureInfo enUS = new CultureInfo("en-US", false);
-                    return Resources.CacheDBConnectionString + DataDirectoryUri.LocalPath + @"\" + DBName +
+                    return Resources.CacheDBConnectionString + Path.Combine(DataDirectoryUri.LocalPath, DBName) +
                         string.Format(Resources.CacheDBMaxDBSize, enUS.LCID) + Zenvatec.TapWatch.Databases.Properties.Settings.Default.MaxDBSize;
                 }
                 // Reached only when the server flag is on and the server string is non-empty.

@@ -1065,6 +1065,12 @@ namespace Zenvatec.TapWatch.Databases
         }
 
         public static bool PurgeLogData(DataEntities.TapWatchDataContext dataContext, Property property,
+                                        PurgeType purgeType)
+        {
+            return PurgeLogData(dataContext, property, purgeType, null, null);
+        }
+
+        public static bool PurgeLogData(DataEntities.TapWatchDataContext dataContext, Property property,
                                         IStatus status, ILog logger)
         {
             return PurgeLogData(dataContext, property, PurgeType.LogDataRetentionDays, status, logger);
@@ -1103,6 +1109,12 @@ namespace Zenvatec.TapWatch.Databases
             
             Utility.TraceInformation("UpdateDatabase.PurgeLogData() Completed purging log data.");
             return purgedCheckin || purgedMessage || purgedState;
+        }
+
+        public static bool PurgeData(DataEntities.TapWatchDataContext dataContext, LogTable logTable, Property property,
+                                     PurgeType purgeType)
+        {
+            return PurgeData(dataContext, logTable, property, purgeType, null, null, null);
         }
 
         public static bool PurgeData(DataEntities.TapWatchDataContext dataContext, LogTable logTable, Property property,

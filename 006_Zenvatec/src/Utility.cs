@@ -18,6 +18,12 @@ namespace Zenvatec
             Trace.TraceInformation(message);
         }
 
+        public static void TraceInformation(string message, bool newline)
+        {
+            if (newline) Trace.WriteLine(message);
+            else Trace.Write(message);
+        }
+
         public static void TraceInformation(string message, string category)
         {
             Trace.TraceInformation(category + ": " + message);

@@ -10,9 +10,9 @@ namespace Zenvatec.TapWatch.Databases.DataEntities {
    
    
    /// <summary>
-   /// The table name is schema-qualified, so the mapping does not depend on the class name.
+   /// The table takes the class name, as CacheDB's indexes and foreign keys name it.
    /// </summary>
-   [global::System.Data.Linq.Mapping.TableAttribute(Name="Data_Logger_Software.DataLoggerCommunications")]
+   [global::System.Data.Linq.Mapping.TableAttribute(Name="")]
    [DataContractAttribute()]
    public class DataLoggerCommunication : INotifyPropertyChanging, INotifyPropertyChanged {
       

@@ -393,7 +393,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
          Kind = rdlDataLoggerMessage.Kind.HasValue ? rdlDataLoggerMessage.Kind.ToString() : null;
          Code = rdlDataLoggerMessage.Code.HasValue ? rdlDataLoggerMessage.Code.ToString() : null;
          // Recomputed on every call from Kind alone, so any MarketID set elsewhere is overwritten.
-         MarketID = rdlDataLoggerMessage.Kind == LoggerModelLegacy.Kinds.Data ? 160 : (rdlDataLoggerMessage.Kind == LoggerModelLegacy.Kinds.Door ? 1 : 0);
+         MarketID = rdlDataLoggerMessage.Kind == LoggerModelLegacy.Kinds.Transmitter ? 160 : (rdlDataLoggerMessage.Kind == LoggerModelLegacy.Kinds.Repeater ? 1 : 0);
 
          // Received is taken from the source's Modified, so both fields hold the same value after
          // this call.

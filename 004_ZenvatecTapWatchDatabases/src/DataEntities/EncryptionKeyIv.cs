@@ -35,7 +35,8 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
             using (SHA256 sha = SHA256.Create()) {
                 aes.Key = sha.ComputeHash(Encoding.UTF8.GetBytes(key ?? string.Empty));
                 byte[] ivHash = sha.ComputeHash(Encoding.UTF8.GetBytes(iv ?? string.Empty));
-                aes.IV = new ArraySegment<byte>(ivHash, 0, 16).ToArray();
+                Array.Resize(ref ivHash, 16);
+                aes.IV = ivHash;
             }
             return aes;
         }

@@ -9,6 +9,8 @@ using System.Runtime.Serialization;
 using Zenvatec.DataLogger.EzIpClient;
 using Zenvatec.TapWatch.LoggerWare.PgDatabase;
 using Zenvatec.TapWatch.Databases.Properties;
+using Settings = Zenvatec.TapWatch.Databases.Properties.Settings;
+using TimeZone = System.TimeZone;
 
 namespace Zenvatec.TapWatch.Databases.DataEntities
 {
@@ -2327,8 +2329,8 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
         // a later step fails.
         Update.PurgeData(localDataContext, Update.LogTable.CheckinState, localProperty, Update.PurgeType.All);
         // Property fields are copied only when the logger record is new, has no secure mode, or is
-        // already SecureTx. Records in any other mode keep their own values.
-        if (rdlProperty.SecureMode == null || rdlProperty.SecureMode == TapWatchProperty.SecureModes.SecureTx)
+        // already Default. Records in any other mode keep their own values.
+        if (rdlProperty.SecureMode == null || rdlProperty.SecureMode == TapWatchProperty.SecureModes.Default)
         {
           rdlProperty.SiteSchemaVersion = !string.IsNullOrEmpty(localProperty.SiteSchemaVersion) ? localProperty.SiteSchemaVersion : Update.LatestVersionInProgram.ToString();
           rdlProperty.FieldsChanged = localProperty.FieldsChanged;
@@ -2339,14 +2341,14 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
           rdlProperty.ReadsPeriod = localProperty.ReadsPeriod ?? 24;
           rdlProperty.DaylightSavingsEnabled = localProperty.DSTEnabled ?? false;
           rdlProperty.FASiteType = (TapWatchProperty.FASiteTypes)(localProperty.FaSiteType ?? 2);
-          rdlProperty.TxIdType = (TapWatchProperty.TxIdTypes)Utility.FixTxIdFormat(localProperty.SerialNumberType);
+          rdlProperty.TxIdType = Zenvatec.SerialNumberType.SerialNumberTypeToLoggerwareTxIdFormat(localProperty.SerialNumberType);
           rdlProperty.City = localProperty.City;
           rdlProperty.ContactEmail = localProperty.ContactEmail;
           rdlProperty.ContactName = localProperty.ContactName;
           rdlProperty.ContactPhone = localProperty.ContactPhone;
           rdlProperty.Country = localProperty.Country;
-          // SecureMode is forced to SecureTx, so later publishes keep passing the check above.
-          rdlProperty.SecureMode = TapWatchProperty.SecureModes.SecureTx;
+          // SecureMode is forced to Default, so later publishes keep passing the check above.
+          rdlProperty.SecureMode = TapWatchProperty.SecureModes.Default;
           // An empty local zone name publishes the standard name of the machine's current zone.
           rdlProperty.TimeZone = string.IsNullOrEmpty(localProperty.DataLoggerTimeZone)
                                    ? TimeZone.CurrentTimeZone.StandardName
@@ -2974,7 +2976,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
           if (latest != null)
             latestSequence = latest.Value;
           int counter2 = 0;
-          var rdlExceptions = PgTables.Exceptions.GetNewer(latestSequence);
+          var rdlExceptions = PgTables.Exceptions.GetNewer(latestSequence, 0);
           foreach (var rdlException in rdlExceptions)
           {
             if ((++counter2 % 10) == 0)

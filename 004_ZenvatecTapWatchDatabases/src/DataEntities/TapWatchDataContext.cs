@@ -18,12 +18,14 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 		public Table<AccessKey> AccessKeys { get { return this.GetTable<AccessKey>(); } }
 		public Table<AccessKeyProperty> AccessKeyProperties { get { return this.GetTable<AccessKeyProperty>(); } }
 		public Table<AccessKeyHistory> AccessKeyHistories { get { return this.GetTable<AccessKeyHistory>(); } }
+		public Table<AccessKeyPropertyHistory> AccessKeyPropertyHistories { get { return this.GetTable<AccessKeyPropertyHistory>(); } }
 		public Table<Appointment> Appointments { get { return this.GetTable<Appointment>(); } }
 		public Table<AppointmentEvent> AppointmentEvents { get { return this.GetTable<AppointmentEvent>(); } }
 		public Table<AppointmentEventLog> AppointmentEventLogs { get { return this.GetTable<AppointmentEventLog>(); } }
 		public Table<BugType> BugTypes { get { return this.GetTable<BugType>(); } }
 		public Table<Building> Buildings { get { return this.GetTable<Building>(); } }
 		public Table<CheckinState> CheckinStates { get { return this.GetTable<CheckinState>(); } }
+		public Table<DataLoggerCommunication> DataLoggerCommunications { get { return this.GetTable<DataLoggerCommunication>(); } }
 		public Table<DataLoggerMessage> DataLoggerMessages { get { return this.GetTable<DataLoggerMessage>(); } }
 		public Table<DatabaseInfo> DatabaseInfos { get { return this.GetTable<DatabaseInfo>(); } }
 		public Table<Group> Groups { get { return this.GetTable<Group>(); } }
@@ -32,11 +34,14 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 		public Table<Meter> Meters { get { return this.GetTable<Meter>(); } }
 		public Table<NetworkModel> NetworkModels { get { return this.GetTable<NetworkModel>(); } }
 		public Table<Property> Properties { get { return this.GetTable<Property>(); } }
+		public Table<PropertyAppointment> PropertyAppointments { get { return this.GetTable<PropertyAppointment>(); } }
 		public Table<PropertyGroup> PropertyGroups { get { return this.GetTable<PropertyGroup>(); } }
 		public Table<Repeater> Repeaters { get { return this.GetTable<Repeater>(); } }
+		public Table<RepeaterMessage> RepeaterMessages { get { return this.GetTable<RepeaterMessage>(); } }
 		public Table<ServiceNote> ServiceNotes { get { return this.GetTable<ServiceNote>(); } }
 		public Table<State> States { get { return this.GetTable<State>(); } }
 		public Table<SystemSettings> SystemSettings { get { return this.GetTable<SystemSettings>(); } }
+		public Table<TransmitterMessage> TransmitterMessages { get { return this.GetTable<TransmitterMessage>(); } }
 		public Table<TransmitterModel> TransmitterModels { get { return this.GetTable<TransmitterModel>(); } }
 		public Table<TransmitterPeriodicState> TransmitterPeriodicStates { get { return this.GetTable<TransmitterPeriodicState>(); } }
 		public Table<Transmitter> Transmitters { get { return this.GetTable<Transmitter>(); } }

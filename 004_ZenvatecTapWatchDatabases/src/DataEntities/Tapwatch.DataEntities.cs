@@ -740,7 +740,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 	/// Log of one appointment event run. Unlike the key records it has no associations, so every
 	/// link is a plain Guid.
 	/// </summary>
-	[Table(Name = "AppointmentEvent")]
+	[Table(Name = "AppointmentEventLog")]
 	[DataContract()]
 	public class AppointmentEventLog : INotifyPropertyChanging, INotifyPropertyChanged
 	{

@@ -53,7 +53,7 @@ namespace Zenvatec.TapWatch.Databases.Initializers
             TapWatchDataContext dataContext = this.DataContext;
 
             // The initial version is recorded before any reference data is added.
-            Update.Update.WriteInitialVersion(dataContext);
+            Update.WriteInitialVersion(dataContext);
             new StateInitializer(dataContext).Initialize(forceCheck);
             new UtilityTypeInitializer(dataContext).Initialize(forceCheck);
             new TransmitterModelInitializer(dataContext).Initialize(forceCheck);

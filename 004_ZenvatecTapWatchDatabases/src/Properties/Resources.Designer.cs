@@ -56,7 +56,7 @@ namespace Zenvatec.TapWatch.Databases.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Data Source=|DataDirectory|\SyncCache.sdf.
+        ///   Looks up a localized string similar to Data Source=.
         /// </summary>
         public static string CacheDBConnectionString {
             get {
@@ -65,7 +65,7 @@ namespace Zenvatec.TapWatch.Databases.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to 250.0.
+        ///   Looks up a localized string similar to ;Locale Identifier={0};Max Database Size=.
         /// </summary>
         public static string CacheDBMaxDBSize {
             get {
@@ -101,7 +101,7 @@ namespace Zenvatec.TapWatch.Databases.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Table global purge done; maintaining on {0} count {1} rows SubmitChanges time {2}.
+        ///   Looks up a localized string similar to Table global purge done; purged {0} properties.
         /// </summary>
         public static string DbMaintGlobalPurgeDone {
             get {
@@ -110,7 +110,7 @@ namespace Zenvatec.TapWatch.Databases.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Purging {0} on devices count {1}; evaluation time {2}.
+        ///   Looks up a localized string similar to Purging {0}.
         /// </summary>
         public static string DbMaintPurgingProperty {
             get {
@@ -119,7 +119,7 @@ namespace Zenvatec.TapWatch.Databases.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Purging {0} count {1}; DC time {2} Eval time {3}.
+        ///   Looks up a localized string similar to Purging {0} for {1}.
         /// </summary>
         public static string DbMaintPurgingTable {
             get {
