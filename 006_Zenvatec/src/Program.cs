@@ -193,7 +193,7 @@ namespace Zenvatec
                     if(context.DatabaseExists())
                     {
                         rd = Update.CheckDatabaseVersion(context, new SyncStatus(StatusFormOutput), Context.SqlCeMaintenance);
-                        if (rd.ResultCode == Update.ResultCode.TapWatchDatabaseTooOld)
+                        if (rd.ResultCode == Update.ResultCode.OlderProgramVersion)
                         {
                             TopMostMessageBox.Show(Properties.Resources.OlderProgramText);
                             Application.Exit();
@@ -230,8 +230,8 @@ namespace Zenvatec
                     return;
                 }
 
-                Update.PurgeLogByDays(Context.GetCacheDataContext(), Update.LogTable.TapWatchSchedulerHistory, 0);
-                Update.PurgeLogByDays(Context.GetCacheDataContext(), Update.LogTable.TapWatchScheduler, Properties.Settings.Default.SchedulerHistoryPurgeDays);
+                Update.PurgeLogByDays(Context.GetCacheDataContext(), Update.LogTable.AppointmentEventLog, 0);
+                Update.PurgeLogByDays(Context.GetCacheDataContext(), Update.LogTable.AppointmentEvent, Properties.Settings.Default.SchedulerHistoryPurgeDays);
 
                 // The RAS connection has to stay open in-order to send the modem init string
                 // ...it is now not disconnected by windows and modem must be reset by power cycle.

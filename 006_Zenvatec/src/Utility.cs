@@ -44,6 +44,15 @@ namespace Zenvatec
             return (dateTime ?? DateTimeMin).VerifyDateIsUtc();
         }
 
+        /// <summary>
+        /// The data logger's TX ID format for a property's serial number type, stored either as
+        /// its description or, after a retrieve, as the format's number.
+        /// </summary>
+        public static int FixTxIdFormat(string serialNumberType)
+        {
+            return (int)SerialNumberType.SerialNumberTypeToLoggerwareTxIdFormat(SerialNumberType.GetSerialNumberType(serialNumberType).Description);
+        }
+
         /// <summary>Free bytes on the drive that holds the given file.</summary>
         public static long GetAvailDriveSpace(string filePath)
         {

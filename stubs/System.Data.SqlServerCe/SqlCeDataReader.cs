@@ -38,6 +38,9 @@ namespace System.Data.SqlServerCe
         public override object GetValue(int ordinal) => inner.GetValue(ordinal);
         public override bool IsDBNull(int ordinal) => inner.IsDBNull(ordinal);
         public override IEnumerator GetEnumerator() => new DbEnumerator(this);
+        // LINQ to SQL buffers an open reader into a DataTable before it runs another command,
+        // since SQL Server Compact has one active reader per connection.
+        public override DataTable GetSchemaTable() => inner.GetSchemaTable();
 
         public override int GetValues(object[] values)
         {

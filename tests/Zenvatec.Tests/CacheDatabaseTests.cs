@@ -7,6 +7,9 @@ using Zenvatec.TapWatch.Databases;
 using Zenvatec.TapWatch.Databases.DataEntities;
 using Zenvatec.TapWatch.Databases.Initializers;
 
+// The program's lookup lists and the LoggerWare tables are static: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Zenvatec.Tests
 {
     public class CacheDatabaseTests
@@ -18,6 +21,36 @@ namespace Zenvatec.Tests
             Folder = "Data",
             FolderPath = Path.Combine(Path.GetTempPath(), "zenvatec-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar
         };
+
+        /// <summary>
+        /// A site of two buildings of two units, each unit with a metered transmitter, and two
+        /// repeaters, built with EntityUtility from the models of this database and saved.
+        /// </summary>
+        public static Property NewSite(TapWatchDataContext context, string code)
+        {
+            Update.LoadLookupTables(context);
+            Property site = EntityUtility.CreateProperty("Site " + code, code);
+            site.NetworkKey = Guid.NewGuid();
+            MeterModel meterModel = context.MeterModels.First(m => m.Name == "ista Istameter");
+            UtilityType water = context.UtilityTypes.First(u => u.Name == "Water - Cold");
+            TransmitterModel transmitterModel = context.TransmitterModels.First(t => t.Name == "E*1501");
+            for (int b = 1; b <= 2; b++)
+            {
+                Building building = EntityUtility.CreateBuilding(site, b.ToString());
+                for (int u = 1; u <= 2; u++)
+                {
+                    Unit unit = EntityUtility.CreateUnit(site.ID, building, b + "0" + u);
+                    Meter meter = EntityUtility.CreateMeter(10.0, site, unit, meterModel, water, 12, DateTime.UtcNow, "Hall", "M-" + unit.Name);
+                    Transmitter transmitter = EntityUtility.CreateTransmitter(site, meter, transmitterModel, DateTime.UtcNow, "Closet", (25000 + b * 100 + u).ToString());
+                    EntityUtility.CreateCheckinState(site, transmitter, 12, true, false, true, false, DateTime.UtcNow, 56, 59);
+                }
+            }
+            for (int r = 0; r < 2; r++)
+                EntityUtility.CreateRepeater(site, DateTime.UtcNow, "Utility room", new DateTime(1998, 12, 25), "Maker", (2500 + r).ToString(), "");
+            context.Properties.InsertOnSubmit(site);
+            context.SubmitChanges();
+            return site;
+        }
 
         [Fact]
         public void BuildCreatesEveryTableWithItsSeedDataAndRebuildStartsOver()
@@ -31,6 +64,7 @@ namespace Zenvatec.Tests
                 Assert.Equal(10, context.NetworkModels.Count());
                 Assert.Equal(11, context.TransmitterModels.Count());
                 Assert.Equal(48, context.MeterModels.Count());
+                Assert.Equal(47, context.MeterModelTransmitterModels.Count());
                 Assert.True(context.States.Any(s => s.Code == "WY"));
                 Assert.True(context.BugTypes.Any());
                 Assert.Single(context.SystemSettings);
@@ -66,13 +100,7 @@ namespace Zenvatec.Tests
             cacheDB.Build();
             Guid id;
             using (var context = cacheDB.GetDataContext())
-            {
-                Update.LoadLookupTables(context);
-                Property created = EntityUtility.CreateTestProperty(context, Guid.NewGuid(), "Maple Court", "MC1", 2, 2, 4);
-                context.Properties.InsertOnSubmit(created);
-                context.SubmitChanges();
-                id = created.ID;
-            }
+                id = NewSite(context, "MC1").ID;
             using (var context = cacheDB.GetDataContext())
             {
                 Property site = context.Properties.First(p => p.ID == id);
@@ -81,12 +109,12 @@ namespace Zenvatec.Tests
                 Assert.Equal("201", unit.Name);
                 Meter meter = unit.Meters.Single();
                 Assert.Equal("ista Istameter", meter.MeterModel.Name);
-                Assert.Equal("25100", meter.Transmitter.SerialNumber);
+                Assert.Equal("25201", meter.Transmitter.SerialNumber);
                 Assert.Equal("E*1501", meter.Transmitter.TransmitterModel.Name);
                 Assert.Same(site, meter.Transmitter.Property);
                 Assert.Equal(4, site.Units.Count());
                 Assert.Equal(new[] { "2500", "2501" }, site.Repeaters.OrderBy(r => r.SerialNumber).Select(r => r.SerialNumber));
-                Assert.Equal(6, site.CheckinStates.Count());
+                Assert.Equal(4, site.CheckinStates.Count());
 
                 // The query shapes the program uses: Any, Count, OrderBy, a join.
                 Assert.True(context.Units.Any(u => u.PropertyID == id && u.Name == "102"));
@@ -98,6 +126,28 @@ namespace Zenvatec.Tests
                                   select new { Building = b.Name, Unit = u.Name }).ToList();
                 Assert.Equal(new[] { "2/201", "2/202", "1/101", "1/102" }, byBuilding.Select(x => x.Building + "/" + x.Unit));
             }
+        }
+
+        [Fact]
+        public void AccessKeyKeepsItsIpConnectPermission()
+        {
+            var cacheDB = new CacheDB(NewSettings());
+            cacheDB.Build();
+            var key = new AccessKey { ID = Guid.NewGuid(), FullName = "Pat", CompanyName = "Co", Role = "Technician", AllowIpConnect = true };
+            using (var context = cacheDB.GetDataContext())
+            {
+                context.AccessKeys.InsertOnSubmit(key);
+                context.SubmitChanges();
+            }
+            using (var context = cacheDB.GetDataContext())
+            {
+                AccessKey stored = context.AccessKeys.Single();
+                Assert.True(stored.AllowIpConnect);
+                stored.AllowIpConnect = false;
+                context.SubmitChanges();
+            }
+            using (var context = cacheDB.GetDataContext())
+                Assert.False(context.AccessKeys.Single().AllowIpConnect);
         }
     }
 }

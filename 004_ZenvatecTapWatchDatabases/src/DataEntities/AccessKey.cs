@@ -252,13 +252,8 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 
         private Nullable<bool> _AllowIpConnect;
 
-        /// <summary>
-        /// LINQ to SQL omits an IsDbGenerated column from INSERT and reads the database's value
-        /// back afterwards. A value set before insert is therefore replaced by the database's
-        /// value.
-        /// </summary>
         [DataMember(Order = 11)]
-        [Column(Storage = "_AllowIpConnect", IsDbGenerated = true)]
+        [Column(Storage = "_AllowIpConnect")]
         public Nullable<bool> AllowIpConnect
         {
             get

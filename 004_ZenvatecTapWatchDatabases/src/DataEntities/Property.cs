@@ -2341,7 +2341,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
           rdlProperty.ReadsPeriod = localProperty.ReadsPeriod ?? 24;
           rdlProperty.DaylightSavingsEnabled = localProperty.DSTEnabled ?? false;
           rdlProperty.FASiteType = (TapWatchProperty.FASiteTypes)(localProperty.FaSiteType ?? 2);
-          rdlProperty.TxIdType = Zenvatec.SerialNumberType.SerialNumberTypeToLoggerwareTxIdFormat(localProperty.SerialNumberType);
+          rdlProperty.TxIdType = (TapWatchProperty.TxIdTypes)Utility.FixTxIdFormat(localProperty.SerialNumberType);
           rdlProperty.City = localProperty.City;
           rdlProperty.ContactEmail = localProperty.ContactEmail;
           rdlProperty.ContactName = localProperty.ContactName;

@@ -477,7 +477,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 		}
 		
 		[global::System.Runtime.Serialization.DataMemberAttribute(Order=11)]
-		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_AllowIpConnect", IsDbGenerated=true)]
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_AllowIpConnect")]
 		public System.Nullable<bool> AllowIpConnect
 		{
 			get

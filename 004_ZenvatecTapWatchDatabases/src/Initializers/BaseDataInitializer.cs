@@ -60,6 +60,7 @@ namespace Zenvatec.TapWatch.Databases.Initializers
             // Same context as the local variable, only read through the property.
             new NetworkModelInitializer(this.DataContext).Initialize(forceCheck);
             new MeterModelInitializer(dataContext).Initialize(forceCheck);
+            new MeterModelTransmitterModelInitializer(dataContext).Initialize(forceCheck);
             new SystemSettingsInitializer(dataContext).Initialize(forceCheck);
             new BugTypeInitializer(dataContext).Initialize(forceCheck);
             // A single SubmitChanges here sends whatever the initializers left pending on the
