@@ -12,6 +12,9 @@ using Zenvatec.TapWatch.Databases.Initializers;
 
 namespace Zenvatec.Tests
 {
+    using EntityUtility = Zenvatec.TapWatch.Databases.Initializers.EntityUtility;
+    using Group = Zenvatec.TapWatch.Databases.DataEntities.Group;
+
     public class CacheDatabaseTests
     {
         /// <summary>Settings as Program.ApplicationConnectionSettings gives them, in a folder of this test's own.</summary>
