@@ -477,7 +477,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 		}
 		
 		[global::System.Runtime.Serialization.DataMemberAttribute(Order=11)]
-		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_AllowIpConnect", IsDbGenerated=true)]
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_AllowIpConnect")]
 		public System.Nullable<bool> AllowIpConnect
 		{
 			get
@@ -740,7 +740,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 	/// Log of one appointment event run. Unlike the key records it has no associations, so every
 	/// link is a plain Guid.
 	/// </summary>
-	[Table(Name = "AppointmentEvent")]
+	[Table(Name = "AppointmentEventLog")]
 	[DataContract()]
 	public class AppointmentEventLog : INotifyPropertyChanging, INotifyPropertyChanged
 	{

@@ -53,13 +53,14 @@ namespace Zenvatec.TapWatch.Databases.Initializers
             TapWatchDataContext dataContext = this.DataContext;
 
             // The initial version is recorded before any reference data is added.
-            Update.Update.WriteInitialVersion(dataContext);
+            Update.WriteInitialVersion(dataContext);
             new StateInitializer(dataContext).Initialize(forceCheck);
             new UtilityTypeInitializer(dataContext).Initialize(forceCheck);
             new TransmitterModelInitializer(dataContext).Initialize(forceCheck);
             // Same context as the local variable, only read through the property.
             new NetworkModelInitializer(this.DataContext).Initialize(forceCheck);
             new MeterModelInitializer(dataContext).Initialize(forceCheck);
+            new MeterModelTransmitterModelInitializer(dataContext).Initialize(forceCheck);
             new SystemSettingsInitializer(dataContext).Initialize(forceCheck);
             new BugTypeInitializer(dataContext).Initialize(forceCheck);
             // A single SubmitChanges here sends whatever the initializers left pending on the
