@@ -149,9 +149,9 @@ namespace Zenvatec.Tests
             using (TcpClient local = new TcpClient("127.0.0.1", localPort) { ReceiveTimeout = 10000 })
             {
                 local.GetStream().Write(up, 0, up.Length);
-                var accepting = service.AcceptTcpClientAsync();
-                Assert.True(accepting.Wait(10000));
-                using (TcpClient served = accepting.Result)
+                for (DateTime deadline = DateTime.Now.AddSeconds(10); !service.Pending() && DateTime.Now < deadline; ) Thread.Sleep(10);
+                Assert.True(service.Pending());
+                using (TcpClient served = service.AcceptTcpClient())
                 {
                     served.ReceiveTimeout = 10000;
                     Assert.Equal(up, readAll(served, up.Length));
