@@ -46,7 +46,7 @@ namespace Zenvatec.Tests
 
                 Assert.Equal(Update.ResultCode.Success, Update.CheckDatabaseVersion(context, null, null).ResultCode);
                 Assert.Contains("1.44", context.DatabaseInfos.Select(d => d.Version));
-                Assert.Equal(1, context.ExecuteCommand("UPDATE CheckinState SET NetworkModelID = NULL WHERE 1 = 0") + 1);
+                Assert.Equal(0, context.ExecuteCommand("UPDATE CheckinState SET NetworkModelID = NULL WHERE 1 = 0"));
 
                 context.ExecuteCommand("DELETE FROM NetworkModel");
                 Update.Setup(context, null);
