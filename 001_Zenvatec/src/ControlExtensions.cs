@@ -24,6 +24,21 @@ namespace Zenvatec
         }
 
         /// <summary>
+        /// Runs the method on the control's thread and waits for it when called from another thread.
+        /// </summary>
+        public static void InvokeIfRequired(this Control control, MethodInvoker method)
+        {
+            if (control.InvokeRequired)
+            {
+                control.Invoke(method);
+            }
+            else
+            {
+                method();
+            }
+        }
+
+        /// <summary>
         /// The form that holds the control, or null.
         /// </summary>
         public static Form GetParentForm(this Control control)

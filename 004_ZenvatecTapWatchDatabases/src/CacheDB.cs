@@ -5,7 +5,6 @@ using System.IO;
 using Zenvatec.TapWatch.Databases.DataEntities;
 using Zenvatec.TapWatch.Databases.Initializers;
 using Zenvatec.TapWatch.Databases.Properties;
-using Zenvatec.TapWatch.MultiWindow;
 
 namespace Zenvatec.TapWatch.Databases
 {

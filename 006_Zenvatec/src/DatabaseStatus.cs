@@ -2,8 +2,6 @@ namespace Zenvatec
 {
 	using System;
 
-	using Databases;
-
 	/// <summary>
 	/// Reason stays null, and the other members keep their defaults, until assigned.
 	/// </summary>

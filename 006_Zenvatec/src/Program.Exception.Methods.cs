@@ -19,6 +19,12 @@ namespace Zenvatec
             Environment.Exit(-1);
         }
 
+        /// <summary>Reports the error in the error report file.</summary>
+        public static void HandleError(Exception exc, bool showMessageBox)
+        {
+            HandleError(exc, showMessageBox, true);
+        }
+
         public static void HandleError(Exception exc, bool showMessageBox, bool writeFile)
         {
             string filePath = string.Empty;

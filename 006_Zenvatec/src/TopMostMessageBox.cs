@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace Zenvatec.TapWatch.MultiWindow
+namespace Zenvatec
 {
     /// <summary>
     /// A message box that stays above every other window, so that a message raised from a

@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace Zenvatec
 {
     /// <summary>
     /// Small helpers shared by the program and its cache database: trace output, UTC dates, free
-    /// disk space and numbered backup file names.
+    /// disk space, numbered backup file names, file locks and the settings' encrypted secrets.
     /// </summary>
     public static class Utility
     {
@@ -57,6 +60,76 @@ namespace Zenvatec
         public static long GetAvailDriveSpace(string filePath)
         {
             return new DriveInfo(Path.GetPathRoot(Path.GetFullPath(filePath))).AvailableFreeSpace;
+        }
+
+        /// <summary>True for null, DBNull and an empty string.</summary>
+        public static bool IsNullOrDBNullOrEmpty(object value)
+        {
+            return value == null || value == DBNull.Value || (value is string && ((string)value).Length == 0);
+        }
+
+        /// <summary>The items joined by ", ".</summary>
+        public static string GetCommaSeparatedList(IEnumerable<string> items)
+        {
+            return string.Join(", ", items);
+        }
+
+        /// <summary>True when the file exists and another writer holds it open.</summary>
+        public static bool IsFileLocked(string filePath)
+        {
+            if (!File.Exists(filePath)) return false;
+            try
+            {
+                using (File.Open(filePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) return false;
+            }
+            catch (IOException)
+            {
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// The settings' secrets (SMTP and data logger credentials): AES under the SHA-256 of a key
+        /// string, the random IV before the cipher text, all as Base64. An empty text stays empty.
+        /// </summary>
+        public static class Encryption64
+        {
+            public static string Encrypt(string text, string key)
+            {
+                if (string.IsNullOrEmpty(text)) return string.Empty;
+                using (Aes aes = NewAes(key))
+                using (ICryptoTransform encryptor = aes.CreateEncryptor())
+                {
+                    byte[] plain = Encoding.UTF8.GetBytes(text);
+                    byte[] cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
+                    byte[] data = new byte[aes.IV.Length + cipher.Length];
+                    aes.IV.CopyTo(data, 0);
+                    cipher.CopyTo(data, aes.IV.Length);
+                    return Convert.ToBase64String(data);
+                }
+            }
+
+            public static string Decrypt(string text, string key)
+            {
+                if (string.IsNullOrEmpty(text)) return string.Empty;
+                byte[] data = Convert.FromBase64String(text);
+                using (Aes aes = NewAes(key))
+                {
+                    byte[] iv = new byte[aes.BlockSize / 8];
+                    Array.Copy(data, iv, iv.Length);
+                    aes.IV = iv;
+                    using (ICryptoTransform decryptor = aes.CreateDecryptor())
+                        return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length));
+                }
+            }
+
+            private static Aes NewAes(string key)
+            {
+                Aes aes = Aes.Create();
+                using (SHA256 sha = SHA256.Create())
+                    aes.Key = sha.ComputeHash(Encoding.UTF8.GetBytes(key ?? string.Empty));
+                return aes;
+            }
         }
 
         public static class FileUtilities

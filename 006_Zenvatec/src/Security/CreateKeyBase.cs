@@ -5,8 +5,9 @@ using System.Windows.Forms;
 using Infragistics.Win;
 using Infragistics.Win.Misc;
 using Zenvatec.TapWatch.Databases.DataEntities;
-using Zenvatec.TapWatch.Shared.Databases;
 using Zenvatec.TapWatch.Shared.Security;
+using AccessKey = Zenvatec.TapWatch.Shared.Security.AccessKey;
+using AccessKeyProperty = Zenvatec.TapWatch.Shared.Security.AccessKeyProperty;
 
 namespace Zenvatec.Security {
     /// <summary>

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Zenvatec.TapWatch.Databases.DataEntities;
 using Zenvatec.TapWatch.Shared.Security;
-using Zenvatec.Utility;
 using AccessKey = Zenvatec.TapWatch.Databases.DataEntities.AccessKey;
 using AccessKeyProperty = Zenvatec.TapWatch.Databases.DataEntities.AccessKeyProperty;
 
