@@ -3,7 +3,6 @@ namespace Zenvatec
 	using System;
 
 	using TapProto = TapWatch.LoggerWare.PgDatabase;
-	using Security = TapWatch.Shared.Security;
 
 	public class DataLoggerStatus
 	{
@@ -27,7 +26,7 @@ namespace Zenvatec
 
 		public String Message { get; set; }
 
-		public Security.NetworkKey NetworkKey { get; set; }
+		public TapWatch.Shared.Security.NetworkKey NetworkKey { get; set; }
 
 		public Guid PropertyID { get; set; }
 

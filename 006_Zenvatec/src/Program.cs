@@ -4,7 +4,7 @@ using Zenvatec.Security;
 using Zenvatec.TapWatch.Connectivity;
 using Zenvatec.TapWatch.Databases;
 using Zenvatec.TapWatch.Databases.DataEntities;
-using Zenvatec.TapWatch.LoggerWare;
+using PgDatabase = Zenvatec.TapWatch.LoggerWare.PgDatabase;
 using Zenvatec.TapWatch.Shared.Security;
 using System;
 using System.Collections.Generic;
