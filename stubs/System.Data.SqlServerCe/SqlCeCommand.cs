@@ -17,6 +17,7 @@ namespace System.Data.SqlServerCe
         private static readonly Regex OuterApplyFirst = new Regex(@"\s*OUTER\s+APPLY\s*\(\s*SELECT\s+TOP\s*\(\s*1\s*\)\s*", Options);
         private static readonly Regex From = new Regex(@"\G(?<=\s)FROM\b", Options);
         private static readonly Regex Identity = new Regex(@"CONVERT\s*\(\s*Int\s*,\s*@@IDENTITY\s*\)", Options);
+        private static readonly Regex ConvertInteger = new Regex(@"\bCONVERT\s*\(\s*(?:BigInt|Int|SmallInt|TinyInt)\s*,", Options);
         private static readonly Regex IdentityColumn = new Regex(@"\b(?:Int|BigInt|SmallInt|TinyInt)\s+NOT\s+NULL\s+IDENTITY(?:\s*\(\s*\d+\s*,\s*\d+\s*\))?", Options);
         private static readonly Regex PrimaryKeyConstraint = new Regex(@",\s*CONSTRAINT\s+" + Name + @"\s+PRIMARY\s+KEY\s*\([^)]*\)", Options);
         private static readonly Regex GuidType = new Regex(@"\bUniqueIdentifier\b", Options);
@@ -134,6 +135,13 @@ namespace System.Data.SqlServerCe
             }
             // The identity of the last insert on this connection.
             sql = Identity.Replace(sql, "last_insert_rowid()");
+            // CONVERT(BigInt, x) becomes CAST(x AS INTEGER).
+            for (Match convert = ConvertInteger.Match(sql); convert.Success; convert = ConvertInteger.Match(sql))
+            {
+                int end = Scan(sql, convert.Index + convert.Length, i => false);
+                sql = sql.Substring(0, convert.Index) + "CAST(" + sql.Substring(convert.Index + convert.Length, end - convert.Index - convert.Length)
+                    + " AS INTEGER" + sql.Substring(end);
+            }
             if (Regex.IsMatch(sql, @"^\s*(CREATE|ALTER)\s+TABLE\b", Options))
             {
                 // An identity column is SQLite's INTEGER PRIMARY KEY, which cannot stand beside a table primary key.
