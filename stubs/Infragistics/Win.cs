@@ -6,7 +6,7 @@ namespace Infragistics.Win
 {
     public enum DefaultableBoolean { Default, True, False }
 
-    public enum UIElementBorderStyle { Default, None, Solid, Dotted }
+    public enum UIElementBorderStyle { Default, None, Solid, Dotted, Rounded1 }
 
     public enum GradientStyle { Default, None, Vertical, Horizontal }
 
@@ -14,13 +14,15 @@ namespace Infragistics.Win
 
     public enum TextTrimming { Default, None, EllipsisCharacter }
 
-    public enum HeaderStyle { Default, Standard, WindowsXPCommand }
+    public enum HeaderStyle { Default, Standard, WindowsXPCommand, XPThemed }
 
     public enum HAlign { Default, Left, Center, Right }
 
     public enum VAlign { Default, Top, Middle, Bottom }
 
     public enum Alpha { Default, Transparent }
+
+    public enum BackHatchStyle { Default, None }
 
     public enum DropDownStyle { Default, DropDown, DropDownList }
 
@@ -32,6 +34,8 @@ namespace Infragistics.Win
     public class FontData
     {
         public DefaultableBoolean Bold { get; set; }
+
+        public float SizeInPoints { get; set; }
 
         public string BoldAsString
         {
@@ -53,9 +57,17 @@ namespace Infragistics.Win
 
         public Color BackColor2 { get; set; }
 
+        public Color BackColorDisabled { get; set; }
+
+        public Color BackColorDisabled2 { get; set; }
+
         public GradientAlignment BackGradientAlignment { get; set; }
 
         public GradientStyle BackGradientStyle { get; set; }
+
+        public BackHatchStyle BackHatchStyle { get; set; }
+
+        public Alpha BorderAlpha { get; set; }
 
         public Color BorderColor { get; set; }
 
