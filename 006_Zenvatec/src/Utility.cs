@@ -1,7 +1,8 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -69,9 +70,9 @@ namespace Zenvatec
         }
 
         /// <summary>The items joined by ", ".</summary>
-        public static string GetCommaSeparatedList(IEnumerable<string> items)
+        public static string GetCommaSeparatedList(StringCollection items)
         {
-            return string.Join(", ", items);
+            return string.Join(", ", items.Cast<string>());
         }
 
         /// <summary>True when the file exists and another writer holds it open.</summary>

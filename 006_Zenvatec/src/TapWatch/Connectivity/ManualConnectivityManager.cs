@@ -89,7 +89,8 @@ namespace Zenvatec.TapWatch.Connectivity
                 {
                     StopRFNetwork();
                     Context.SetStatusMessage(Resources.ReceiverNotFoundText);
-                    Program.HandleError(ex, interactive, false);
+                    // The message parser's failure to load comes wrapped in its type initializer's.
+                    Program.HandleError(ex.GetBaseException(), interactive, false);
                 }
             }
             UpdateConnectivityButtonsEnabledStatus();
