@@ -14,7 +14,7 @@ namespace Infragistics.Win
 
     public enum TextTrimming { Default, None, EllipsisCharacter }
 
-    public enum HeaderStyle { Default, Standard, WindowsXPCommand }
+    public enum HeaderStyle { Default, Standard, WindowsXPCommand, XPThemed }
 
     public enum HAlign { Default, Left, Center, Right }
 

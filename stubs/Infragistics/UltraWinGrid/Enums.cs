@@ -20,7 +20,9 @@ namespace Infragistics.Win.UltraWinGrid
 
     public enum ColumnSizingArea { Default, HeadersOnly, EntireColumn }
 
-    public enum ColumnStyle { Default, Edit, Button, DropDown, DropDownList, DropDownValidate }
+    public enum ColumnStyle { Default, Edit, Button, DropDown, DropDownList, DropDownValidate, MaskedEditWithAllowEditOptions }
+
+    public enum FilterComparisionOperator { Equals }
 
     public enum FilterUIType { Default, HeaderIcons, FilterRow }
 
@@ -28,7 +30,11 @@ namespace Infragistics.Win.UltraWinGrid
 
     public enum HeaderClickAction { Default, Select, SortSingle, SortMulti }
 
+    public enum PropertyCategories { ColScrollRegions }
+
     public enum RowSelectorHeaderStyle { Default, SeparateElement, ExtendFirstColumn, ColumnChooserButton }
+
+    public enum RowSizing { Default, AutoFree }
 
     public enum ScrollBounds { ScrollToLastItem, ScrollToFill }
 
@@ -41,6 +47,10 @@ namespace Infragistics.Win.UltraWinGrid
     public enum SummaryDisplayAreas { Default, None }
 
     public enum SupportDataErrorInfo { None, RowsOnly, CellsOnly, RowsAndCells }
+
+    public enum TabNavigation { NextCell, NextControl }
+
+    public enum UltraGridAction { AboveCell, AboveRow, BelowCell, EnterEditMode, ExitEditMode, PrevCell }
 
     public enum UpdateMode { OnRowChangeOrLostFocus, OnRowChange, OnCellChange, OnUpdate }
 

@@ -1,12 +1,15 @@
 // Stand-in for the Infragistics WinForms controls (Infragistics.Win.UltraWinGrid): the grid's layout,
 // its band, columns and override settings. The grid applies what a DataGridView can show (widths,
-// hidden columns, headers, row selectors, add, update and delete rights, the active row's colours,
-// data errors, sorting on a header click, one group-by column); the other settings are kept only.
+// order, hidden columns, headers, row selectors, add, update and delete rights, the active row's
+// colours, data errors, sorting on a header click, one group-by column, column formats, lengths,
+// multi-line and read-only cells, tab navigation); the other settings are kept only. The layout of
+// the columns (width, order, hidden) is saved to a file and loaded back.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -37,6 +40,11 @@ namespace Infragistics.Win.UltraWinGrid
 
         public BandsCollection Bands { get; private set; }
 
+        /// <summary>
+        /// Bands that a designer lists; kept only (the grid makes its band from its data source).
+        /// </summary>
+        public BandsCollection BandsSerializer { get; private set; } = new BandsCollection();
+
         public UIElementBorderStyle BorderStyle { get; set; }
 
         public DefaultableBoolean CaptionVisible { get; set; }
@@ -55,25 +63,78 @@ namespace Infragistics.Win.UltraWinGrid
 
         public ScrollStyle ScrollStyle { get; set; }
 
+        /// <summary>
+        /// NextCell: the Tab key moves to the next cell; NextControl: to the next control.
+        /// </summary>
+        public TabNavigation TabNavigation
+        {
+            get { return tabNavigation; }
+            set
+            {
+                tabNavigation = value;
+                if (Grid != null)
+                {
+                    Grid.View.StandardTab = value == TabNavigation.NextControl;
+                }
+            }
+        }
+        private TabNavigation tabNavigation;
+
+        /// <summary>
+        /// The grid's element, whose ElementFromPoint gives an element whose context is the row
+        /// at that point of the grid; null for a layout without a grid.
+        /// </summary>
+        public UIElement UIElement
+        {
+            get { return Grid == null ? null : new UIElement(Grid, point => new UIElement(Grid.RowAt(point), null)); }
+        }
+
         public ViewStyle ViewStyle { get; set; }
 
         public ViewStyleBand ViewStyleBand { get; set; }
 
         /// <summary>
-        /// Applies a saved layout: the width and the hidden state of each column named by a
-        /// Column element's Key.
+        /// Loads a layout that Save wrote.
+        /// </summary>
+        public void Load(string filename)
+        {
+            using (Stream stream = File.OpenRead(filename))
+            {
+                LoadFromXml(stream);
+            }
+        }
+
+        /// <summary>
+        /// Applies a saved layout: the width, the hidden state and the position (the order of the
+        /// columns) of each column named by a Column element's Key.
         /// </summary>
         public void LoadFromXml(Stream stream)
         {
-            foreach (XElement element in XDocument.Load(stream).Descendants("Column"))
+            foreach (XElement element in XDocument.Load(stream).Descendants("Column").OrderBy(e => (int?)e.Attribute("Position") ?? 0))
             {
                 UltraGridColumn column = Bands[0].Columns.Find((string)element.Attribute("Key"));
                 if (column != null)
                 {
                     column.Width = (int?)element.Attribute("Width") ?? column.Width;
                     column.Hidden = (bool?)element.Attribute("Hidden") ?? column.Hidden;
+                    int? position = (int?)element.Attribute("Position");
+                    if (position != null && column.GridColumn != null && position.Value < column.GridColumn.DataGridView.Columns.Count)
+                    {
+                        column.GridColumn.DisplayIndex = position.Value;
+                    }
                 }
             }
+        }
+
+        /// <summary>
+        /// Writes the layout of the columns (key, width, hidden, position) to an XML file, whatever
+        /// the categories.
+        /// </summary>
+        public void Save(string filename, PropertyCategories propertyCategories)
+        {
+            new XElement("Layout", Bands[0].Columns.Select(c => new XElement("Column", new XAttribute("Key", c.Key),
+                new XAttribute("Width", c.Width), new XAttribute("Hidden", c.Hidden),
+                new XAttribute("Position", c.GridColumn == null ? 0 : c.GridColumn.DisplayIndex)))).Save(filename);
         }
 
         internal void Changed()
@@ -207,6 +268,11 @@ namespace Infragistics.Win.UltraWinGrid
 
         public Appearance RowAppearance { get; set; }
 
+        /// <summary>
+        /// Kept only; a row's PerformAutoSize fits it to its cells.
+        /// </summary>
+        public RowSizing RowSizing { get; set; }
+
         public RowSelectorHeaderStyle RowSelectorHeaderStyle { get; set; }
 
         public DefaultableBoolean RowSelectors
@@ -244,11 +310,20 @@ namespace Infragistics.Win.UltraWinGrid
     {
         private bool colHeadersVisible = true;
 
+        /// <summary>
+        /// A band as a designer makes it, outside any grid.
+        /// </summary>
+        public UltraGridBand(string key, int parentIndex)
+            : this(null)
+        {
+        }
+
         internal UltraGridBand(UltraGridLayout layout)
         {
             Layout = layout;
             Columns = new ColumnsCollection(this);
             SortedColumns = new SortedColumnsCollection(this);
+            ColumnFilters = new ColumnFiltersCollection(this);
         }
 
         internal UltraGridLayout Layout { get; private set; }
@@ -259,9 +334,19 @@ namespace Infragistics.Win.UltraWinGrid
             set { colHeadersVisible = value; Layout.Changed(); }
         }
 
+        public ColumnFiltersCollection ColumnFilters { get; private set; }
+
         public ColumnsCollection Columns { get; private set; }
 
         public SortedColumnsCollection SortedColumns { get; private set; }
+
+        /// <summary>
+        /// Adds a new item to the grid's list and activates its row, as the add row does.
+        /// </summary>
+        public UltraGridRow AddNew()
+        {
+            return Layout == null || Layout.Grid == null ? null : Layout.Grid.AddNewRow();
+        }
     }
 
     public class ColumnsCollection : IEnumerable<UltraGridColumn>
@@ -306,6 +391,21 @@ namespace Infragistics.Win.UltraWinGrid
             return Add(new UltraGridColumn(this, key, caption, null));
         }
 
+        /// <summary>
+        /// Removes the unbound columns (those that Add(key, caption) added).
+        /// </summary>
+        public void ClearUnbound()
+        {
+            foreach (UltraGridColumn column in columns.Where(c => c.PropertyDescriptor == null).ToList())
+            {
+                columns.Remove(column);
+                if (column.GridColumn != null && column.GridColumn.DataGridView != null)
+                {
+                    column.GridColumn.DataGridView.Columns.Remove(column.GridColumn);
+                }
+            }
+        }
+
         public IEnumerator<UltraGridColumn> GetEnumerator()
         {
             return columns.GetEnumerator();
@@ -319,7 +419,7 @@ namespace Infragistics.Win.UltraWinGrid
         internal UltraGridColumn Add(UltraGridColumn column)
         {
             columns.Add(column);
-            if (Band.Layout.Grid != null)
+            if (Band.Layout != null && Band.Layout.Grid != null)
             {
                 Band.Layout.Grid.AddGridColumn(column);
             }
@@ -386,9 +486,22 @@ namespace Infragistics.Win.UltraWinGrid
 
     public class UltraGridColumn
     {
+        private Activation cellActivation;
+        private DefaultableBoolean cellMultiLine;
+        private string format;
+        private int maxLength;
         private ColumnStyle style;
         private int width = 100;
         private bool hidden;
+
+        /// <summary>
+        /// A column as a designer makes it, outside any band.
+        /// </summary>
+        public UltraGridColumn(string key)
+        {
+            Key = key;
+            Caption = key;
+        }
 
         internal UltraGridColumn(ColumnsCollection columns, string key, string caption, PropertyDescriptor propertyDescriptor)
         {
@@ -400,11 +513,58 @@ namespace Infragistics.Win.UltraWinGrid
 
         public DefaultableBoolean AllowRowFiltering { get; set; }
 
+        /// <summary>
+        /// Kept only.
+        /// </summary>
+        public DefaultableBoolean AutoSizeEdit { get; set; }
+
         public UltraGridBand Band { get; private set; }
 
         public ButtonDisplayStyle ButtonDisplayStyle { get; set; }
 
         public string Caption { get; private set; }
+
+        /// <summary>
+        /// AllowEdit lets the cells be edited; ActivateOnly and NoEdit make them read-only;
+        /// Disabled also greys them.
+        /// </summary>
+        public Activation CellActivation
+        {
+            get { return cellActivation; }
+            set { cellActivation = value; Apply(); }
+        }
+
+        /// <summary>
+        /// True wraps the cells' text (a row's PerformAutoSize then fits it).
+        /// </summary>
+        public DefaultableBoolean CellMultiLine
+        {
+            get { return cellMultiLine; }
+            set { cellMultiLine = value; Apply(); }
+        }
+
+        /// <summary>
+        /// The format string of the cells' values (a date's, for example).
+        /// </summary>
+        public string Format
+        {
+            get { return format; }
+            set { format = value; Apply(); }
+        }
+
+        /// <summary>
+        /// The most characters that may be typed into a cell; 0 for no limit.
+        /// </summary>
+        public int MaxLength
+        {
+            get { return maxLength; }
+            set { maxLength = value; Apply(); }
+        }
+
+        /// <summary>
+        /// Kept only.
+        /// </summary>
+        public bool TabStop { get; set; } = true;
 
         /// <summary>
         /// The value that a new row's cell starts with.
@@ -473,6 +633,22 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 GridColumn.Width = width;
                 GridColumn.Visible = !hidden && !IsGroupByColumn;
+                bool readOnly = (PropertyDescriptor != null && PropertyDescriptor.IsReadOnly) || cellActivation != Activation.AllowEdit;
+                if (GridColumn.ReadOnly != readOnly)
+                {
+                    GridColumn.ReadOnly = readOnly;
+                }
+                GridColumn.DefaultCellStyle.ForeColor = cellActivation == Activation.Disabled ? SystemColors.GrayText : Color.Empty;
+                GridColumn.DefaultCellStyle.WrapMode = cellMultiLine == DefaultableBoolean.True ? DataGridViewTriState.True : DataGridViewTriState.NotSet;
+                if (format != null)
+                {
+                    GridColumn.DefaultCellStyle.Format = format;
+                }
+                var textColumn = GridColumn as DataGridViewTextBoxColumn;
+                if (textColumn != null && maxLength > 0)
+                {
+                    textColumn.MaxInputLength = maxLength;
+                }
             }
         }
     }

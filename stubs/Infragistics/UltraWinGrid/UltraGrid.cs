@@ -1,6 +1,7 @@
 // Stand-in for the Infragistics WinForms controls (Infragistics.Win.UltraWinGrid.UltraGrid): a user
-// control over a DataGridView that shows its DataSource (a list, or a list source) one row per item
-// and one column per item property, writes edited cells back to the items, and raises the grid's events.
+// control over a DataGridView that shows its DataSource (a list, or a list source such as an
+// UltraDataSource) one row per item and one column per item property, writes edited cells back to the
+// items, and raises the grid's events.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +15,7 @@ namespace Infragistics.Win.UltraWinGrid
 {
     public class UltraGrid : UserControl, ISupportInitialize
     {
+        private bool changingCell;
         private object dataSource;
         private UltraGridRow editedRow;
         private bool forwardingFocus;
@@ -46,10 +48,13 @@ namespace Infragistics.Win.UltraWinGrid
             View.CellValidating += View_CellValidating;
             View.CellValueChanged += View_CellValueChanged;
             View.CurrentCellChanged += View_CurrentCellChanged;
+            View.CurrentCellDirtyStateChanged += View_CurrentCellDirtyStateChanged;
             View.EditingControlShowing += View_EditingControlShowing;
             View.GotFocus += View_GotFocus;
+            View.KeyDown += (sender, e) => OnKeyDown(e);
             View.KeyDown += View_KeyDown;
             View.Leave += View_Leave;
+            View.LostFocus += View_LostFocus;
             View.MouseDown += (sender, e) => OnMouseDown(e);
             View.SelectionChanged += View_SelectionChanged;
             View.UserAddedRow += View_UserAddedRow;
@@ -59,7 +64,22 @@ namespace Infragistics.Win.UltraWinGrid
 
         public event EventHandler AfterCellActivate;
 
+        /// <summary>
+        /// Raised when a cell's new value has been written to its item.
+        /// </summary>
+        public event CellEventHandler AfterCellUpdate;
+
         public event EventHandler AfterRowActivate;
+
+        /// <summary>
+        /// Raised when the edits of a row have been cancelled (Escape outside a cell's edit).
+        /// </summary>
+        public event RowEventHandler AfterRowCancelUpdate;
+
+        /// <summary>
+        /// Raised when the band's column filters have changed.
+        /// </summary>
+        public event AfterRowFilterChangedEventHandler AfterRowFilterChanged;
 
         public event RowEventHandler AfterRowInsert;
 
@@ -67,7 +87,39 @@ namespace Infragistics.Win.UltraWinGrid
 
         public event RowEventHandler AfterRowUpdate;
 
+        /// <summary>
+        /// Raised before the active cell changes; cancelling keeps it.
+        /// </summary>
+        public event CancelEventHandler BeforeCellDeactivate;
+
+        /// <summary>
+        /// Raised before a cell's new value is written to its item; cancelling puts the old value back.
+        /// </summary>
+        public event BeforeCellUpdateEventHandler BeforeCellUpdate;
+
+#pragma warning disable 67
+        /// <summary>
+        /// Raised before the custom filter dialog opens; this stand-in has none.
+        /// </summary>
+        public event BeforeCustomRowFilterDialogEventHandler BeforeCustomRowFilterDialog;
+
+        /// <summary>
+        /// Raised before a column's filter drop-down opens; this stand-in has none.
+        /// </summary>
+        public event BeforeRowFilterDropDownEventHandler BeforeRowFilterDropDown;
+#pragma warning restore 67
+
+        /// <summary>
+        /// Raised before rows are deleted; it may cancel, or turn off the grid's prompt.
+        /// </summary>
+        public event BeforeRowsDeletedEventHandler BeforeRowsDeleted;
+
         public event CancelableRowEventHandler BeforeRowUpdate;
+
+        /// <summary>
+        /// Raised when the text of the cell in edit first changes.
+        /// </summary>
+        public event CellEventHandler CellChange;
 
         public event CellEventHandler ClickCellButton;
 
@@ -76,6 +128,11 @@ namespace Infragistics.Win.UltraWinGrid
         public event InitializeLayoutEventHandler InitializeLayout;
 
         public event InitializeRowEventHandler InitializeRow;
+
+        /// <summary>
+        /// Raised when the rows have been made anew from the data source.
+        /// </summary>
+        public event InitializeRowsCollectionEventHandler InitializeRowsCollection;
 
         public UltraGridCell ActiveCell
         {
@@ -91,7 +148,7 @@ namespace Infragistics.Win.UltraWinGrid
                 View.EndEdit();
                 if (value != null && !value.Column.Hidden && !value.Row.Hidden)
                 {
-                    View.CurrentCell = value.GridCell;
+                    SetCurrentCell(value.GridCell);
                 }
             }
         }
@@ -102,7 +159,7 @@ namespace Infragistics.Win.UltraWinGrid
             set
             {
                 View.EndEdit();
-                View.CurrentCell = value == null ? null : value.GridRow.Cells.Cast<DataGridViewCell>().FirstOrDefault(c => c.Visible);
+                SetCurrentCell(value == null ? null : value.GridRow.Cells.Cast<DataGridViewCell>().FirstOrDefault(c => c.Visible));
             }
         }
 
@@ -145,30 +202,55 @@ namespace Infragistics.Win.UltraWinGrid
         internal GridView View { get; private set; }
 
         /// <summary>
-        /// Removes the selected rows' items from the list, after asking when displayPrompt is set,
-        /// and raises AfterRowsDeleted.
+        /// Kept only: the DataGridView shows each change at once.
+        /// </summary>
+        public void BeginUpdate()
+        {
+        }
+
+        /// <summary>
+        /// Removes the selected rows' items from the list: BeforeRowsDeleted may cancel; the user
+        /// is asked when displayPrompt is set (and the event left it); then AfterRowsDeleted.
         /// </summary>
         public void DeleteSelectedRows(bool displayPrompt)
         {
-            List<UltraGridRow> rows = Selected.Rows.ToList();
-            if (rows.Count == 0 || list == null)
+            DeleteRows(Selected.Rows.ToList(), displayPrompt);
+        }
+
+        /// <summary>
+        /// Kept only, as BeginUpdate.
+        /// </summary>
+        public void EndUpdate()
+        {
+        }
+
+        /// <summary>
+        /// Does what the user would: enters or leaves a cell's edit, or moves the active cell up,
+        /// down or left. AboveRow moves a row without an active cell, which the grid never has
+        /// (a DataGridView's current row has a current cell), so it does nothing. True when done.
+        /// </summary>
+        public bool PerformAction(UltraGridAction action)
+        {
+            return PerformAction(action, false, false);
+        }
+
+        public bool PerformAction(UltraGridAction action, bool shift, bool control)
+        {
+            switch (action)
             {
-                return;
+                case UltraGridAction.EnterEditMode:
+                    return View.CurrentCell != null && View.BeginEdit(true);
+                case UltraGridAction.ExitEditMode:
+                    return View.EndEdit();
+                case UltraGridAction.AboveCell:
+                    return MoveCurrentCell(-1, 0);
+                case UltraGridAction.BelowCell:
+                    return MoveCurrentCell(1, 0);
+                case UltraGridAction.PrevCell:
+                    return MoveCurrentCell(0, -1);
+                default:
+                    return false;
             }
-            if (displayPrompt && MessageBox.Show("You have selected " + rows.Count + " row(s) for deletion.\nChoose Yes to delete the row(s) or No to exit.",
-                    "Delete Rows", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
-            {
-                return;
-            }
-            editedRow = null;
-            reading = true;
-            foreach (UltraGridRow row in rows)
-            {
-                list.Remove(row.ListObject);
-            }
-            reading = false;
-            FillRows();
-            AfterRowsDeleted?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -183,9 +265,36 @@ namespace Infragistics.Win.UltraWinGrid
             base.Refresh();
         }
 
+        protected virtual void OnAfterRowsDeleted()
+        {
+            AfterRowsDeleted?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void OnBeforeRowsDeleted(BeforeRowsDeletedEventArgs e)
+        {
+            BeforeRowsDeleted?.Invoke(this, e);
+        }
+
         protected virtual void OnClickCellButton(CellEventArgs e)
         {
             ClickCellButton?.Invoke(this, e);
+        }
+
+        protected virtual void OnInitializeLayout(InitializeLayoutEventArgs e)
+        {
+            InitializeLayout?.Invoke(this, e);
+        }
+
+        /// <summary>
+        /// The grid's LostFocus is raised when its view loses the focus, not when the grid passes
+        /// the focus on to its view.
+        /// </summary>
+        protected override void OnLostFocus(EventArgs e)
+        {
+            if (forwardingFocus || !View.Focused)
+            {
+                base.OnLostFocus(e);
+            }
         }
 
         /// <summary>
@@ -235,17 +344,21 @@ namespace Infragistics.Win.UltraWinGrid
             ((ISupportInitialize)View).EndInit();
         }
 
+        /// <summary>
+        /// A text column; a button column for the Button style, a check box column for a bool.
+        /// </summary>
         internal void AddGridColumn(UltraGridColumn column)
         {
-            DataGridViewColumn gridColumn = column.Style == ColumnStyle.Button ? new DataGridViewButtonColumn() : (DataGridViewColumn)new DataGridViewTextBoxColumn();
+            Type type = column.PropertyDescriptor == null ? null : column.PropertyDescriptor.PropertyType;
+            DataGridViewColumn gridColumn = column.Style == ColumnStyle.Button ? new DataGridViewButtonColumn()
+                : type == typeof(bool) || type == typeof(bool?) ? new DataGridViewCheckBoxColumn() : (DataGridViewColumn)new DataGridViewTextBoxColumn();
             gridColumn.Name = column.Key;
             gridColumn.HeaderText = column.Caption;
             gridColumn.SortMode = DataGridViewColumnSortMode.Automatic;
-            if (column.PropertyDescriptor != null && column.PropertyDescriptor.PropertyType != typeof(object))
+            if (type != null && type != typeof(object))
             {
-                gridColumn.ValueType = column.PropertyDescriptor.PropertyType;
+                gridColumn.ValueType = type;
             }
-            gridColumn.ReadOnly = column.PropertyDescriptor != null && column.PropertyDescriptor.IsReadOnly;
             column.GridColumn = gridColumn;
             column.Apply();
             View.Columns.Add(gridColumn);
@@ -274,6 +387,108 @@ namespace Infragistics.Win.UltraWinGrid
                 column.AutoSizeMode = column == last && DisplayLayout.AutoFitStyle == AutoFitStyle.ExtendLastColumn
                     ? DataGridViewAutoSizeColumnMode.Fill : DataGridViewAutoSizeColumnMode.NotSet;
             }
+            TagTemplateRow();
+        }
+
+        /// <summary>
+        /// Adds a new item to the list (IBindingList.AddNew) and activates its row.
+        /// </summary>
+        internal UltraGridRow AddNewRow()
+        {
+            var bindingList = list as IBindingList;
+            if (bindingList == null || !bindingList.AllowNew || !CanLeaveRow(-1))
+            {
+                return null;
+            }
+            reading = true;
+            object item = bindingList.AddNew();
+            reading = false;
+            FillRows();
+            UltraGridRow row = View.Rows.Cast<DataGridViewRow>().Select(r => r.Tag as UltraGridRow).First(r => r != null && r.ListObject == item);
+            StartNewRow(row);
+            ActiveRow = row;
+            AfterRowInsert?.Invoke(this, new RowEventArgs(row));
+            return row;
+        }
+
+        /// <summary>
+        /// Filters out (hides) the data rows that fail the column filters; raises
+        /// AfterRowFilterChanged for a change of the filters.
+        /// </summary>
+        internal void ApplyFilters(UltraGridColumn changed, bool raise = true)
+        {
+            foreach (DataGridViewRow gridRow in View.Rows)
+            {
+                var row = gridRow.Tag as UltraGridRow;
+                if (row != null && row.ListObject != null)
+                {
+                    row.IsFilteredOut = !DisplayLayout.Bands[0].ColumnFilters.Matches(row);
+                }
+            }
+            if (raise)
+            {
+                AfterRowFilterChanged?.Invoke(this, new AfterRowFilterChangedEventArgs());
+            }
+        }
+
+        /// <summary>
+        /// BeforeCellDeactivate when the current cell is to change, then CanLeaveRow.
+        /// </summary>
+        internal bool CanLeaveCell(int columnIndex, int rowIndex)
+        {
+            DataGridViewCell current = View.CurrentCell;
+            if (!reading && current != null && (columnIndex != current.ColumnIndex || rowIndex != current.RowIndex) && BeforeCellDeactivate != null && ActiveCell != null)
+            {
+                var args = new CancelEventArgs();
+                BeforeCellDeactivate(this, args);
+                if (args.Cancel)
+                {
+                    return false;
+                }
+            }
+            return CanLeaveRow(rowIndex);
+        }
+
+        internal bool DeleteRows(List<UltraGridRow> rows, bool displayPrompt)
+        {
+            if (rows.Count == 0 || list == null)
+            {
+                return false;
+            }
+            var args = new BeforeRowsDeletedEventArgs(displayPrompt);
+            OnBeforeRowsDeleted(args);
+            if (args.Cancel || (args.DisplayPromptMsg && MessageBox.Show("You have selected " + rows.Count + " row(s) for deletion.\nChoose Yes to delete the row(s) or No to exit.",
+                    "Delete Rows", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes))
+            {
+                return false;
+            }
+            editedRow = null;
+            reading = true;
+            foreach (UltraGridRow row in rows)
+            {
+                list.Remove(row.ListObject);
+            }
+            reading = false;
+            FillRows();
+            OnAfterRowsDeleted();
+            return true;
+        }
+
+        /// <summary>
+        /// The row at a point of the grid, or null.
+        /// </summary>
+        internal UltraGridRow RowAt(Point point)
+        {
+            DataGridView.HitTestInfo hit = View.HitTest(point.X, point.Y);
+            return hit.RowIndex < 0 ? null : View.Rows[hit.RowIndex].Tag as UltraGridRow;
+        }
+
+        /// <summary>
+        /// Commits the edited cell and updates the row if it is the edited one.
+        /// </summary>
+        internal bool UpdateRowNow(UltraGridRow row)
+        {
+            return View.EndEdit() && UpdateRow(row);
         }
 
         /// <summary>
@@ -315,11 +530,15 @@ namespace Infragistics.Win.UltraWinGrid
                     }
                 }
             }
+            ApplyFilters(null, false);
+            TagTemplateRow();
             reading = false;
-            if (activeIndex >= 0 && activeIndex < View.Rows.Count && View.Rows[activeIndex].Visible)
+            var active = activeIndex >= 0 && activeIndex < View.Rows.Count && View.Rows[activeIndex].Visible ? View.Rows[activeIndex].Tag as UltraGridRow : null;
+            if (active != null && !active.IsTemplateAddRow)
             {
-                ActiveRow = (UltraGridRow)View.Rows[activeIndex].Tag;
+                ActiveRow = active;
             }
+            InitializeRowsCollection?.Invoke(this, new InitializeRowsCollectionEventArgs());
             if (initializeRows)
             {
                 InitializeRows();
@@ -371,6 +590,10 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 return value;
             }
+            if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(target) && !target.IsEnum)
+            {
+                return Convert.ChangeType(value, target, System.Globalization.CultureInfo.CurrentCulture);
+            }
             return TypeDescriptor.GetConverter(target).ConvertFrom(null, System.Globalization.CultureInfo.CurrentCulture, value);
         }
 
@@ -409,7 +632,10 @@ namespace Infragistics.Win.UltraWinGrid
             }
             reading = false;
             FillRows(false);
-            InitializeLayout?.Invoke(this, new InitializeLayoutEventArgs(DisplayLayout));
+            if (list != null)
+            {
+                OnInitializeLayout(new InitializeLayoutEventArgs(DisplayLayout));
+            }
             ApplyLayout();
             InitializeRows();
         }
@@ -417,6 +643,57 @@ namespace Infragistics.Win.UltraWinGrid
         private IEnumerable<DataGridViewColumn> VisibleColumns()
         {
             return View.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex);
+        }
+
+        /// <summary>
+        /// Puts back the values that the row's item had when its edit began (or removes a new
+        /// row's item), then AfterRowCancelUpdate.
+        /// </summary>
+        private void CancelRowUpdate(UltraGridRow row)
+        {
+            editedRow = null;
+            var editable = row.ListObject as IEditableObject;
+            if (editable != null)
+            {
+                editable.CancelEdit();
+            }
+            else if (row.Original != null)
+            {
+                foreach (KeyValuePair<PropertyDescriptor, object> value in row.Original)
+                {
+                    value.Key.SetValue(row.ListObject, value.Value);
+                }
+            }
+            row.Original = null;
+            if (row.IsNew)
+            {
+                reading = true;
+                list.Remove(row.ListObject);
+                reading = false;
+                FillRows();
+            }
+            else
+            {
+                ReadRow(row);
+            }
+            AfterRowCancelUpdate?.Invoke(this, new RowEventArgs(row));
+        }
+
+        /// <summary>
+        /// The row's edit begins: its item's values are kept (an IEditableObject keeps its own).
+        /// </summary>
+        private void BeginRowEdit(UltraGridRow row)
+        {
+            var editable = row.ListObject as IEditableObject;
+            if (editable != null)
+            {
+                editable.BeginEdit();
+            }
+            else
+            {
+                row.Original = DisplayLayout.Bands[0].Columns.Where(c => c.PropertyDescriptor != null && !c.PropertyDescriptor.IsReadOnly)
+                    .ToDictionary(c => c.PropertyDescriptor, c => c.PropertyDescriptor.GetValue(row.ListObject));
+            }
         }
 
         private UltraGridColumn ColumnOf(DataGridViewColumn gridColumn)
@@ -438,6 +715,82 @@ namespace Infragistics.Win.UltraWinGrid
         private static UltraCombo ValueListOf(UltraGridCell cell)
         {
             return cell == null ? null : (cell.EditorControl ?? cell.Column.ValueList) as UltraCombo;
+        }
+
+        /// <summary>
+        /// Moves the current cell by rows (skipping hidden ones) or by visible columns.
+        /// </summary>
+        private bool MoveCurrentCell(int rows, int columns)
+        {
+            DataGridViewCell cell = View.CurrentCell;
+            if (cell == null)
+            {
+                return false;
+            }
+            int rowIndex = cell.RowIndex;
+            int columnIndex = cell.ColumnIndex;
+            if (rows != 0)
+            {
+                do
+                {
+                    rowIndex += rows;
+                }
+                while (rowIndex >= 0 && rowIndex < View.Rows.Count && !View.Rows[rowIndex].Visible);
+            }
+            else
+            {
+                List<DataGridViewColumn> visible = VisibleColumns().ToList();
+                int position = visible.IndexOf(cell.OwningColumn) + columns;
+                columnIndex = position >= 0 && position < visible.Count ? visible[position].Index : -1;
+            }
+            if (rowIndex < 0 || rowIndex >= View.Rows.Count || columnIndex < 0)
+            {
+                return false;
+            }
+            View.CurrentCell = View.Rows[rowIndex].Cells[columnIndex];
+            return View.CurrentCell == View.Rows[rowIndex].Cells[columnIndex];
+        }
+
+        /// <summary>
+        /// Sets the current cell; from within the grid's own cell change (an AfterRowActivate
+        /// handler that activates a cell), after it.
+        /// </summary>
+        private void SetCurrentCell(DataGridViewCell cell)
+        {
+            if (changingCell && IsHandleCreated)
+            {
+                BeginInvoke(new Action(() => View.CurrentCell = cell));
+            }
+            else
+            {
+                View.CurrentCell = cell;
+            }
+        }
+
+        /// <summary>
+        /// A new item's row: in edit, not yet updated, with the columns' default values.
+        /// </summary>
+        private void StartNewRow(UltraGridRow row)
+        {
+            row.IsNew = true;
+            BeginRowEdit(row);
+            foreach (UltraGridColumn column in DisplayLayout.Bands[0].Columns.Where(c => c.PropertyDescriptor != null && c.DefaultCellValue != null))
+            {
+                column.PropertyDescriptor.SetValue(row.ListObject, column.DefaultCellValue);
+            }
+            editedRow = row;
+        }
+
+        /// <summary>
+        /// The DataGridView's row for a new item stands for the template add row.
+        /// </summary>
+        private void TagTemplateRow()
+        {
+            if (View.AllowUserToAddRows && View.NewRowIndex >= 0 && View.Rows[View.NewRowIndex].Tag == null)
+            {
+                DataGridViewRow gridRow = View.Rows[View.NewRowIndex];
+                gridRow.Tag = new UltraGridRow(this, null) { IsTemplateAddRow = true, GridRow = gridRow };
+            }
         }
 
         private void InitializeRows()
@@ -515,6 +868,13 @@ namespace Infragistics.Win.UltraWinGrid
                 return false;
             }
             editedRow = null;
+            row.IsNew = false;
+            row.Original = null;
+            var editable = row.ListObject as IEditableObject;
+            if (editable != null)
+            {
+                editable.EndEdit();
+            }
             AfterRowUpdate?.Invoke(this, new RowEventArgs(row));
             return true;
         }
@@ -606,14 +966,32 @@ namespace Infragistics.Win.UltraWinGrid
         private void View_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
             UltraGridCell cell = reading ? null : CellAt(e.RowIndex, e.ColumnIndex);
-            if (cell == null || cell.Column.PropertyDescriptor == null)
+            if (cell == null || cell.Column.PropertyDescriptor == null || cell.Row.ListObject == null)
             {
                 return;
             }
             PropertyDescriptor property = cell.Column.PropertyDescriptor;
-            property.SetValue(cell.Row.ListObject, ToPropertyType(cell.GridCell.Value, property.PropertyType));
+            object value = ToPropertyType(cell.GridCell.Value, property.PropertyType);
+            object old = property.GetValue(cell.Row.ListObject);
+            if (Equals(value, old is DBNull ? null : old))
+            {
+                return;
+            }
+            var args = new BeforeCellUpdateEventArgs(cell, value);
+            BeforeCellUpdate?.Invoke(this, args);
+            if (args.Cancel)
+            {
+                ReadRow(cell.Row);
+                return;
+            }
+            if (editedRow != cell.Row)
+            {
+                BeginRowEdit(cell.Row);
+            }
+            property.SetValue(cell.Row.ListObject, value);
             editedRow = cell.Row;
             ReadRow(cell.Row);
+            AfterCellUpdate?.Invoke(this, new CellEventArgs(cell));
         }
 
         private void View_CurrentCellChanged(object sender, EventArgs e)
@@ -623,14 +1001,40 @@ namespace Infragistics.Win.UltraWinGrid
                 return;
             }
             UltraGridRow row = ActiveRow;
-            if (row != lastActiveRow)
+            changingCell = true;
+            try
             {
-                lastActiveRow = row;
-                AfterRowActivate?.Invoke(this, EventArgs.Empty);
+                // A DataGridView drops its current cell now and then (Mono's while it is shown): a
+                // row is activated again only when another one was active before.
+                if (row != null && row != lastActiveRow)
+                {
+                    lastActiveRow = row;
+                    AfterRowActivate?.Invoke(this, EventArgs.Empty);
+                }
+                if (ActiveCell != null)
+                {
+                    AfterCellActivate?.Invoke(this, EventArgs.Empty);
+                }
             }
-            if (ActiveCell != null)
+            finally
             {
-                AfterCellActivate?.Invoke(this, EventArgs.Empty);
+                changingCell = false;
+            }
+        }
+
+        /// <summary>
+        /// CellChange when the cell in edit first changes; a check box commits at once.
+        /// </summary>
+        private void View_CurrentCellDirtyStateChanged(object sender, EventArgs e)
+        {
+            if (!View.IsCurrentCellDirty || ActiveCell == null)
+            {
+                return;
+            }
+            CellChange?.Invoke(this, new CellEventArgs(ActiveCell));
+            if (View.CurrentCell is DataGridViewCheckBoxCell)
+            {
+                View.CommitEdit(DataGridViewDataErrorContexts.Commit);
             }
         }
 
@@ -677,11 +1081,24 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
+        /// <summary>
+        /// Delete deletes the selected rows; Escape outside a cell's edit cancels the edited
+        /// row's edits. The grid's own KeyDown handlers come first and may handle the key.
+        /// </summary>
         private void View_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Delete && !View.IsCurrentCellInEditMode && DisplayLayout.Override.AllowDelete == DefaultableBoolean.True)
+            if (e.Handled || View.IsCurrentCellInEditMode)
+            {
+                return;
+            }
+            if (e.KeyCode == Keys.Delete && DisplayLayout.Override.AllowDelete == DefaultableBoolean.True)
             {
                 DeleteSelectedRows(true);
+                e.Handled = true;
+            }
+            else if (e.KeyCode == Keys.Escape && editedRow != null && editedRow.ListObject != null)
+            {
+                CancelRowUpdate(editedRow);
                 e.Handled = true;
             }
         }
@@ -691,6 +1108,19 @@ namespace Infragistics.Win.UltraWinGrid
             if (UpdateMode == UpdateMode.OnRowChangeOrLostFocus && View.EndEdit())
             {
                 UpdateRow(editedRow);
+            }
+        }
+
+        private void View_LostFocus(object sender, EventArgs e)
+        {
+            forwardingFocus = true;
+            try
+            {
+                OnLostFocus(e);
+            }
+            finally
+            {
+                forwardingFocus = false;
             }
         }
 
@@ -715,12 +1145,17 @@ namespace Infragistics.Win.UltraWinGrid
             var row = new UltraGridRow(this, item) { GridRow = View.Rows[e.Row.Index - 1] };
             row.GridRow.Tag = row;
             Rows.Add(row);
-            foreach (UltraGridColumn column in DisplayLayout.Bands[0].Columns.Where(c => c.PropertyDescriptor != null && c.DefaultCellValue != null))
+            StartNewRow(row);
+            TagTemplateRow();
+            changingCell = true;
+            try
             {
-                column.PropertyDescriptor.SetValue(item, column.DefaultCellValue);
+                AfterRowInsert?.Invoke(this, new RowEventArgs(row));
             }
-            editedRow = row;
-            AfterRowInsert?.Invoke(this, new RowEventArgs(row));
+            finally
+            {
+                changingCell = false;
+            }
         }
     }
 
@@ -738,7 +1173,7 @@ namespace Infragistics.Win.UltraWinGrid
 
         protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
         {
-            return owner.CanLeaveRow(rowIndex) && base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+            return owner.CanLeaveCell(columnIndex, rowIndex) && base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
         }
     }
 }

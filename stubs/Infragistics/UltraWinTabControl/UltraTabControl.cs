@@ -1,5 +1,6 @@
 // Stand-in for the Infragistics WinForms controls (Infragistics.Win.UltraWinTabControl): a tab control
-// whose tabs, added by key and text, each hold a page control, over a TabControl.
+// whose tabs, added by key and text (or made by a designer and added as a range), each hold a page
+// control, over a TabControl.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -9,6 +10,12 @@ using System.Windows.Forms;
 namespace Infragistics.Win.UltraWinTabControl
 {
     public delegate void SelectedTabChangingEventHandler(object sender, SelectedTabChangingEventArgs e);
+
+    public delegate void ActiveTabChangedEventHandler(object sender, ActiveTabChangedEventArgs e);
+
+    public class ActiveTabChangedEventArgs : EventArgs
+    {
+    }
 
     public class SelectedTabChangingEventArgs : CancelEventArgs
     {
@@ -36,21 +43,51 @@ namespace Infragistics.Win.UltraWinTabControl
 
     public class UltraTab
     {
-        internal UltraTab(string key, string text)
+        private UltraTabPageControl tabPage;
+
+        /// <summary>
+        /// A tab as a designer makes it, given its key, text and page control before it is added.
+        /// </summary>
+        public UltraTab()
+            : this(null, string.Empty)
         {
-            Key = key;
-            TabPage = new UltraTabPageControl { Dock = DockStyle.Fill };
-            Page = new TabPage(text) { Name = key };
-            Page.Controls.Add(TabPage);
         }
 
-        public string Key { get; private set; }
+        internal UltraTab(string key, string text)
+        {
+            Page = new TabPage(text) { Name = key };
+            Key = key;
+            TabPage = new UltraTabPageControl();
+        }
 
-        public UltraTabPageControl TabPage { get; private set; }
+        public string Key
+        {
+            get { return Page.Name; }
+            set { Page.Name = value; }
+        }
+
+        /// <summary>
+        /// The tab's controls; a page control given to it is moved onto the tab.
+        /// </summary>
+        public UltraTabPageControl TabPage
+        {
+            get { return tabPage; }
+            set
+            {
+                if (tabPage != null)
+                {
+                    Page.Controls.Remove(tabPage);
+                }
+                tabPage = value;
+                tabPage.Dock = DockStyle.Fill;
+                Page.Controls.Add(tabPage);
+            }
+        }
 
         public string Text
         {
             get { return Page.Text; }
+            set { Page.Text = value; }
         }
 
         internal TabPage Page { get; private set; }
@@ -89,6 +126,15 @@ namespace Infragistics.Win.UltraWinTabControl
             return tab;
         }
 
+        public void AddRange(UltraTab[] tabs)
+        {
+            foreach (UltraTab tab in tabs)
+            {
+                this.tabs.Add(tab);
+                owner.TabControl.TabPages.Add(tab.Page);
+            }
+        }
+
         public IEnumerator<UltraTab> GetEnumerator()
         {
             return tabs.GetEnumerator();
@@ -107,15 +153,22 @@ namespace Infragistics.Win.UltraWinTabControl
 
     public class UltraTabControl : UserControl, ISupportInitialize
     {
+        private bool initializing;
         private UltraTabSharedControlsPage sharedControlsPage;
 
         public UltraTabControl()
         {
             TabControl = new TabControl { Dock = DockStyle.Fill };
             TabControl.Selecting += TabControl_Selecting;
+            TabControl.SelectedIndexChanged += TabControl_SelectedIndexChanged;
             Controls.Add(TabControl);
             Tabs = new UltraTabsCollection(this);
         }
+
+        /// <summary>
+        /// Raised when another tab has become active (not while the control is initialized).
+        /// </summary>
+        public event ActiveTabChangedEventHandler ActiveTabChanged;
 
         public event SelectedTabChangingEventHandler SelectedTabChanging;
 
@@ -148,12 +201,22 @@ namespace Infragistics.Win.UltraWinTabControl
 
         void ISupportInitialize.BeginInit()
         {
+            initializing = true;
             SuspendLayout();
         }
 
         void ISupportInitialize.EndInit()
         {
+            initializing = false;
             ResumeLayout();
+        }
+
+        private void TabControl_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (Tabs.Find(TabControl.SelectedTab) != null && !initializing)
+            {
+                ActiveTabChanged?.Invoke(this, new ActiveTabChangedEventArgs());
+            }
         }
 
         private void TabControl_Selecting(object sender, TabControlCancelEventArgs e)
