@@ -136,13 +136,14 @@ namespace Zenvatec
             Service service = DeviceWebClient.GetDeviceService(device, LoggerWareServiceType);
             ProxyClient relay = DeviceWebClient.RelayForClient(device, service);
             TapWatchCom = new TapWatchCom { Device = device, TapWatchService = service, ProxyClient = relay };
-            ushort servicePort = service.Ports[0];
-            for (DateTime deadline = DateTime.Now.AddMilliseconds(RelayStartTimeout); !relay.LocalPorts.ContainsKey(servicePort); Thread.Sleep(50))
+            // The relay names the local port of the service once it listens on it.
+            ushort localPort;
+            for (DateTime deadline = DateTime.Now.AddMilliseconds(RelayStartTimeout); !relay.LocalPorts.TryGetValue(service.Ports[0], out localPort) || localPort == 0; Thread.Sleep(50))
             {
                 if (!relay.Active || DateTime.Now > deadline) throw new InvalidOperationException(Resources.ConnectionToRdlFailedText);
             }
             PgConnection.Server = DeviceWebClient.Settings.RelayLocalIp;
-            PgConnection.Port = relay.LocalPorts[servicePort];
+            PgConnection.Port = localPort;
         }
 
         /// <summary>Closes the link to the data logger, whatever it is.</summary>
