@@ -373,6 +373,6 @@ namespace Zenvatec {
         /// <summary>
         /// Only this form sets it. The tick handler resets it to null before each run.
         /// </summary>
-        public Zenvatec.TapWatch.Databases.DataEntities.AppointmentEvent AppointmentEventToRun { get => qu; private set => qu = value; }
+        public Zenvatec.TapWatch.Databases.DataEntities.AppointmentEvent AppointmentEventToRun { get; private set; }
     }
 }

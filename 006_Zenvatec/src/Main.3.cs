@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Infragistics.Shared;
 using Infragistics.Win.UltraWinListView;
 using Zenvatec.TapWatch.Databases.DataEntities;
-using Infragistics.Documents.Report;
-using Infragistics.Documents.Report.Text;
 using Zenvatec.TapWatch.Connectivity;
 using Infragistics.Win.UltraWinGrid;
 using System.Threading;
@@ -448,7 +445,7 @@ namespace Zenvatec
                 TapWatchDataContext retentionCdc = Context.GetCacheDataContext();
                 using (retentionCdc)
                 {
-                    Update.PurgeDataAllProperties(retentionCdc, Properties.Settings.Default.PropertyLastPurgeCheckDays, Context.SqlCeMaintenance.StatusSink, Context.SqlCeMaintenance);
+                    TapWatch.Databases.Update.PurgeDataAllProperties(retentionCdc, Properties.Settings.Default.PropertyLastPurgeCheckDays, Context.SqlCeMaintenance.StatusSink, Context.SqlCeMaintenance);
                     retentionCdc.Connection.Close();
                 }
 

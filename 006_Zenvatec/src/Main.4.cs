@@ -8,12 +8,8 @@ namespace Zenvatec
     using System.Diagnostics;
     using System.Threading;
     using System.Windows.Forms;
-    using Zenvatec.DataLogger.EzIpClient.Enums;
-    using Zenvatec.Db;
     using Zenvatec.Forms;
-    using Zenvatec.Logging.Enums;
     using Zenvatec.Security;
-    using Infragistics.Win.AppStyling.Runtime;
     using Infragistics.Win.UltraWinToolbars;
     using Infragistics.Win.UltraWinGrid;
     using Infragistics.Win.UltraWinGrid.ExcelExport;
@@ -22,36 +18,23 @@ namespace Zenvatec
     using Infragistics.Win.UltraWinSchedule;
     using Infragistics.Win.UltraWinStatusBar;
     using Infragistics.Win;
-    using Infragistics.Win.UIAutomation;
-    using Zenvatec.Design.Widgets.Animation;
-    using Zenvatec.Design.Widgets.Colors;
     using Zenvatec.Logging;
     using System.Configuration;
-    using PdfSharp.Viewing;
     using System.Net.NetworkInformation;
     using System.Linq;
-    using Zenvatec.TapWatch.Shared.Enums;
     using Zenvatec.TapWatch.Shared.Security;
     using System.Xml.Serialization;
-    using Zenvatec.Databases.DataEntities;
     using Zenvatec.TapWatch.Connectivity;
-    using Zenvatec.TapWatch.Shared.Resources;
     using Zenvatec.TapWatch.Databases;
     using Zenvatec.TapWatch.Databases.DataEntities;
-    using Zenvatec.TapWatch.Definitions;
-    using Zenvatec.Methods;
     using DataEntities = Zenvatec.TapWatch.Databases.DataEntities;
     using System.Data.Linq;
-    using Zenvatec.TapWatch.Connectivity.Enums;
     using Zenvatec.Grids;
     using Infragistics;
     using Zenvatec.TapWatch.LoggerWare;
-    using Zenvatec.TapWatch.LoggerWare.Log;
-    using Zenvatec.TapWatch.LoggerWare.PgDatabase.DataEntities;
     using Zenvatec.TapWatch.LoggerWare.PgDatabase;
+    using Exception = System.Exception;
 
-    using Cfg = Zenvatec.TapWatch.Configuration;
-    using T = Zenvatec.Threading;
     using WF = Infragistics.Win.UltraWinToolbars.ToolbarSettings;
 
     /// <summary>

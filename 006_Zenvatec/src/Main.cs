@@ -17,26 +17,13 @@ using Infragistics.Win.UltraWinSchedule;
 using Infragistics.Win.UltraWinStatusBar;
 using Infragistics.Win.UltraWinTabbedMdi;
 using Infragistics.Win.UltraWinToolbars;
-using Zenvatec.Cloud;
 using Zenvatec.DataLogger.EzIpClient;
 using Zenvatec.Forms;
-using Zenvatec.LoggerWare;
-using Zenvatec.Polling;
 using Zenvatec.Security;
 using Zenvatec.TapWatch.Connectivity;
-using Zenvatec.TapWatch.Connectivity.DialupClient;
 using Zenvatec.TapWatch.Databases.DataEntities;
-using Zenvatec.TapWatch.Databases.Exceptions;
-using Zenvatec.TapWatch.Databases.SentinelParts;
 using Zenvatec.TapWatch.Shared;
-using Zenvatec.TapWatch.Shared.DebugLogging;
-using Zenvatec.TapWatch.Shared.Exceptions;
-using Router = Zenvatec.Cloud.Ipn.Router;
 using Service = Zenvatec.DataLogger.EzIpClient.Service;
-using Toolbar = Zenvatec.Polling.Toolbar;
-using UltraMessageBoxButtonsOkCancel = Zenvatec.Forms.UltraMessageBoxButtonsOkCancel;
-using UltraMessageBoxImage = Zenvatec.Forms.UltraMessageBoxImage;
-using UltraMessageBoxResult = Zenvatec.Forms.UltraMessageBoxResult;
 
 namespace Zenvatec
 {
