@@ -5,9 +5,9 @@ namespace Zenvatec.Tests
 {
     public class ResourcesTests
     {
-        // Zenvatec.Properties.Resources is internal; read its properties as the program's code does.
-        static object Resource(string name) =>
-            typeof(Zenvatec.EchoStream.Framework.Drivers.Driver).Assembly.GetType("Zenvatec.Properties.Resources")
+        // Zenvatec.Properties.Resources (and Columns, ...) are internal; read their properties as the program's code does.
+        static object Resource(string name, string resources = "Resources") =>
+            typeof(Zenvatec.EchoStream.Framework.Drivers.Driver).Assembly.GetType("Zenvatec.Properties." + resources)
                 .GetProperty(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 
         [Fact]
@@ -17,6 +17,8 @@ namespace Zenvatec.Tests
             Assert.Equal("Last Registered: Building B, Unit 101, TXID 4660",
                 string.Format((string)Resource("UnitLastRegisteredStatusText"), "B", "101", 4660));
             Assert.NotNull(Resource("RF_copy"));
+            Assert.Equal("Group Name", Resource("SchedulerGroupsGroupViewGroupName", "Columns"));
+            Assert.IsType<System.Drawing.Icon>(new System.ComponentModel.ComponentResourceManager(typeof(Zenvatec.Forms.GenericDataGridViewForm)).GetObject("$this.Icon"));
         }
     }
 }

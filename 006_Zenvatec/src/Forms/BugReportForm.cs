@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
-using Zenvatec.Support;
 using Microsoft.Office.Interop.Outlook;
 using OutlookApplication = Microsoft.Office.Interop.Outlook.Application;
 using OutlookMailItem = Microsoft.Office.Interop.Outlook.MailItem;
