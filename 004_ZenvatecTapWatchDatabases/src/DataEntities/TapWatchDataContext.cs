@@ -2,6 +2,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 {
 	using System.Data.Linq;
 	using System.Data.Linq.Mapping;
+	using System.Linq;
 
 	/// <summary>
 	/// The cache database: one table for every mapped entity. The connection string names either
@@ -48,5 +49,8 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 		public Table<Unit> Units { get { return this.GetTable<Unit>(); } }
 		public Table<UtilityType> UtilityTypes { get { return this.GetTable<UtilityType>(); } }
 		public Table<Variance> Variances { get { return this.GetTable<Variance>(); } }
+
+		/// <summary>Each property's first data (when it was made) and its last (when it was last synced).</summary>
+		public IQueryable<SiteInformation> SiteInformations { get { return Properties.Select(p => new SiteInformation { LastDbInsert = p.Created, LastDbUpdate = p.LastSynchronizedOn }); } }
 	}
 }

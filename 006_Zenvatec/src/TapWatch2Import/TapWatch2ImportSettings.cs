@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.OleDb;
 using System.Linq;
-using Zenvatec.Combos.RadioCombo;
+using Zenvatec.Combos;
 using Zenvatec.Properties;
 using Zenvatec.TapWatch.Databases;
 using Zenvatec.TapWatch.Shared.Security;
