@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Zenvatec.Forms;
 using Zenvatec.Grids;
+using Zenvatec.Scheduling;
 using Zenvatec.TapWatch.Databases;
 using Zenvatec.TapWatch.Databases.DataEntities;
 
@@ -19,6 +21,8 @@ namespace Zenvatec
         private const int MaintenanceLogLines = 1000;
 
         private static SqlCeMaintenance sqlCeMaintenance;
+
+        private static Infragistics.Win.UltraWinSchedule.UltraCalendarInfo schedulerCalendarInfo;
 
         public static Main MainForm { get; set; }
 
@@ -62,6 +66,73 @@ namespace Zenvatec
         public static SchedulerToDoGrid SchedulerToDoGrid { get; set; }
 
         public static SchedulerEventHistoryGrid SchedulerEventHistoryGrid { get; set; }
+
+        /// <summary>
+        /// The scheduler's calendar, which the schedule form shows and the scheduler runs: read
+        /// when first asked for from the cache database's Appointment rows (each the serialized
+        /// calendar appointment, its DataKey the row's ID).
+        /// </summary>
+        public static Infragistics.Win.UltraWinSchedule.UltraCalendarInfo SchedulerCalendarInfo
+        {
+            get
+            {
+                if (schedulerCalendarInfo == null)
+                {
+                    var calendarInfo = new Infragistics.Win.UltraWinSchedule.UltraCalendarInfo();
+                    using (TapWatchDataContext dataContext = GetCacheDataContext())
+                    {
+                        dataContext.ObjectTrackingEnabled = false;
+                        foreach (Appointment row in dataContext.Appointments)
+                        {
+                            byte[] bytes = row.BigData ?? row.Data;
+                            if (bytes == null) continue;
+                            var appointment = Infragistics.Win.UltraWinSchedule.Appointment.FromBytes(bytes);
+                            appointment.DataKey = row.ID;
+                            calendarInfo.Appointments.Add(appointment);
+                        }
+                    }
+                    schedulerCalendarInfo = calendarInfo;
+                }
+                return schedulerCalendarInfo;
+            }
+        }
+
+        /// <summary>
+        /// Writes the calendar's appointments to the Appointment table: a row for each new one, the
+        /// data of each changed one (in BigData, and in Data too when it fits its 8000 bytes) and
+        /// its group.
+        /// Removed appointments are not looked for: the schedule form deletes their rows as they go.
+        /// </summary>
+        public static void SaveSchedulerData(TapWatchDataContext dataContext)
+        {
+            foreach (var appointment in SchedulerCalendarInfo.Appointments)
+            {
+                Guid id = (Guid)appointment.DataKey;
+                byte[] bytes;
+                using (var stream = new MemoryStream())
+                {
+                    appointment.Save(stream);
+                    bytes = stream.ToArray();
+                }
+
+                Appointment row = dataContext.Appointments.FirstOrDefault(a => a.ID == id);
+                if (row == null)
+                {
+                    row = new Appointment { ID = id };
+                    dataContext.Appointments.InsertOnSubmit(row);
+                }
+                else if ((row.BigData ?? row.Data ?? new byte[0]).SequenceEqual(bytes))
+                {
+                    continue;
+                }
+
+                TapWatchAppointment tapWatchAppointment = appointment.Tag as TapWatchAppointment;
+                row.GroupID = tapWatchAppointment == null ? (Guid?)null : tapWatchAppointment.GroupID;
+                row.BigData = bytes;
+                row.Data = bytes.Length <= 8000 ? bytes : null;
+            }
+            dataContext.SubmitChanges();
+        }
 
         /// <summary>Set while the forms of a page are being opened.</summary>
         public static bool InitializingSiteForms { get; set; }

@@ -13,7 +13,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 	/// </summary>
 	[global::System.Data.Linq.Mapping.TableAttribute(Name="")]
 	[DataContract()]
-	public class Appointment : INotifyPropertyChanging, INotifyPropertyChanged
+	public partial class Appointment : INotifyPropertyChanging, INotifyPropertyChanged
 	{
 		private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);
 

@@ -45,6 +45,8 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 
 		private EntityRef<Property> _Property;
 
+		private EntityRef<Appointment> _Appointment;
+
 		public AppointmentEvent()
 		{
 			this.Initialize();
@@ -335,6 +337,18 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 			}
 		}
 
+		/// <summary>
+		/// The appointment that this event is a run of (read only: AppointmentID sets it).
+		/// </summary>
+		[global::System.Data.Linq.Mapping.AssociationAttribute(Name="Appointment_AppointmentEvent", Storage="_Appointment", ThisKey="AppointmentID", OtherKey="ID", IsForeignKey=true)]
+		public Appointment Appointment
+		{
+			get
+			{
+				return this._Appointment.Entity;
+			}
+		}
+
 		public event PropertyChangingEventHandler PropertyChanging;
 
 		public event PropertyChangedEventHandler PropertyChanged;
@@ -358,6 +372,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 		private void Initialize()
 		{
 			this._Property = default(EntityRef<Property>);
+			this._Appointment = default(EntityRef<Appointment>);
 		}
 
 		[global::System.ComponentModel.EditorBrowsable(EditorBrowsableState.Never)]

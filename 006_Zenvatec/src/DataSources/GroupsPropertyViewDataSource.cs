@@ -20,10 +20,10 @@ namespace Zenvatec.DataSources
                 foreach (var c in query)
                 {
                     // Every group starts unselected, and the row tag holds the group ID.
-                    this.Rows.Add(
+                    this.Rows.Add(new object[] {
                         false,
                         c.Name
-                        ).Tag = c.ID;
+                        }).Tag = c.ID;
                 }
             }
         } 

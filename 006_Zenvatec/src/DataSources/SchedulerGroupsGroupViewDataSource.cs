@@ -2,13 +2,13 @@ using System;
 using System.Collections.Specialized;
 using System.Linq;
 using Zenvatec.TapWatch.Databases.DataEntities;
-using Infragistics.Shared;
 using Infragistics.Win.UltraWinDataSource;
 using Infragistics.Win.UltraWinSchedule;
 using Zenvatec.Scheduling;
 
 namespace Zenvatec.DataSources
 {
+    using Group = Zenvatec.TapWatch.Databases.DataEntities.Group;
 	/// <summary>
 	/// Grid source listing each group with its member properties, and saving inserts, renames and
 	/// deletes of groups to the cached database.
@@ -46,10 +46,10 @@ namespace Zenvatec.DataSources
 
                     // The row tag holds the group ID, which the delete and end-edit handlers use
                     // to find the group again.
-                    this.Rows.Add(
+                    this.Rows.Add(new object[] {
                         propertyGroup.Name,
                         propertyGroupString
-                        ).Tag = propertyGroup.ID;
+                        }).Tag = propertyGroup.ID;
                 }
             }
 		}
@@ -93,7 +93,7 @@ namespace Zenvatec.DataSources
                         context.SubmitChanges();
                         // Appointments for the deleted group are removed from the schedule only
                         // after the database delete has been submitted.
-                        foreach (Appointment appointment in Context.SchedulerCalendarInfo.Appointments)
+                        foreach (Infragistics.Win.UltraWinSchedule.Appointment appointment in Context.SchedulerCalendarInfo.Appointments)
                         {
                             TapWatchAppointment tapWatchAppointment = appointment.Tag as TapWatchAppointment;
                             if (tapWatchAppointment != null)

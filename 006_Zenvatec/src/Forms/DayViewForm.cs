@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Infragistics.Shared;      // Need this for DisposableObjectCollectionBase class.
 
 
 namespace Zenvatec.Forms

@@ -190,7 +190,7 @@ namespace Zenvatec.Forms
 
                     if (groupID != null)
                     {
-                        Appointment appointment = e.Appointment;
+                        Infragistics.Win.UltraWinSchedule.Appointment appointment = e.Appointment;
 
                         if (appointment.DataKey == null)
                         {
@@ -251,14 +251,14 @@ namespace Zenvatec.Forms
         {
             // Assumes this form is an MDI child; with no parent this line throws.
             UltraToolbarsManager toolbarsManager = MdiParent.ToolbarsManager;
-            Day day = this.monthViewSingle.GetDayFromPoint(e.X, e.Y);
+            Infragistics.Win.UltraWinSchedule.Day day = this.monthViewSingle.GetDayFromPoint(e.X, e.Y);
 
             if (day != null)
             {
                 // The clicked day becomes active before the menu opens, so a day view and a new
                 // event both use it.
                 this.calendarInfo.ActiveDay = day;
-                Appointment appt = this.monthViewSingle.GetAppointmentFromPoint(e.X, e.Y);
+                Infragistics.Win.UltraWinSchedule.Appointment appt = this.monthViewSingle.GetAppointmentFromPoint(e.X, e.Y);
 
                 if (e.Button == MouseButtons.Right)
                 {

@@ -10,9 +10,6 @@ using Infragistics.Win;
 using System.Windows.Forms;
 using System.Data.Sql;
 using Zenvatec.TapWatch.Databases.DataEntities;
-using Zenvatec.TapWatch.Databases.DataObjects;
-using Zenvatec.TapWatch.Databases.DataStoredProcedures;
-using Zenvatec.TapWatch.Support;
 using Infragistics.Win.UltraWinGrid.ExcelExport;
 using Zenvatec.Grids;
 

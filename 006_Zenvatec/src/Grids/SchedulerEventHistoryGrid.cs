@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
 using Zenvatec.Properties;
 using Zenvatec.Security;
-using Zenvatec.Support;
-using Zenvatec.TapWatch.Shared.Databases;
 using Zenvatec.TapWatch.Shared.Security;
 
 namespace Zenvatec.Grids
@@ -26,7 +24,7 @@ namespace Zenvatec.Grids
         {
             // Registers this instance in the shared context when it is constructed, so a later
             // instance replaces the earlier one there.
-            Support.Context.SchedulerEventHistoryGrid = this;
+            Context.SchedulerEventHistoryGrid = this;
         }
         #endregion
 

@@ -1,5 +1,4 @@
 using System;
-using Zenvatec.Configuration;
 using Infragistics.Win.UltraWinGrid;
 using Zenvatec.DataSources;
 using Zenvatec.Properties;

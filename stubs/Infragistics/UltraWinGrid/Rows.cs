@@ -435,6 +435,15 @@ namespace Infragistics.Win.UltraWinGrid
     public class SelectedRowsCollection : RowsCollection
     {
         /// <summary>
+        /// Selects the row.
+        /// </summary>
+        public new void Add(UltraGridRow row)
+        {
+            row.Selected = true;
+            base.Add(row);
+        }
+
+        /// <summary>
         /// Selects the rows.
         /// </summary>
         public void AddRange(UltraGridRow[] rows)
