@@ -4,7 +4,6 @@ using Zenvatec.Grids;
 using Zenvatec.Properties;
 using Zenvatec.Security;
 using Zenvatec.TapWatch.Connectivity;
-using Zenvatec.TapWatch.Shared.RemoteSites;
 using Zenvatec.TapWatch.Shared.Security;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
-using Zenvatec.Configuration;
 using Zenvatec.DataSources;
 using Zenvatec.Forms;
 using Zenvatec.Security;

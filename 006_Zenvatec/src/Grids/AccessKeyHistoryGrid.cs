@@ -1,7 +1,6 @@
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using Zenvatec.DataSources;
-using Zenvatec.Configuration;
 using Zenvatec.Properties;
 
 namespace Zenvatec.Grids

@@ -16,6 +16,7 @@ using Zenvatec.RFNetwork;
 using Zenvatec.TapWatch.Databases.DataEntities;
 using Zenvatec.TapWatch.Shared;
 using Columns = Zenvatec.Properties.Columns;
+using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
 using Resources = Zenvatec.Properties.Resources;
 using Settings = Zenvatec.Properties.Settings;
 using System.Linq;

@@ -1,5 +1,4 @@
 namespace Zenvatec.Grids {
-  using Infragistics.Shared;
   using Infragistics.Win;
   using Infragistics.Win.UltraWinGrid;
   using Zenvatec.DataSources;
@@ -77,9 +76,9 @@ namespace Zenvatec.Grids {
       this.ActiveRow.Selected = true;
       // AllowUpdate is set on the shared layout Override, so it applies to every row, not just
       // this one, and is reset on each activation.
-      if ( this.currentActiveRow != null ) {
+      if ( this.ActiveRow != null ) {
         // If it's a new row, just default to editing mode activated
-        if ( this.currentActiveRow.IsAddRow ) {
+        if ( this.ActiveRow.IsAddRow ) {
           this.DisplayLayout.Override.AllowUpdate = DefaultableBoolean.True;
           this.ActiveRow.Cells[ Columns.ServiceNotesNote ].Activate();
           this.PerformAction( UltraGridAction.EnterEditMode );

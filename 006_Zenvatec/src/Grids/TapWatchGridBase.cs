@@ -6,6 +6,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
+using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
 using System.ComponentModel;
 
 namespace Zenvatec.Grids
