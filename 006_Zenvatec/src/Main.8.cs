@@ -17,7 +17,6 @@ using Zenvatec.Security;
 using Zenvatec.TapWatch.Connectivity;
 using Zenvatec.TapWatch.Databases;
 using Zenvatec.TapWatch.Databases.DataEntities;
-using Zenvatec.TapWatch.Databases.Initializers;
 using Zenvatec.TapWatch2Import;
 using Columns = Zenvatec.Properties.Columns;
 using ExportExcelFileNames = Zenvatec.Properties.ExportExcelFileNames;
@@ -247,8 +246,8 @@ namespace Zenvatec
                             Resources.CannotImportFromExcelCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;
                     }
-                    Building building = property.Buildings.FirstOrDefault(b => b.Name == buildingName) ?? EntityUtility.CreateBuilding(property, buildingName);
-                    if (!building.Units.Any(u => u.Name == unitName)) EntityUtility.CreateUnit(property.ID, building, unitName);
+                    Building building = property.Buildings.FirstOrDefault(b => b.Name == buildingName) ?? TapWatch.Databases.Initializers.EntityUtility.CreateBuilding(property, buildingName);
+                    if (!building.Units.Any(u => u.Name == unitName)) TapWatch.Databases.Initializers.EntityUtility.CreateUnit(property.ID, building, unitName);
                 }
                 property.Modified = DateTime.UtcNow;
                 dataContext.SubmitChanges();
@@ -492,7 +491,7 @@ namespace Zenvatec
             {
                 foreach (AvailableProperty available in settings.AvailableProperties.Where(p => p.Import))
                 {
-                    Property property = EntityUtility.CreateProperty(available.Name, available.Name);
+                    Property property = TapWatch.Databases.Initializers.EntityUtility.CreateProperty(available.Name, available.Name);
                     property.City = available.City;
                     property.State = available.State;
                     property.DataLoggerTimeZone = available.TimeZone;

@@ -195,9 +195,26 @@ namespace Infragistics.Win.UltraWinTabControl
             }
         }
 
+        /// <summary>The tab shown; the same as ActiveTab (the stock tab control has no separate focus tab).</summary>
+        public UltraTab SelectedTab
+        {
+            get { return ActiveTab; }
+            set { ActiveTab = value; }
+        }
+
         public UltraTabsCollection Tabs { get; private set; }
 
         internal TabControl TabControl { get; private set; }
+
+        public void BeginUpdate()
+        {
+            SuspendLayout();
+        }
+
+        public void EndUpdate()
+        {
+            ResumeLayout();
+        }
 
         void ISupportInitialize.BeginInit()
         {
