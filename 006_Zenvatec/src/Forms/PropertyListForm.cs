@@ -34,7 +34,7 @@ namespace Zenvatec.Forms
             Activated += Form_Activated;
             Deactivate += Form_Deactivate;
             Closing += Form_Closing;
-            propertyGrid.AfterRowActivate += (sender, e) => InitializeToolbar();
+            propertyGrid.AfterRowActivate += (sender, e) => { if (Context.ActiveForm == this) InitializeToolbar(); };
             propertyGrid.AfterRowFilterChanged += (sender, e) => UpdateStatusBar();
             propertyGrid.AfterRowsDeleted += PropertyGrid_AfterRowsDeleted;
             propertyGrid.AllFiltersCleared += (sender, e) => UpdateStatusBar();

@@ -538,6 +538,12 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 ActiveRow = active;
             }
+            else if (View.CurrentCell != null)
+            {
+                // The row that the DataGridView made current while the rows were read is the
+                // active row, as a bound grid's first row is.
+                View_CurrentCellChanged(this, EventArgs.Empty);
+            }
             InitializeRowsCollection?.Invoke(this, new InitializeRowsCollectionEventArgs());
             if (initializeRows)
             {
@@ -934,17 +940,43 @@ namespace Infragistics.Win.UltraWinGrid
                     e.Value = combo.GetDisplayText(e.Value);
                     e.FormattingApplied = true;
                 }
+                else if (ItemsOf(cell) != null)
+                {
+                    ValueListItem item = ItemsOf(cell).FirstOrDefault(i => Equals(i.DataValue, e.Value));
+                    if (item != null)
+                    {
+                        e.Value = item.DisplayText;
+                        e.FormattingApplied = true;
+                    }
+                }
             }
+        }
+
+        /// <summary>The items of a cell whose editor is a combo editor (a value list of its own).</summary>
+        private static IEnumerable<ValueListItem> ItemsOf(UltraGridCell cell)
+        {
+            var editor = (cell.EditorControl ?? cell.Column.EditorComponent) as UltraComboEditor;
+            return editor == null ? null : editor.Items.Cast<ValueListItem>();
         }
 
         private void View_CellParsing(object sender, DataGridViewCellParsingEventArgs e)
         {
-            UltraCombo combo = ValueListOf(CellAt(e.RowIndex, e.ColumnIndex));
+            UltraGridCell cell = CellAt(e.RowIndex, e.ColumnIndex);
+            UltraCombo combo = ValueListOf(cell);
             object value;
             if (combo != null && combo.TryGetValue(Convert.ToString(e.Value), out value))
             {
                 e.Value = value;
                 e.ParsingApplied = true;
+            }
+            else if (cell != null && ItemsOf(cell) != null)
+            {
+                ValueListItem item = ItemsOf(cell).FirstOrDefault(i => i.DisplayText == Convert.ToString(e.Value));
+                if (item != null)
+                {
+                    e.Value = item.DataValue;
+                    e.ParsingApplied = true;
+                }
             }
         }
 

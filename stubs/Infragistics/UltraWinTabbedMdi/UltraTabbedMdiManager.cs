@@ -70,7 +70,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
         internal MdiTab(Form form)
         {
             Form = form;
-            Page = new TabPage(form.Text);
+            Page = new TabPage(form.Text) { Size = System.Drawing.Size.Empty };
             Settings = new MdiTabSettings();
             form.TextChanged += (s, e) => Page.Text = form.Text;
         }
@@ -91,7 +91,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
     public class UltraTabbedMdiManager : Component, ISupportInitialize
     {
         private readonly List<MdiTab> tabs = new List<MdiTab>();
-        private readonly TabControl strip = new TabControl { Dock = DockStyle.Top };
+        private readonly TabControl strip = new TabStrip { Dock = DockStyle.Top };
         private Form mdiParent;
         private MdiClient client;
         private bool activating;
@@ -246,6 +246,24 @@ namespace Infragistics.Win.UltraWinTabbedMdi
             {
                 tab.Form.Activate();
             }
+        }
+    }
+
+    /// <summary>
+    /// The strip of tabs takes no focus, so that the MDI children keep theirs (and are activated
+    /// and deactivated as the tabs change).
+    /// </summary>
+    internal class TabStrip : TabControl
+    {
+        public TabStrip()
+        {
+            SetStyle(ControlStyles.Selectable, false);
+        }
+
+        /// <summary>The tabs' pages hold nothing, so they take no room (and hide no tab).</summary>
+        public override System.Drawing.Rectangle DisplayRectangle
+        {
+            get { return System.Drawing.Rectangle.Empty; }
         }
     }
 }
