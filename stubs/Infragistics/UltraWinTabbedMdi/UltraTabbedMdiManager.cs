@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinTabs
@@ -95,6 +96,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
         private Form mdiParent;
         private MdiClient client;
         private bool activating;
+        private Form activated;
 
         public UltraTabbedMdiManager(IContainer container)
         {
@@ -182,7 +184,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
             client.BringToFront();
             client.ControlAdded += (s, e) => Add(e.Control as Form);
             client.ControlRemoved += (s, e) => Remove(e.Control as Form);
-            mdiParent.MdiChildActivate += (s, e) => Select(mdiParent.ActiveMdiChild);
+            mdiParent.MdiChildActivate += (s, e) => Activate(mdiParent.ActiveMdiChild);
             foreach (Form form in mdiParent.MdiChildren)
             {
                 Add(form);
@@ -197,6 +199,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
             }
             var tab = new MdiTab(form);
             tabs.Add(tab);
+            form.Activated += (s, e) => activated = form;
             form.WindowState = FormWindowState.Maximized;
             activating = true;
             strip.TabPages.Add(tab.Page);
@@ -215,6 +218,30 @@ namespace Infragistics.Win.UltraWinTabbedMdi
                 strip.Visible = tabs.Count > 0;
                 activating = false;
             }
+        }
+
+        /// <summary>
+        /// Selects the tab of the child that became active, and gives the child its Activated
+        /// event (and the child before it its Deactivate) when Mono's MDI client made it active
+        /// without them (Form.Select does).
+        /// </summary>
+        private void Activate(Form form)
+        {
+            Select(form);
+            if (form == null || form == activated)
+            {
+                return;
+            }
+            if (activated != null && !activated.IsDisposed)
+            {
+                Raise(activated, "OnDeactivate");
+            }
+            Raise(form, "OnActivated");
+        }
+
+        private static void Raise(Form form, string method)
+        {
+            typeof(Form).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { EventArgs.Empty });
         }
 
         private void Select(Form form)
