@@ -254,6 +254,10 @@ namespace Zenvatec.Tests
             WithMain(() =>
             {
                 Assert.Equal("Site W1", GridOf(Form<PropertyListForm>()).Rows.Single().Cells[Resource("PropertyListSiteName")].Value);
+                // The property list's menus: the imports, the site's reports and the maintenance of the cache.
+                User.Wait();
+                foreach (string key in new[] { "Import", "ImportBackupFile", "InstallationSummary", "FixTxIds", "Advanced", "Database Maintenance", "ViewMaintenanceLog" })
+                    Assert.True(main.ToolbarsManager.Tools[key].SharedProps.Visible, key);
                 User.Click(main, "GoToPropertyDetail");
                 Assert.Equal(2, GridOf(Shown<BuildingsForm>()).Rows.Count(r => r.IsDataRow));
                 Assert.Equal(4, GridOf(Shown<UnitsForm>()).Rows.Count(r => r.IsDataRow));

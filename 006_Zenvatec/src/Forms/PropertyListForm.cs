@@ -59,9 +59,17 @@ namespace Zenvatec.Forms
             Context.MainForm.ConfigureTool("New", true, true);
             Context.MainForm.ConfigureTool("NewItem", true, isAdministrator, "Property");
             Context.MainForm.ConfigureTool("Delete", true, isAdministrator && Context.ActiveProperty != null, "Delete Property");
+            Context.MainForm.ConfigureTool("Import", true, true);
             Context.MainForm.ConfigureTool("ConnectToPropertyNotInList", true, true);
+            Context.MainForm.ConfigureTool("ImportBackupFile", true, isAdministrator);
+            Context.MainForm.ConfigureTool("ImportTapWatch2BAKFile", true, isAdministrator);
             Context.MainForm.ConfigureTool("Export", true, true);
             Context.MainForm.ConfigureTool("ExportCurrentToExcel", true, true, "Export Property List");
+            Context.MainForm.ConfigureTool("InstallationSummary", true, Context.ActiveProperty != null);
+            Context.MainForm.ConfigureTool("FixTxIds", true, Context.ActiveProperty != null);
+            Context.MainForm.ConfigureTool("Advanced", true, true);
+            Context.MainForm.ConfigureTool("Database Maintenance", true, true);
+            Context.MainForm.ConfigureTool("ViewMaintenanceLog", true, true);
             Context.MainForm.ConfigureTool("ClearGridFilters", true, true);
             ManualConnectivityManager.UpdateConnectivityButtonsEnabledStatus();
 

@@ -213,8 +213,18 @@ namespace Infragistics.Win.UltraWinToolbars
             var menu = new ContextMenuStrip();
             AddItems(menu.Items, popup);
             menu.Opening += (s, e) => e.Cancel = popup.OnBeforeToolDropdown();
-            control.ContextMenuStrip = menu;
+            SetContextMenu(control, control.ContextMenuStrip, menu);
             control.Disposed += (s, e) => menu.Dispose();
+        }
+
+        /// <summary>
+        /// Windows hands a right click that a control does not take to its parent, Mono's controls
+        /// do not: the control and those in it that have no menu of their own get the menu.
+        /// </summary>
+        private static void SetContextMenu(Control control, ContextMenuStrip previous, ContextMenuStrip menu)
+        {
+            if (control.ContextMenuStrip == null || control.ContextMenuStrip == previous) control.ContextMenuStrip = menu;
+            foreach (Control child in control.Controls) SetContextMenu(child, previous, menu);
         }
 
         internal void OnToolClick(ToolClickEventArgs e)

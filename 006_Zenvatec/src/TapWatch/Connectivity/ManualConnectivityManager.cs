@@ -156,7 +156,7 @@ namespace Zenvatec.TapWatch.Connectivity
             if (main == null || main.ToolbarsManager == null) return;
             bool synchronizing = DataLoggerClient.IsSynchronizing || IsManuallySynchronizing;
             main.ConfigureToolEnabled("FileConnectSynchronize", !synchronizing && Context.ActiveProperty != null);
-            main.ConfigureToolEnabled("CancelSynchronization", synchronizing);
+            main.ConfigureTool("CancelSynchronization", synchronizing, synchronizing);
             main.ConfigureToolEnabled("ConnectToPropertyNotInList", !synchronizing);
             main.ConfigureToolEnabled("FileConnectEnableRF", !synchronizing);
             main.ConfigureToolEnabled("Disconnect", main.InScheduler || DataLoggerClient.IsConnectedRDL || IsRFNetwork);
