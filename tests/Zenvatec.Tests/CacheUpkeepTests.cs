@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Npgsql;
 using Xunit;
 using Zenvatec.TapWatch.Databases;
 using Zenvatec.TapWatch.Databases.DataEntities;
@@ -151,19 +150,7 @@ namespace Zenvatec.Tests
         public void PublishedSiteIsRetrievedIntoAnotherCacheDatabase()
         {
             // A LoggerWare database of this test's own on the server that .ci/pg-start runs.
-            string port = Environment.GetEnvironmentVariable("ZENVATEC_PG_PORT");
-            if (!string.IsNullOrEmpty(port)) PgConnection.Port = int.Parse(port);
-            string admin = "Server=localhost;Port=" + PgConnection.Port + ";User Id=" + PgConnection.Username + ";Database=";
-            using (var connection = new NpgsqlConnection(admin + "postgres"))
-            {
-                connection.Open();
-                new NpgsqlCommand("DROP DATABASE IF EXISTS \"CacheSync\" WITH (FORCE); CREATE DATABASE \"CacheSync\"", connection).ExecuteNonQuery();
-            }
-            using (var connection = new NpgsqlConnection(admin + "CacheSync"))
-            {
-                connection.Open();
-                new NpgsqlCommand("DROP EXTENSION plpgsql", connection).ExecuteNonQuery();
-            }
+            LoggerWareDatabase.Create("CacheSync");
             string database = PgConnection.Database;
             PgConnection.CloseAll();
             PgConnection.Database = "CacheSync";

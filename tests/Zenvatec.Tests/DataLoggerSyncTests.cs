@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DeviceCloud;
-using Npgsql;
 using Xunit;
 using Zenvatec.DataLogger.EzIpClient;
 using Zenvatec.TapWatch.Connectivity;
@@ -26,19 +25,7 @@ namespace Zenvatec.Tests
 
         public DataLoggerSyncTests()
         {
-            string port = Environment.GetEnvironmentVariable("ZENVATEC_PG_PORT");
-            if (!string.IsNullOrEmpty(port)) PgSettings.Default["Port"] = int.Parse(port);
-            string admin = "Server=localhost;Port=" + PgSettings.Default.Port + ";User Id=" + PgConnection.Username + ";Database=";
-            using (var connection = new NpgsqlConnection(admin + "postgres"))
-            {
-                connection.Open();
-                new NpgsqlCommand("DROP DATABASE IF EXISTS \"Logger\" WITH (FORCE); CREATE DATABASE \"Logger\"", connection).ExecuteNonQuery();
-            }
-            using (var connection = new NpgsqlConnection(admin + "Logger"))
-            {
-                connection.Open();
-                new NpgsqlCommand("DROP EXTENSION plpgsql", connection).ExecuteNonQuery();
-            }
+            LoggerWareDatabase.Create("Logger");
             PgConnection.Database = "Logger";
             DataLoggerClient.ClearCancelSynchronization();
         }

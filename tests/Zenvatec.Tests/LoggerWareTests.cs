@@ -4,9 +4,11 @@ using System.Data;
 using System.Linq;
 using System.Net;
 using System.Threading;
+using Npgsql;
 using Xunit;
 using Zenvatec.TapWatch.LoggerWare.PgDatabase;
 using Exception = Zenvatec.TapWatch.LoggerWare.PgDatabase.Exception;
+using PgSettings = Zenvatec.TapWatch.LoggerWare.PgDatabase.Properties.Settings;
 
 namespace Zenvatec.Tests
 {
@@ -20,6 +22,28 @@ namespace Zenvatec.Tests
             string port = Environment.GetEnvironmentVariable("ZENVATEC_PG_PORT");
             if (!string.IsNullOrEmpty(port)) PgConnection.Port = int.Parse(port);
             VersionBefore = PgSchema.Current;
+        }
+
+        /// <summary>
+        /// Makes a new, empty LoggerWare database of that name on the test server, without the
+        /// plpgsql extension as .ci/pg-start makes its own, and points 005's settings and
+        /// PgConnection at that server.
+        /// </summary>
+        public static void Create(string name)
+        {
+            string port = Environment.GetEnvironmentVariable("ZENVATEC_PG_PORT");
+            if (!string.IsNullOrEmpty(port)) PgSettings.Default["Port"] = PgConnection.Port = int.Parse(port);
+            string admin = "Server=localhost;Port=" + PgConnection.Port + ";User Id=" + PgConnection.Username + ";Database=";
+            using (var connection = new NpgsqlConnection(admin + "postgres"))
+            {
+                connection.Open();
+                new NpgsqlCommand("DROP DATABASE IF EXISTS \"" + name + "\" WITH (FORCE); CREATE DATABASE \"" + name + "\"", connection).ExecuteNonQuery();
+            }
+            using (var connection = new NpgsqlConnection(admin + name))
+            {
+                connection.Open();
+                new NpgsqlCommand("DROP EXTENSION plpgsql", connection).ExecuteNonQuery();
+            }
         }
     }
 

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinToolbars;
-using Npgsql;
 using Xunit;
 using Zenvatec.Forms;
 using Zenvatec.Grids;
@@ -18,7 +17,6 @@ using Zenvatec.TapWatch.Databases;
 using Zenvatec.TapWatch.Databases.DataEntities;
 using Zenvatec.TapWatch.LoggerWare.PgDatabase;
 using Zenvatec.TapWatch.Shared.Security;
-using PgSettings = Zenvatec.TapWatch.LoggerWare.PgDatabase.Properties.Settings;
 using Property = Zenvatec.TapWatch.Databases.DataEntities.Property;
 using Role = Zenvatec.TapWatch.Shared.Security.Role;
 using Exception = System.Exception;
@@ -65,33 +63,31 @@ namespace Zenvatec.Tests
             {
                 Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
                 if (dialog == null) return;
-                Button button = choose == null ? null : choose(dialog);
-                if (button != null) { }
-                else if (dialog.GetType().Name == "MessageBoxForm")
-                {
-                    captions.Add(dialog.Text);
-                    button = Buttons(dialog).FirstOrDefault(b => b.Text == "Yes") ?? Buttons(dialog).FirstOrDefault(b => b.Text == "OK");
-                }
-                else if (Buttons(dialog).Any(b => b.Text == "Save" || b.Text == "Open"))
-                {
-                    dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
-                    button = Buttons(dialog).First(b => b.Text == "Save" || b.Text == "Open");
-                }
-                else if (dialog is GenericDataGridViewForm)
-                {
-                    button = ((GenericDataGridViewForm)dialog).EzIpImportButton;
-                }
-                else
-                {
-                    captions.Add(dialog.Text);
-                    button = Buttons(dialog).FirstOrDefault(b => b.DialogResult == DialogResult.OK || b.Text == "OK");
-                }
+                Button button = (choose == null ? null : choose(dialog)) ?? Answer(dialog, fileName, captions);
                 if (button != null) button.PerformClick();
             };
             timer.Start();
             try { action(); }
             finally { timer.Stop(); timer.Dispose(); }
             return captions;
+        }
+
+        /// <summary>The button that answers the dialog, having filled in a file dialog's name.</summary>
+        private static Button Answer(Form dialog, string fileName, List<string> captions)
+        {
+            if (dialog.GetType().Name == "MessageBoxForm")
+            {
+                captions.Add(dialog.Text);
+                return Buttons(dialog).FirstOrDefault(b => b.Text == "Yes") ?? Buttons(dialog).FirstOrDefault(b => b.Text == "OK");
+            }
+            if (Buttons(dialog).Any(b => b.Text == "Save" || b.Text == "Open"))
+            {
+                dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+                return Buttons(dialog).First(b => b.Text == "Save" || b.Text == "Open");
+            }
+            if (dialog is GenericDataGridViewForm) return ((GenericDataGridViewForm)dialog).EzIpImportButton;
+            captions.Add(dialog.Text);
+            return Buttons(dialog).FirstOrDefault(b => b.DialogResult == DialogResult.OK || b.Text == "OK");
         }
 
         private static IEnumerable<Button> Buttons(Control parent)
@@ -194,20 +190,8 @@ namespace Zenvatec.Tests
         /// </summary>
         private static void WithDataLogger(string name, Action test)
         {
-            string port = Environment.GetEnvironmentVariable("ZENVATEC_PG_PORT");
-            if (!string.IsNullOrEmpty(port)) PgSettings.Default["Port"] = int.Parse(port);
             string database = PgConnection.Database;
-            string admin = "Server=localhost;Port=" + PgSettings.Default.Port + ";User Id=" + PgConnection.Username + ";Database=";
-            using (var connection = new NpgsqlConnection(admin + "postgres"))
-            {
-                connection.Open();
-                new NpgsqlCommand("DROP DATABASE IF EXISTS \"" + name + "\" WITH (FORCE); CREATE DATABASE \"" + name + "\"", connection).ExecuteNonQuery();
-            }
-            using (var connection = new NpgsqlConnection(admin + name))
-            {
-                connection.Open();
-                new NpgsqlCommand("DROP EXTENSION plpgsql", connection).ExecuteNonQuery();
-            }
+            LoggerWareDatabase.Create(name);
             PgConnection.Database = name;
             try { test(); }
             finally
