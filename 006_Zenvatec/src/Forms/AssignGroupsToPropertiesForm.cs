@@ -11,7 +11,8 @@ namespace Zenvatec.Forms
     /// <summary>
     /// Dialog that assigns properties to the given groups: every property with a check box (set
     /// when it is in all of the groups). OK leaves the choices in the grid's
-    /// PropertySelectionDataSource for the caller to apply.
+    /// PropertySelectionDataSource for the caller to apply. AssignPropertiesToGroupsForm is the
+    /// same dialog over the groups.
     /// </summary>
     internal class AssignGroupsToPropertiesForm : Form
     {
@@ -22,10 +23,18 @@ namespace Zenvatec.Forms
         private UltraButton cancelButton;
 
         public AssignGroupsToPropertiesForm(List<Guid> groupIDs)
+            : this(new PropertySelectionDataSource(groupIDs), "Check the properties that belong to the selected group(s), clear those that do not.", "Assign Groups to Properties")
+        {
+        }
+
+        protected AssignGroupsToPropertiesForm(object dataSource, string instructions, string title)
         {
             InitializeComponent();
-            this.groupPropertyViewGrid.DataSource = new PropertySelectionDataSource(groupIDs);
-            // Only the listed properties can be chosen.
+            this.instructionsLabel.Text = instructions;
+            this.Name = GetType().Name;
+            this.Text = title;
+            this.groupPropertyViewGrid.DataSource = dataSource;
+            // Only the listed rows can be chosen.
             this.groupPropertyViewGrid.DisplayLayout.Override.AllowAddNew = AllowAddNew.No;
         }
 
@@ -52,7 +61,6 @@ namespace Zenvatec.Forms
             this.instructionsLabel.Name = "instructionsLabel";
             this.instructionsLabel.Padding = new Padding(4);
             this.instructionsLabel.Size = new System.Drawing.Size(434, 34);
-            this.instructionsLabel.Text = "Check the properties that belong to the selected group(s), clear those that do not.";
             // 
             // groupPropertyViewGrid
             // 
@@ -88,7 +96,7 @@ namespace Zenvatec.Forms
             this.buttonsPanel.Name = "buttonsPanel";
             this.buttonsPanel.Size = new System.Drawing.Size(434, 40);
             // 
-            // AssignGroupsToPropertiesForm
+            // the form
             // 
             this.AcceptButton = this.okButton;
             this.CancelButton = this.cancelButton;
@@ -98,11 +106,9 @@ namespace Zenvatec.Forms
             this.Controls.Add(this.buttonsPanel);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "AssignGroupsToPropertiesForm";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = "Assign Groups to Properties";
             this.buttonsPanel.ResumeLayout(false);
             this.ResumeLayout(false);
         }
