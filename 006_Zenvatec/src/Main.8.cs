@@ -75,13 +75,13 @@ namespace Zenvatec
             e.Handled = true;
         }
 
-        /// <summary>The File menu's data tools are enabled for what the active window holds.</summary>
+        /// <summary>
+        /// The File menu's data tools are enabled for what the active window holds (the property
+        /// list enables its installation summary and Fix Tx IDs as its active property changes).
+        /// </summary>
         private void Main_BeforeToolDropdown(object sender, BeforeToolDropdownEventArgs e)
         {
-            bool hasProperty = Context.ActiveProperty != null;
-            ConfigureToolEnabled("ExportBackupFile", hasProperty);
-            ConfigureToolEnabled("InstallationSummary", hasProperty);
-            ConfigureToolEnabled("FixTxIds", hasProperty);
+            ConfigureToolEnabled("ExportBackupFile", Context.ActiveProperty != null);
             ConfigureToolEnabled("ExportCurrentToExcel", ActiveGrid != null);
         }
 
