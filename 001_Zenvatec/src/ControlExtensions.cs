@@ -9,11 +9,12 @@ namespace Zenvatec
     {
         /// <summary>
         /// Runs the method on the control's thread: queued when called from another thread, at once
-        /// otherwise.
+        /// otherwise, and at once when there is no control or it has no window (not yet shown, or
+        /// closed), as Windows Forms' InvokeRequired answers for such a control.
         /// </summary>
         public static void BeginInvokeIfRequired(this Control control, MethodInvoker method)
         {
-            if (control.InvokeRequired)
+            if (control != null && control.IsHandleCreated && control.InvokeRequired)
             {
                 control.BeginInvoke(method);
             }
@@ -24,11 +25,12 @@ namespace Zenvatec
         }
 
         /// <summary>
-        /// Runs the method on the control's thread and waits for it when called from another thread.
+        /// Runs the method on the control's thread and waits for it when called from another thread;
+        /// at once as BeginInvokeIfRequired does.
         /// </summary>
         public static void InvokeIfRequired(this Control control, MethodInvoker method)
         {
-            if (control.InvokeRequired)
+            if (control != null && control.IsHandleCreated && control.InvokeRequired)
             {
                 control.Invoke(method);
             }

@@ -55,7 +55,10 @@ namespace Zenvatec
 
             var dueAppointments = Context.SchedulerCalendarInfo.Appointments
                 .Where(a => a.StartDateTime > eventsCheckedUntil && a.StartDateTime <= now && a.Tag is TapWatchAppointment)
-                .OrderBy(a => a.StartDateTime);
+                .OrderBy(a => a.StartDateTime).ToList();
+            // The open calendar writes its appointments only when its window closes: the events
+            // refer to the appointments' rows, so those are written first.
+            if (dueAppointments.Any()) Context.SaveSchedulerData(cdc);
             foreach (Appointment appointment in dueAppointments)
             {
                 Guid appointmentId = (Guid)appointment.DataKey;

@@ -29,9 +29,10 @@ namespace Zenvatec
 
             PropertyId = propertyId;
 
-            // When these controls are disabled, the caller must have already set up the file and
-            // device list.
+            // When these controls are disabled, the converter works on the cache database and the
+            // caller must have already set up the device list.
             SelectFileButton.Enabled = RemoveOffsetCheckBox.Enabled = SelectedFileTextBox.Enabled = enableControls;
+            if (!enableControls) SelectedFileTextBox.Text = new CacheDB(Program.ApplicationConnectionSettings).ConnectionString;
 
             SerialNumberTypes.Add("Conventional");
             SerialNumberTypes.Add("Enhanced");
@@ -126,6 +127,7 @@ namespace Zenvatec
         public void UpdateDataGridView(TapWatchDataContext dataContext)
         {
             Zenvatec.TapWatch.Databases.Update.LoadLookupTables(dataContext);
+            SerialNumberTypeLabel.Text = dataContext.Properties.Where(p => p.ID == PropertyId).Select(p => p.SerialNumberType).FirstOrDefault();
 
             Devices.Clear();
 
@@ -203,7 +205,7 @@ namespace Zenvatec
 
             using (TapWatchDataContext dataContext = new TapWatchDataContext(SelectedFileTextBox.Text))
             {
-                Property property = dataContext.Properties.FirstOrDefault();
+                Property property = dataContext.Properties.FirstOrDefault(p => p.ID == PropertyId);
                 if (property != null)
                 {
                     // The combo box's free text is stored as is, so a typed value outside the list

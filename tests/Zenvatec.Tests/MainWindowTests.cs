@@ -344,45 +344,66 @@ namespace Zenvatec.Tests
             });
         }
 
+        /// <summary>
+        /// On the Scheduler page: a new group that holds the site, and an event of that type for
+        /// the group added to the open calendar, due in five seconds.
+        /// </summary>
+        private void AddEventOfTheSite(string eventType)
+        {
+            Go("GoScheduler");
+            User.Click(main, "NewScheduleGroup");
+            Group group;
+            using (var context = Context.GetCacheDataContext())
+            {
+                group = context.Groups.Single();
+                context.PropertyGroups.InsertOnSubmit(new PropertyGroup { ID = Guid.NewGuid(), GroupID = group.ID, PropertyID = site.ID });
+                context.SubmitChanges();
+            }
+            var appointment = new Infragistics.Win.UltraWinSchedule.Appointment(DateTime.Now.AddSeconds(5), DateTime.Now.AddMinutes(1))
+            {
+                Tag = new Zenvatec.Scheduling.TapWatchAppointment(DateTime.Now.AddSeconds(5), eventType, group.ID, group.Name)
+            };
+            Context.SchedulerCalendarInfo.Appointments.Add(appointment);
+        }
+
+        /// <summary>The scheduler timer's run, once the event is due; its log row.</summary>
+        private AppointmentEventLog RunScheduler()
+        {
+            User.Wait(6000);
+            User.Answering(() =>
+            {
+                typeof(Main).GetMethod("schedulerTimer_Tick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, new object[] { null, EventArgs.Empty });
+                Assert.True(User.Until(() => !main.InScheduler, 120));
+            });
+            using (var context = Context.GetCacheDataContext())
+                return context.AppointmentEventLogs.SingleOrDefault();
+        }
+
         [Fact]
-        public void GroupedPropertyIsQueuedByItsAppointmentAndTheSchedulerSyncsIt()
+        public void GroupedPropertyIsQueuedByItsAppointmentOnTheOpenCalendarAndTheSchedulerSyncsIt()
         {
             WithMain(() =>
             {
-                Go("GoScheduler");
-                User.Click(main, "NewScheduleGroup");
-                Group group;
-                using (var context = Context.GetCacheDataContext())
-                {
-                    group = context.Groups.Single();
-                    context.PropertyGroups.InsertOnSubmit(new PropertyGroup { ID = Guid.NewGuid(), GroupID = group.ID, PropertyID = site.ID });
-                    context.SubmitChanges();
-                }
-                var appointment = new Infragistics.Win.UltraWinSchedule.Appointment(DateTime.Now.AddSeconds(5), DateTime.Now.AddMinutes(1))
-                {
-                    Tag = new Zenvatec.Scheduling.TapWatchAppointment(DateTime.Now.AddSeconds(5), "OutFileExport", group.ID, group.Name)
-                };
-                Context.SchedulerCalendarInfo.Appointments.Add(appointment);
-                using (var context = Context.GetCacheDataContext())
-                    Context.SaveSchedulerData(context);
-                User.Wait(6000);
-
+                AddEventOfTheSite("OutFileExport");
                 // The scheduler timer's run: it queues the event and syncs the site with its data logger.
                 WithDataLogger("ScheduledLogger", () =>
                 {
-                    User.Answering(() =>
-                    {
-                        typeof(Main).GetMethod("schedulerTimer_Tick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, new object[] { null, EventArgs.Empty });
-                        Assert.True(User.Until(() => !main.InScheduler, 120));
-                    });
+                    AppointmentEventLog log = RunScheduler();
                     Assert.Equal("W1", PgTables.TapWatchProperties.Rows.Single().Code);
-                });
-                using (var context = Context.GetCacheDataContext())
-                {
-                    AppointmentEventLog log = context.AppointmentEventLogs.Single();
                     Assert.Equal(site.ID, log.PropertyID);
                     Assert.Equal("Completed", log.Status);
-                }
+                });
+            });
+        }
+
+        [Fact]
+        public void ScheduledEventRunsWhileTheUserIsOnAnotherPage()
+        {
+            WithMain(() =>
+            {
+                AddEventOfTheSite("Connect");
+                Go("GoProperties");
+                Assert.Equal(site.ID, RunScheduler().PropertyID);
             });
         }
 
@@ -429,7 +450,31 @@ namespace Zenvatec.Tests
         }
 
         [Fact]
-        public void MaintenanceCompactsTheCacheAndTxIdConverterListsTheSitesDevices()
+        public void GlobalAdministratorCreatesANetworkAdministratorKeyAndItsNetwork()
+        {
+            WithMain(() =>
+            {
+                string request = folder + "Bo.tw3req";
+                new KeyRequest { Name = "Bo Park", SystemKey = SystemKey.GetSystemKey() }.Serialize(request);
+                using (var create = new CreateKeyNetworkAdmin())
+                {
+                    create.Show();
+                    create.Controls["requestFileEditor"].Text = request;
+                    create.Controls["fullNameEditor"].Text = "Bo Park";
+                    create.Controls["networkNameEditor"].Text = "Harbor Net";
+                    User.Answering(() => ((Button)create.Controls["saveButton"]).PerformClick(), folder + "Bo.tw3key");
+                }
+                // The network's key row names the global administrator who made it, and a backup of it is kept.
+                using (var context = Context.GetCacheDataContext())
+                    Assert.Equal("Test Admin", context.AccessKeys.Single(k => k.CompanyName == "Harbor Net" && k.Role == Role.NetworkAdministrator.Code).FullName);
+                string backup = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\TapWatch3\RBC Administrator Key Backups\RBC Administrator Key for Test Admin at Harbor Net.tw3key";
+                Assert.True(File.Exists(backup));
+                File.Delete(backup);
+            });
+        }
+
+        [Fact]
+        public void MaintenanceCompactsTheCacheAndFixTxIdsConvertsTheSitesDevices()
         {
             WithMain(() =>
             {
@@ -445,8 +490,17 @@ namespace Zenvatec.Tests
                 using (var converter = new TxIdConverter(false, site.ID))
                 using (var context = Context.GetCacheDataContext())
                 {
+                    converter.Show();
                     converter.UpdateDataGridView(context);
-                    Assert.Equal(6, Controls(converter).OfType<DataGridView>().Single().Rows.Count);
+                    DataGridView devices = Controls(converter).OfType<DataGridView>().Single();
+                    Assert.Equal(6, devices.Rows.Count);
+                    Assert.Equal(site.SerialNumberType, Controls(converter).First(c => c.Name == "SerialNumberTypeLabel").Text);
+
+                    // Fix Tx IDs converts the selected devices of the property in the cache database.
+                    devices.ClearSelection();
+                    devices.Rows[0].Selected = true;
+                    User.Answering(() => ((Button)Controls(converter).First(c => c.Name == "ProcessButton")).PerformClick());
+                    Assert.Contains((25101 + 0x450000).ToString(), context.Transmitters.Where(t => t.PropertyID == site.ID).Select(t => t.SerialNumber));
                 }
             });
         }
@@ -493,7 +547,15 @@ namespace Zenvatec.Tests
                     Assert.Contains(Resource("WarningCaption", "Resources"), shown);
                 }
 
-                Assert.Contains("About " + Resource("ApplicationTitleCaption", "Resources"), User.Answering(() => User.Click(main, "About")));
+                // A start that builds the cache database leaves the version of the upgrade check unset.
+                Zenvatec.TapWatch.Databases.Update.LatestVersionInProgram = 0;
+                string version = null;
+                Assert.Contains("About " + Resource("ApplicationTitleCaption", "Resources"), User.Answering(() => User.Click(main, "About"), choose: dialog =>
+                {
+                    if (dialog is About) version = dialog.Controls.Find("databaseVersionLabel", true)[0].Text;
+                    return null;
+                }));
+                Assert.Equal("Database Version 1.44", version);
             });
         }
 

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 using Zenvatec.TapWatch.Databases;
+using Zenvatec.TapWatch.Databases.DataEntities;
 using Zenvatec.TapWatch.Shared.Security;
 
 namespace Zenvatec.Tests
@@ -76,6 +77,35 @@ namespace Zenvatec.Tests
                     string report = File.ReadAllText(Directory.GetFiles(desktop).Single());
                     Assert.Contains("Test Admin, Global Administrator", report);
                     Assert.Contains("at Zenvatec.Program.SetupAppAccess", report);
+                }
+                finally { program.Kill(); program.WaitForExit(); }
+            }
+        }
+
+        [Fact]
+        public void StartUpgradesAnOlderCacheDatabaseAndGoesOnToTheKeyDialog()
+        {
+            var settings = new ConnectionSettings { DBName = "TapWatch.sdf", Folder = Path.Combine(home, "Data") + "/", FolderPath = string.Empty };
+            var cache = new CacheDB(settings);
+            cache.Build();
+            using (var context = cache.GetDataContext())
+            {
+                context.ExecuteCommand("ALTER TABLE CheckinState DROP COLUMN NetworkModelID");
+                context.ExecuteCommand("DELETE FROM DatabaseInfo");
+                context.DatabaseInfos.InsertOnSubmit(new DatabaseInfo { ID = Guid.NewGuid(), Modified = DateTime.UtcNow, Version = "1.43" });
+                context.SubmitChanges();
+            }
+            using (Process program = Start("-q -f \"" + settings.Folder + "\""))
+            {
+                try
+                {
+                    // The status window shows the upgrade before any Main window exists.
+                    Assert.True(User.Until(() =>
+                    {
+                        try { using (var context = cache.GetDataContext()) return context.DatabaseInfos.Any(d => d.Version == "1.44"); }
+                        catch { return false; }
+                    }, 90));
+                    Assert.False(program.HasExited);
                 }
                 finally { program.Kill(); program.WaitForExit(); }
             }

@@ -1,4 +1,4 @@
-using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -36,11 +36,12 @@ namespace Zenvatec
 
         /// <summary>
         /// The newest cache database version that the program's upgrade steps reach (as the
-        /// steps write it, with two decimals), known once the start has checked the database.
+        /// steps write it, with two decimals): the version of the database that the start has
+        /// built, or checked and upgraded.
         /// </summary>
         public string DatabaseVersion
         {
-            get { return TapWatch.Databases.Update.LatestVersionInProgram.ToString("0.00", CultureInfo.InvariantCulture); }
+            get { return TapWatch.Databases.Update.Versions.Max(v => v.Version); }
         }
 
         #region Windows Forms Code

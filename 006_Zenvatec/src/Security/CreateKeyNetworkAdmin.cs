@@ -123,9 +123,9 @@ namespace Zenvatec.Security {
                     dc = Context.GetCacheDataContext();
 					string parentName = string.Empty;
 					// The parent name comes from the first unexpired key held for the current
-					// user's administrator role.
+					// user's administrator role (EVVIMEX administrator or higher, as the flag).
 					if (SecurityClient.IsRoleEvvimexAdministrator) {
-						Zenvatec.TapWatch.Databases.DataEntities.AccessKey admin = SecurityClient.AccessKeys.Where(k => (k.Role == Role.EvvimexAdministrator.Code) && (!k.Expires.HasValue || k.Expires.Value > DateTime.UtcNow)).FirstOrDefault();
+						Zenvatec.TapWatch.Databases.DataEntities.AccessKey admin = SecurityClient.AccessKeys.Where(k => (Role.GetRole(k.Role) >= Role.EvvimexAdministrator) && (!k.Expires.HasValue || k.Expires.Value > DateTime.UtcNow)).FirstOrDefault();
 						parentName = admin.FullName;
 					}
 					else if (SecurityClient.IsRoleGlobalAdministrator) {
