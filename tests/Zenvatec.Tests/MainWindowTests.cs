@@ -282,6 +282,17 @@ namespace Zenvatec.Tests
         }
 
         [Fact]
+        public void UnitsGridShowsTheTransmitterModelByName()
+        {
+            WithMain(() =>
+            {
+                User.Click(main, "GoToPropertyDetail");
+                UltraGridRow unit = GridOf(Shown<UnitsForm>()).Rows.First(r => r.IsDataRow);
+                Assert.Equal("E*1501", unit.Cells[Resource("UnitsTransmitterModel")].Text);
+            });
+        }
+
+        [Fact]
         public void UnitsExportedToExcelImportBackAndTheSiteIsBackedUpRestoredAndSummarized()
         {
             WithMain(() =>

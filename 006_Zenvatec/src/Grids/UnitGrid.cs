@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using Infragistics.Win;
+using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinToolbars;
 using Zenvatec.Combos;
@@ -86,6 +87,14 @@ namespace Zenvatec.Grids
             UltraGridColumn meterModel = DisplayLayout.Bands[0].Columns[Columns.UnitsMeterModel];
             meterModel.EditorComponent = new MeterModelCombo();
             meterModel.Style = ColumnStyle.DropDownList;
+
+            UltraGridColumn transmitterModel = DisplayLayout.Bands[0].Columns[Columns.UnitsTransmitterModel];
+            UltraComboEditor transmitterModels = new UltraComboEditor();
+            transmitterModels.Items.Add(null, string.Empty);
+            foreach (TransmitterModel model in TransmitterModel.ListById.Values.OrderBy(m => m.Name))
+                transmitterModels.Items.Add(model.ID, model.Name);
+            transmitterModel.EditorComponent = transmitterModels;
+            transmitterModel.Style = ColumnStyle.DropDownList;
         }
 
         public override void SetInitialSettings()
