@@ -92,6 +92,7 @@ namespace Zenvatec
             DataLoggerStatus status = e.Error == null ? e.Result as DataLoggerStatus : null;
             if (e.Error != null)
             {
+                Context.SetConnectionMessage(DataLoggerClient.IsConnectedRDL ? Resources.ConnectionStatusConnected : Resources.ConnectionStatusDisconnected);
                 Context.SetStatusMessage(Resources.SyncFailedText);
                 TopMostMessageBox.Show(e.Error.Message, Resources.SyncFailedText, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }

@@ -356,6 +356,28 @@ namespace Zenvatec.Tests
         }
 
         [Fact]
+        public void FailedConnectLeavesTheConnectionPanelDisconnected()
+        {
+            WithMain(() =>
+            {
+                string database = PgConnection.Database;
+                PgConnection.Database = "NoSuchLogger";
+                try
+                {
+                    List<string> shown = User.Answering(() =>
+                    {
+                        User.Click(main, "FileConnectSynchronize");
+                        Assert.True(User.Until(() => !ManualConnectivityManager.IsManuallySynchronizing));
+                        User.Wait();
+                    });
+                    Assert.Contains(Resource("SyncFailedText", "Resources"), shown);
+                }
+                finally { PgConnection.Database = database; }
+                Assert.Equal(Resource("ConnectionStatusDisconnected", "Resources"), main.statusBar.Panels[0].Text);
+            });
+        }
+
+        [Fact]
         public void GroupedPropertyIsQueuedByItsAppointmentAndTheSchedulerSyncsIt()
         {
             WithMain(() =>
