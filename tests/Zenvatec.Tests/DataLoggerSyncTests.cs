@@ -108,6 +108,38 @@ namespace Zenvatec.Tests
         }
 
         [Fact]
+        public void PublishAfterARetrieveSendsOnlyWhatWasEditedHere()
+        {
+            CacheDB office = NewCache();
+            Property site;
+            using (var context = office.GetDataContext())
+                site = CacheDatabaseTests.NewSite(context, "R1");
+            DataLoggerClient.Connect(DatabaseResources.DirectConnectionText, site);
+            Synced(Sync(office, site.ID));
+
+            // Another installation renames a building in the data logger; here only the street address is edited.
+            var renamed = PgTables.Buildings.Rows.Single(b => b.Name == "1");
+            renamed.Name = "East";
+            PgTables.Buildings.Update(renamed);
+            PgTables.CommitPropertyChanges();
+            Func<List<DateTime>> stamps = () => PgTables.Buildings.Rows.Select(r => r.Modified).Concat(PgTables.Units.Rows.Select(r => r.Modified))
+                .Concat(PgTables.Meters.Rows.Select(r => r.Modified)).Concat(PgTables.Transmitters.Rows.Select(r => r.Modified))
+                .Concat(PgTables.Repeaters.Rows.Select(r => r.Modified)).ToList();
+            List<DateTime> sent = stamps();
+            using (var context = office.GetDataContext())
+            {
+                Property property = context.Properties.Single();
+                property.StreetAddress = "1 Mill Road";
+                property.Modified = DateTime.UtcNow;
+                context.SubmitChanges();
+            }
+            Synced(Sync(office, site.ID));
+            Assert.Equal("1 Mill Road", PgTables.TapWatchProperties.Rows.Single().StreetAddress);
+            Assert.Equal(new[] { "2", "East" }, PgTables.Buildings.Rows.Select(b => b.Name).OrderBy(n => n));
+            Assert.Equal(sent, stamps());
+        }
+
+        [Fact]
         public void CancelStopsASyncBeforeItPublishes()
         {
             CacheDB office = NewCache();

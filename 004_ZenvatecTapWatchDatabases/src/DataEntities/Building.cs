@@ -333,7 +333,8 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 		{
 			ID = building.ID;
 			PropertyID = propertyID;
-			Modified = Utility.VerifyDateIsUtc(building.Modified);
+			// After a retrieve nothing counts as changed until it is edited again: a publish skips a null Modified.
+			Modified = null;
 			Name = building.Name;
 			Note = building.Note;
 		}

@@ -647,7 +647,8 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
             UnitID = meter.UnitID;
             ID = meter.ID;
             PropertyID = propertyID;
-            Modified = Utility.VerifyDateIsUtc(meter.Modified);
+            // After a retrieve nothing counts as changed until it is edited again: a publish skips a null Modified.
+            Modified = null;
             CountFactor = meter.CountFactor;
             InitialMeterCount = meter.InitialMeterReading;
             Location = meter.Location;

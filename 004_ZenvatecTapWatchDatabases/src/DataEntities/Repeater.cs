@@ -586,7 +586,8 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 			this.Comments = repeater.Comments;
 			this.ID = repeater.ID;
 			this.Location = repeater.Location;
-			this.Modified = Utility.VerifyDateIsUtc(repeater.Modified);
+			// After a retrieve nothing counts as changed until it is edited again: a publish skips a null Modified.
+			this.Modified = null;
 			// Throws if a different Property entity is already loaded or assigned.
 			this.PropertyID = propertyID;
 			// The numeric serial becomes text, so an empty serial that went out as 0 comes back as

@@ -320,7 +320,8 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
             CreatedBy = temp[1];
             Content = temp[2];
          }
-         Modified = Utility.VerifyDateIsUtc(serviceNote.Modified);
+         // After a retrieve nothing counts as changed until it is edited again: a publish skips a null Modified.
+         Modified = null;
          // Set last, so if Property is already loaded for a different site this throws after the
          // other fields have changed.
          PropertyID = propertyId;

@@ -681,9 +681,8 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
             this.MeterID = transmitter.MeterID;
             this.ID = transmitter.ID;
             this.PropertyID = propertyID;
-            // Modified is passed through Utility.VerifyDateIsUtc, while other incoming values are
-            // copied as they are.
-            this.Modified = Utility.VerifyDateIsUtc(transmitter.Modified);
+            // After a retrieve nothing counts as changed until it is edited again: a publish skips a null Modified.
+            this.Modified = null;
             this.Location = transmitter.Location;
             this.TransmitterModelID = TransmitterModel.GetId(transmitter.TransmitterModelID);
             // The logger's serial is stored as its decimal text, the reverse of the parse done

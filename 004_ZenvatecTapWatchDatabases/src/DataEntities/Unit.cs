@@ -334,7 +334,8 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 			ID = unit.ID;
 			BuildingID = unit.BuildingID;
 			PropertyID = propertyID;
-			Modified = Utility.VerifyDateIsUtc(unit.Modified);
+			// After a retrieve nothing counts as changed until it is edited again: a publish skips a null Modified.
+			Modified = null;
 			Name = unit.Name;
 		}
 	}
