@@ -282,6 +282,17 @@ namespace Zenvatec.Tests
         }
 
         [Fact]
+        public void UnitsGridShowsTheTransmitterModelByName()
+        {
+            WithMain(() =>
+            {
+                User.Click(main, "GoToPropertyDetail");
+                UltraGridRow unit = GridOf(Shown<UnitsForm>()).Rows.First(r => r.IsDataRow);
+                Assert.Equal("E*1501", unit.Cells[Resource("UnitsTransmitterModel")].Text);
+            });
+        }
+
+        [Fact]
         public void UnitsExportedToExcelImportBackAndTheSiteIsBackedUpRestoredAndSummarized()
         {
             WithMain(() =>
@@ -341,6 +352,28 @@ namespace Zenvatec.Tests
                     Assert.Equal(0, PgTables.TapWatchProperties.Count);
                     Assert.False(DataLoggerClient.IsConnectedRDL);
                 });
+            });
+        }
+
+        [Fact]
+        public void FailedConnectLeavesTheConnectionPanelDisconnected()
+        {
+            WithMain(() =>
+            {
+                string database = PgConnection.Database;
+                PgConnection.Database = "NoSuchLogger";
+                try
+                {
+                    List<string> shown = User.Answering(() =>
+                    {
+                        User.Click(main, "FileConnectSynchronize");
+                        Assert.True(User.Until(() => !ManualConnectivityManager.IsManuallySynchronizing));
+                        User.Wait();
+                    });
+                    Assert.Contains(Resource("SyncFailedText", "Resources"), shown);
+                }
+                finally { PgConnection.Database = database; }
+                Assert.Equal(Resource("ConnectionStatusDisconnected", "Resources"), main.statusBar.Panels[0].Text);
             });
         }
 
