@@ -261,6 +261,13 @@ namespace Zenvatec
             foreach (Form child in MdiChildren)
             {
                 if (child is TapWatchFormBase) ((TapWatchFormBase)child).FetchData();
+                UnitsForm units = child as UnitsForm;
+                if (units != null && units == ActiveMdiChild)
+                {
+                    // The units page has no FetchData: it reads its units when it is activated.
+                    units.unitGrid.SetDataSource();
+                    units.UpdateStatistics();
+                }
             }
         }
 

@@ -111,7 +111,7 @@ namespace Zenvatec.Tests
         /// Runs a test on a thread of its own (the Main window names its thread), with the Main
         /// window open on the Properties page, and closes it afterwards.
         /// </summary>
-        private void WithMain(Action test)
+        private void WithMain(Action test, string otherSite = null)
         {
             Exception failure = null;
             var thread = new Thread(() =>
@@ -123,7 +123,7 @@ namespace Zenvatec.Tests
                     var poster = new Control();
                     poster.CreateControl();
                     typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, poster);
-                    Open();
+                    Open(otherSite);
                     try { test(); }
                     finally
                     {
@@ -161,7 +161,7 @@ namespace Zenvatec.Tests
                 }
         }
 
-        private void Open()
+        private void Open(string otherSite)
         {
             Program.ApplicationConnectionSettings.Folder = folder;
             Program.ApplicationConnectionSettings.FolderPath = string.Empty;
@@ -171,6 +171,7 @@ namespace Zenvatec.Tests
             using (var context = Context.GetCacheDataContext())
             {
                 site = CacheDatabaseTests.NewSite(context, "W1");
+                if (otherSite != null) CacheDatabaseTests.NewSite(context, otherSite).NetworkKey = site.NetworkKey;
                 context.AccessKeys.InsertOnSubmit(new Zenvatec.TapWatch.Databases.DataEntities.AccessKey { ID = Guid.NewGuid(), FullName = "Test Admin",
                     CompanyName = "Test Network", Role = Role.GlobalAdministrator.Code, NetworkKey = site.NetworkKey.Value, SystemKey = Guid.NewGuid() });
                 context.SubmitChanges();
@@ -282,6 +283,78 @@ namespace Zenvatec.Tests
         }
 
         [Fact]
+        public void NewPropertyOpensTheDetailOfTheNewOne()
+        {
+            WithMain(() =>
+            {
+                User.Click(main, "NewItem");
+                Guid first = Context.ActiveProperty.ID;
+                Shown<PropertyListForm>();
+                User.Click(main, "NewItem");
+                Assert.DoesNotContain(Context.ActiveProperty.ID, new[] { site.ID, first });
+            });
+        }
+
+        [Fact]
+        public void SecondPropertyChosenInTheListOpensItsOwnDetail()
+        {
+            WithMain(() =>
+            {
+                GridOf(Form<PropertyListForm>()).Rows[1].Activate();
+                User.Click(main, "GoToPropertyDetail");
+                Assert.Equal("Site W2", Context.ActiveProperty.Name);
+            }, "W2");
+        }
+
+        [Fact]
+        public void PropertyRenamedOnItsSiteSummaryIsListedByItsNewName()
+        {
+            WithMain(() =>
+            {
+                User.Click(main, "GoToPropertyDetail");
+                // Back on the list the user clicks into it, and opens the detail again.
+                GridOf(Shown<PropertyListForm>()).Focus();
+                User.Click(main, "GoToPropertyDetail");
+                SiteSummaryForm summary = Shown<SiteSummaryForm>();
+                Controls(summary).OfType<TextBox>().First().Text = "Mill Pond Lofts";
+                Controls(summary).OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                Assert.Equal("Mill Pond Lofts", GridOf(Shown<PropertyListForm>()).Rows.Single().Cells[Resource("PropertyListSiteName")].Value);
+            });
+        }
+
+        [Fact]
+        public void NewInTheBuildingsGridMakesItsNewRowActive()
+        {
+            WithMain(() =>
+            {
+                User.Click(main, "GoToPropertyDetail");
+                UltraGrid grid = GridOf(Shown<BuildingsForm>());
+                Assert.Empty(User.Answering(() => User.Click(main, "NewItem")));
+                Assert.True(grid.ActiveRow.IsAddRow);
+            });
+        }
+
+        [Fact]
+        public void EnterInTheNameBeingTypedSavesTheNewBuildingAndAddsNoOther()
+        {
+            WithMain(() =>
+            {
+                User.Click(main, "GoToPropertyDetail");
+                UltraGrid grid = GridOf(Shown<BuildingsForm>());
+                User.Click(main, "NewItem");
+                grid.PerformAction(UltraGridAction.EnterEditMode);
+                Control editor = grid.Controls.OfType<DataGridView>().Single().EditingControl;
+                editor.Text = "North Wing";
+                // Enter pressed in the cell's editor (a WM_KEYDOWN as the message loop passes it on).
+                Message enter = Message.Create(editor.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
+                editor.PreProcessMessage(ref enter);
+                User.Wait();
+                using (var context = Context.GetCacheDataContext())
+                    Assert.Equal(new[] { "1", "2", "North Wing" }, context.Buildings.Where(b => b.PropertyID == site.ID).Select(b => b.Name).ToList().OrderBy(n => n));
+            });
+        }
+
+        [Fact]
         public void UnitsExportedToExcelImportBackAndTheSiteIsBackedUpRestoredAndSummarized()
         {
             WithMain(() =>
@@ -303,6 +376,7 @@ namespace Zenvatec.Tests
                 User.Answering(() => User.Click(main, "FileImportFromExcel"), folder + "NewUnit.xlsx");
                 using (var context = Context.GetCacheDataContext())
                     Assert.Equal(5, context.Units.Count(u => u.PropertyID == site.ID));
+                Assert.Equal(5, GridOf(Form<UnitsForm>()).Rows.Count(r => r.IsDataRow));
 
                 string backup = folder + "W1.sdf";
                 User.Answering(() => User.Click(main, "ExportBackupFile"), backup);

@@ -37,9 +37,13 @@ namespace Zenvatec.Grids
         {
             base.SetDataSource();
 
+            Guid? active = Context.ActivePropertyID;
             DataSource = new PropertyListDataSource();
 
             PostSetDataSource();
+            // The active property's row is active again when the property is listed.
+            UltraGridRow row = Rows.FirstOrDefault(r => r.ListObject is UltraDataRow && Equals(((UltraDataRow)r.ListObject).Tag, active));
+            if (row != null) row.Activate();
         }
 
         protected override void OnInitializeLayout(InitializeLayoutEventArgs e)

@@ -405,8 +405,8 @@ namespace Infragistics.Win.UltraWinGrid
             reading = false;
             FillRows();
             UltraGridRow row = View.Rows.Cast<DataGridViewRow>().Select(r => r.Tag as UltraGridRow).First(r => r != null && r.ListObject == item);
-            StartNewRow(row);
             ActiveRow = row;
+            StartNewRow(row);
             AfterRowInsert?.Invoke(this, new RowEventArgs(row));
             return row;
         }
@@ -1192,20 +1192,61 @@ namespace Infragistics.Win.UltraWinGrid
     }
 
     /// <summary>
-    /// The grid's DataGridView: it asks the grid before the current row changes.
+    /// The grid's DataGridView: it asks the grid before the current row changes, and gives the
+    /// grid's KeyDown handlers every key first, Enter in a cell's edit too.
     /// </summary>
     internal class GridView : DataGridView
     {
         private readonly UltraGrid owner;
+        private bool rebinding;
 
         internal GridView(UltraGrid owner)
         {
             this.owner = owner;
         }
 
+        /// <summary>
+        /// Mono's DataGridView takes Enter from a cell's editor as a dialog key, without KeyDown.
+        /// </summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (keyData != Keys.Enter)
+            {
+                return base.ProcessDialogKey(keyData);
+            }
+            var e = new KeyEventArgs(keyData);
+            OnKeyDown(e);
+            return e.Handled;
+        }
+
+        /// <summary>
+        /// A key that a KeyDown handler handled is done (Mono's DataGridView would go on with it).
+        /// </summary>
+        protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+        {
+            return e.Handled || base.ProcessDataGridViewKey(e);
+        }
+
+        /// <summary>
+        /// Mono's DataGridView binds anew when its binding context changes (as the first window with
+        /// a list control opens beside it) and makes its first cell current: the view keeps its own.
+        /// </summary>
+        protected override void OnBindingContextChanged(EventArgs e)
+        {
+            rebinding = CurrentCell != null;
+            try
+            {
+                base.OnBindingContextChanged(e);
+            }
+            finally
+            {
+                rebinding = false;
+            }
+        }
+
         protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
         {
-            return owner.CanLeaveCell(columnIndex, rowIndex) && base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+            return !rebinding && owner.CanLeaveCell(columnIndex, rowIndex) && base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
         }
     }
 }

@@ -199,7 +199,8 @@ namespace Infragistics.Win.UltraWinTabbedMdi
             }
             var tab = new MdiTab(form);
             tabs.Add(tab);
-            form.Activated += (s, e) => activated = form;
+            form.Activated += (s, e) => Activated(form);
+            form.Deactivate += (s, e) => { if (activated == form) activated = null; };
             form.WindowState = FormWindowState.Maximized;
             activating = true;
             strip.TabPages.Add(tab.Page);
@@ -237,6 +238,19 @@ namespace Infragistics.Win.UltraWinTabbedMdi
                 Raise(activated, "OnDeactivate");
             }
             Raise(form, "OnActivated");
+        }
+
+        /// <summary>
+        /// A child that Mono's MDI client activated while the one before it is still active (it
+        /// leaves out Deactivate when the new child is already in front): that one is deactivated.
+        /// </summary>
+        private void Activated(Form form)
+        {
+            if (activated != null && activated != form && !activated.IsDisposed)
+            {
+                Raise(activated, "OnDeactivate");
+            }
+            activated = form;
         }
 
         private static void Raise(Form form, string method)
