@@ -346,22 +346,27 @@ namespace Zenvatec.Tests
         }
 
         [Fact]
-        public void EnterInTheNameBeingTypedSavesTheNewBuildingAndAddsNoOther()
+        public void NameTabNoteEnterInANewBuildingsRowSavesItAndAddsNoOther()
         {
             WithMain(() =>
             {
                 User.Click(main, "GoToPropertyDetail");
                 UltraGrid grid = GridOf(Shown<BuildingsForm>());
                 User.Click(main, "NewItem");
-                grid.PerformAction(UltraGridAction.EnterEditMode);
-                Control editor = grid.Controls.OfType<DataGridView>().Single().EditingControl;
-                editor.Text = "North Wing";
-                // Enter pressed in the cell's editor (a WM_KEYDOWN as the message loop passes it on).
-                Message enter = Message.Create(editor.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
-                editor.PreProcessMessage(ref enter);
-                User.Wait();
+                // Typed in a cell's editor, then a key pressed there (a WM_KEYDOWN as the message loop passes it on).
+                Action<string, Keys> type = (text, key) =>
+                {
+                    grid.PerformAction(UltraGridAction.EnterEditMode);
+                    Control editor = grid.Controls.OfType<DataGridView>().Single().EditingControl;
+                    editor.Text = text;
+                    Message down = Message.Create(editor.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+                    editor.PreProcessMessage(ref down);
+                    User.Wait();
+                };
+                type("North Wing", Keys.Tab);
+                type("built 1998", Keys.Enter);
                 using (var context = Context.GetCacheDataContext())
-                    Assert.Equal(new[] { "1", "2", "North Wing" }, context.Buildings.Where(b => b.PropertyID == site.ID).Select(b => b.Name).ToList().OrderBy(n => n));
+                    Assert.Equal(new[] { "1/", "2/", "North Wing/built 1998" }, context.Buildings.Where(b => b.PropertyID == site.ID).ToList().Select(b => b.Name + "/" + b.Note).OrderBy(n => n));
             });
         }
 

@@ -562,7 +562,7 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         /// <summary>
-        /// Kept only.
+        /// False: Tab passes over the column's cells.
         /// </summary>
         public bool TabStop { get; set; } = true;
 

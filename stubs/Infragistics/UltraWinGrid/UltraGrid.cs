@@ -707,6 +707,12 @@ namespace Infragistics.Win.UltraWinGrid
             return DisplayLayout.Bands[0].Columns.FirstOrDefault(c => c.GridColumn == gridColumn);
         }
 
+        internal bool IsTabStop(DataGridViewCell cell)
+        {
+            UltraGridColumn column = cell == null ? null : ColumnOf(cell.OwningColumn);
+            return column == null || column.TabStop;
+        }
+
         /// <summary>
         /// The cell's row and column, and the editor that edits it (the cell's own, else the
         /// column's): null parts for a group-by row or an unknown column.
@@ -1220,11 +1226,21 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         /// <summary>
-        /// A key that a KeyDown handler handled is done (Mono's DataGridView would go on with it).
+        /// A key that a KeyDown handler handled is done (Mono's DataGridView would go on with it);
+        /// Tab passes over the cells of columns that are no tab stops.
         /// </summary>
         protected override bool ProcessDataGridViewKey(KeyEventArgs e)
         {
-            return e.Handled || base.ProcessDataGridViewKey(e);
+            if (e.Handled)
+            {
+                return true;
+            }
+            bool done = base.ProcessDataGridViewKey(e);
+            for (int i = 0; done && e.KeyCode == Keys.Tab && i < ColumnCount && !owner.IsTabStop(CurrentCell); i++)
+            {
+                done = base.ProcessDataGridViewKey(e);
+            }
+            return done;
         }
 
         /// <summary>
