@@ -30,6 +30,15 @@ namespace Zenvatec.Tests
                 return CacheDatabaseTests.NewSite(context, code);
         }
 
+        /// <summary>Takes a built cache database back to version 1.43: CheckinState has no NetworkModelID yet.</summary>
+        internal static void MakeVersion143(TapWatchDataContext context)
+        {
+            context.ExecuteCommand("ALTER TABLE CheckinState DROP COLUMN NetworkModelID");
+            context.ExecuteCommand("DELETE FROM DatabaseInfo");
+            context.DatabaseInfos.InsertOnSubmit(new DatabaseInfo { ID = Guid.NewGuid(), Modified = DateTime.UtcNow, Version = "1.43" });
+            context.SubmitChanges();
+        }
+
         [Fact]
         public void OlderDatabaseIsUpgradedAndNewerOneRefused()
         {
@@ -37,12 +46,7 @@ namespace Zenvatec.Tests
             cacheDB.Build();
             using (var context = cacheDB.GetDataContext())
             {
-                // A database of version 1.43: CheckinState has no NetworkModelID yet.
-                context.ExecuteCommand("ALTER TABLE CheckinState DROP COLUMN NetworkModelID");
-                context.ExecuteCommand("DELETE FROM DatabaseInfo");
-                context.DatabaseInfos.InsertOnSubmit(new DatabaseInfo { ID = Guid.NewGuid(), Modified = DateTime.UtcNow, Version = "1.43" });
-                context.SubmitChanges();
-
+                MakeVersion143(context);
                 Assert.Equal(Update.ResultCode.Success, Update.CheckDatabaseVersion(context, null, null).ResultCode);
                 Assert.Contains("1.44", context.DatabaseInfos.Select(d => d.Version));
                 Assert.Equal(0, context.ExecuteCommand("UPDATE CheckinState SET NetworkModelID = NULL WHERE 1 = 0"));

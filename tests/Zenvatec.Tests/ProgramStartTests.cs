@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Xunit;
 using Zenvatec.TapWatch.Databases;
-using Zenvatec.TapWatch.Databases.DataEntities;
 using Zenvatec.TapWatch.Shared.Security;
 
 namespace Zenvatec.Tests
@@ -89,12 +88,7 @@ namespace Zenvatec.Tests
             var cache = new CacheDB(settings);
             cache.Build();
             using (var context = cache.GetDataContext())
-            {
-                context.ExecuteCommand("ALTER TABLE CheckinState DROP COLUMN NetworkModelID");
-                context.ExecuteCommand("DELETE FROM DatabaseInfo");
-                context.DatabaseInfos.InsertOnSubmit(new DatabaseInfo { ID = Guid.NewGuid(), Modified = DateTime.UtcNow, Version = "1.43" });
-                context.SubmitChanges();
-            }
+                CacheUpkeepTests.MakeVersion143(context);
             using (Process program = Start("-q -f \"" + settings.Folder + "\""))
             {
                 try

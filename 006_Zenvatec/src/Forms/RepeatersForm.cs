@@ -1,10 +1,6 @@
-using System;
-using System.ComponentModel;
-using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
 using Zenvatec.Grids;
 using Zenvatec.Security;
-using Zenvatec.TapWatch.Connectivity;
 using Zenvatec.TapWatch.Shared.Security;
 
 namespace Zenvatec.Forms
@@ -14,102 +10,34 @@ namespace Zenvatec.Forms
     /// repeater that is reset registers to the active row (the Main window's Enable RF tool starts
     /// the grid listening).
     /// </summary>
-    public class RepeatersForm : TapWatchFormBase
+    public class RepeatersForm : SiteDataForm
     {
-        internal RepeaterGrid repeaterGrid;
+        private readonly RepeaterGrid repeaterGrid;
 
         public RepeatersForm()
+            : this(new RepeaterGrid())
         {
-            repeaterGrid = new RepeaterGrid { Dock = DockStyle.Fill, Name = "repeaterGrid" };
-            Controls.Add(repeaterGrid);
-            Text = "Repeaters";
-
-            Activated += Form_Activated;
-            Deactivate += Form_Deactivate;
-            Closing += Form_Closing;
-            repeaterGrid.AfterRowFilterChanged += (sender, e) => UpdateStatusBar();
-            repeaterGrid.AfterRowsDeleted += (sender, e) => UpdateStatusBar();
-            repeaterGrid.AfterRowUpdate += (sender, e) => UpdateStatusBar();
-            repeaterGrid.AllFiltersCleared += (sender, e) => UpdateStatusBar();
         }
 
-        public override void SecureForm()
+        private RepeatersForm(RepeaterGrid repeaterGrid)
+            : base(repeaterGrid, "repeaterGrid", "Repeaters", "Repeater", "Delete Repeaters", "Export Repeater List")
         {
-            InitializeToolbar();
+            this.repeaterGrid = repeaterGrid;
+            Activated += (sender, e) => Context.MainForm.ToolbarsManager.Tools["FileConnectEnableRF"].ToolClick += RepeatersForm_ToolClick;
+            Deactivate += (sender, e) => Context.MainForm.ToolbarsManager.Tools["FileConnectEnableRF"].ToolClick -= RepeatersForm_ToolClick;
         }
 
-        internal override string MdiFormTitle
-        {
-            get { return SiteSummaryForm.SiteTitle; }
-        }
-
+        /// <summary>The page's tools, and Enable RF for whoever may edit the site.</summary>
         internal override void InitializeToolbar()
         {
-            // The tools belong to the MDI parent.
-            if (MdiParent == null) return;
-
-            bool canEdit = SecurityClient.IsGreaterThan(Role.ViewOnly, Context.ActiveProperty);
-            Context.MainForm.ConfigureTool("ConnectTo", true, true);
-            Context.MainForm.ConfigureTool("Disconnect", true, true);
-            Context.MainForm.ConfigureTool("FileConnectSynchronize", true, true);
-            Context.MainForm.ConfigureTool("New", true, true);
-            Context.MainForm.ConfigureTool("NewItem", true, canEdit, "Repeater");
-            Context.MainForm.ConfigureTool("Delete", true, canEdit, "Delete Repeaters");
-            Context.MainForm.ConfigureTool("Export", true, true);
-            Context.MainForm.ConfigureTool("ExportCurrentToExcel", true, true, "Export Repeater List");
-            Context.MainForm.ConfigureTool("ClearGridFilters", true, true);
-            Context.MainForm.ConfigureTool("FileConnectEnableRF", true, canEdit);
-            ManualConnectivityManager.UpdateConnectivityButtonsEnabledStatus();
-
-            Context.MainForm.ToolbarsManager.SetContextMenuUltra(this, "Context");
-        }
-
-        internal override void UpdateStatusBar()
-        {
-            if (!Context.InitializingSiteForms)
-                Context.SetStatisticsMessage(string.Format("# Entries: {0}", repeaterGrid.Rows.FilteredInRowCount));
-        }
-
-        /// <summary>After a sync: the active tab reads its repeaters again, the others when next activated.</summary>
-        internal override void FetchData()
-        {
-            if (MdiParent != null && MdiParent.ActiveMdiChild == this)
-                LoadRepeaters();
-            else
-                MarkDataSourceUninitialized();
-        }
-
-        private void LoadRepeaters()
-        {
-            using (new WaitCursor())
-            {
-                repeaterGrid.SetDataSource();
-                MarkDataSourceInitialized();
-                UpdateStatusBar();
-            }
-        }
-
-        private void Form_Activated(object sender, EventArgs e)
-        {
-            Context.MainForm.ToolbarsManager.Tools["FileConnectEnableRF"].ToolClick += RepeatersForm_ToolClick;
-            if (!Context.InitializingSiteForms)
-                LoadRepeaters();
-        }
-
-        private void Form_Deactivate(object sender, EventArgs e)
-        {
-            MarkDataSourceUninitialized();
-            Context.MainForm.ToolbarsManager.Tools["FileConnectEnableRF"].ToolClick -= RepeatersForm_ToolClick;
+            if (MdiParent != null)
+                Context.MainForm.ConfigureTool("FileConnectEnableRF", true, SecurityClient.IsGreaterThan(Role.ViewOnly, Context.ActiveProperty));
+            base.InitializeToolbar();
         }
 
         private void RepeatersForm_ToolClick(object sender, ToolClickEventArgs e)
         {
             repeaterGrid.RepeaterGrid_ToolClick(sender, e);
-        }
-
-        private void Form_Closing(object sender, CancelEventArgs e)
-        {
-            repeaterGrid.OnUnload();
         }
     }
 }
