@@ -23,6 +23,10 @@ namespace Zenvatec
 		/// paths find the same local context.
 		/// </summary>
 		private const string localContextName = "Application.LocalContext";
+		private const string currentRealmName = "Application.CurrentRealm";
+		private const string currentUserName = "Application.CurrentUser";
+		private static Realm currentRealm = null;
+		private static SystemUser currentUser = null;
 		public static EventHandler<PresentationRequestedEventArgs> PresentationRequested = null;
 
 		#endregion
@@ -96,12 +100,30 @@ namespace Zenvatec
 		/// <summary>
 		/// Gets or sets the current realm for this execution context.
 		/// </summary>
-		public static Realm CurrentRealm { get; set; }
+		public static Realm CurrentRealm
+		{
+			// Inside a web request the value is kept per request; otherwise one value is shared.
+			get { return HttpContext.Current == null ? currentRealm : (Realm)LocalContext[currentRealmName]; }
+			set
+			{
+				if( HttpContext.Current == null ) { currentRealm = value; }
+				else { LocalContext[currentRealmName] = value; }
+			}
+		}
 
 		/// <summary>
 		/// Retrieves the current user authenticated for this execution context.
 		/// </summary>
-		public static SystemUser CurrentUser { get; set; }
+		public static SystemUser CurrentUser
+		{
+			// Inside a web request the value is kept per request; otherwise one value is shared.
+			get { return HttpContext.Current == null ? currentUser : (SystemUser)LocalContext[currentUserName]; }
+			set
+			{
+				if( HttpContext.Current == null ) { currentUser = value; }
+				else { LocalContext[currentUserName] = value; }
+			}
+		}
 
 		/// <summary>
 		/// Gets or sets the Presentation Context of the given user session
