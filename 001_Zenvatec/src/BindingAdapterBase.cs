@@ -273,7 +273,10 @@ namespace Zenvatec
 				listDataSource.Implements( typeof( IList<TDataSource> ) ) )
 			{
 				IList<TDataSource> list = (IList<TDataSource>)listDataSource;
-				list.Add( DataSource );
+				if( !list.Contains( DataSource ) )
+				{
+					list.Add( DataSource );
+				}
 			}
 		}
 
@@ -317,6 +320,15 @@ namespace Zenvatec
 			if( IsBoundToList )
 			{
                 TDataContext dataContext = DataContext;
+				ChangeSet changeSet = dataContext.GetChangeSet();
+				foreach( TDataSource inserted in changeSet.Inserts.OfType<TDataSource>().ToList() )
+				{
+					DataSourceTable.DeleteOnSubmit( inserted );
+				}
+				foreach( TDataSource deleted in changeSet.Deletes.OfType<TDataSource>().ToList() )
+				{
+					DataSourceTable.InsertOnSubmit( deleted );
+				}
 				dataContext.Refresh( RefreshMode.OverwriteCurrentValues, DataSourceTable );
 			}
 			else
