@@ -265,7 +265,7 @@ namespace Zenvatec
 		public INestable Parent { get; private set; }
 
 		/// <summary>
-		/// A root entity returns its Parent; a non-root without a parent throws while walking up.
+		/// A root entity returns itself; a non-root without a parent throws while walking up.
 		/// </summary>
 		public INestable Root
 		{
@@ -273,7 +273,7 @@ namespace Zenvatec
 			{
 				if( IsRoot )
 				{
-					return Parent;
+					return this;
 				}
 				else
 				{
@@ -324,17 +324,17 @@ namespace Zenvatec
 		}
 
 		/// <summary>
-		/// PropertyChanged is raised only when a PropertySet handler is attached.
+		/// PropertyChanged is raised after any attached PropertySet handlers.
 		/// </summary>
 		public void RaisePropertySet( object sender, PropertySetEventArgs e )
 		{
             if( PropertySet != null )
             {
                 PropertySet( sender, e );
-                if( PropertyChanged != null )
-                {
-                    PropertyChanged( sender, new PropertyChangedEventArgs( e.PropertyInfo.Name ) );
-                }
+            }
+            if( PropertyChanged != null )
+            {
+                PropertyChanged( sender, new PropertyChangedEventArgs( e.PropertyInfo.Name ) );
             }
 		}
 
