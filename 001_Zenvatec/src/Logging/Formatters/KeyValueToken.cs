@@ -26,7 +26,7 @@ namespace Zenvatec.Logging.Formatters
 
             // The template text is used as the key exactly as given. A missing key leaves the
             // result empty rather than causing an error.
-            if (log.ExtendedProperties.TryGetValue(tokenTemplate, out value))
+            if (log.ExtendedProperties.TryGetValue(tokenTemplate, out value) && value != null)
                 returnValue = value.ToString();
 
             return returnValue;
