@@ -46,6 +46,7 @@ namespace Zenvatec.Presentation.Windows
             //
             this.ClientSize = new System.Drawing.Size(292, 266);
             this.Name = "ChildForm";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ChildForm_FormClosing);
             this.ResumeLayout(false);
         }
     }
