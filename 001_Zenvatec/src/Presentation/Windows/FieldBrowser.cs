@@ -124,6 +124,7 @@ namespace Zenvatec.Presentation.Windows
 
 		private void FieldBrowser_Layout(object sender, LayoutEventArgs e)
 		{
+			this.Layout -= new System.Windows.Forms.LayoutEventHandler(this.FieldBrowser_Layout);
 			this.fieldGrid.DataSource = new PresentationProxy(this.DataSource, this.Presentation).Fields;
 
 			// Shows data error info in the third column, so this depends on the column order of
@@ -236,7 +237,7 @@ namespace Zenvatec.Presentation.Windows
 
 			foreach (PresentationField presentationField in this.Presentation.Fields)
 			{
-				if (presentationField.Name == cell.Column.Key)
+				if (presentationField.Name == ((PresentationProxyField)cell.Row.ListObject).GetPresentationField().Name)
 				{
 					fileDialog.DefaultExt = presentationField.FileBrowserInfo.DefaultFileExtension;
 					fileDialog.InitialDirectory = presentationField.FileBrowserInfo.InitialDirectory;
@@ -256,7 +257,10 @@ namespace Zenvatec.Presentation.Windows
 		{
 			// Leaving the edited cell first commits its pending value, so the cancel below also
 			// rolls back that edit.
-			this.fieldGrid.ActiveCell = this.fieldGrid.ActiveRow.Cells[0];
+			if (this.fieldGrid.ActiveRow != null)
+			{
+				this.fieldGrid.ActiveCell = this.fieldGrid.ActiveRow.Cells[0];
+			}
 			this.DataSource.ToBindable().CancelChanges();
 			// Runs the refresh on the grid's UI thread when the request arrives from another
 			// thread.
@@ -273,7 +277,10 @@ namespace Zenvatec.Presentation.Windows
 		{
 			// Moving the active cell makes the grid leave the cell being edited, so its pending
 			// value is committed before the rule check and the update action run.
-			this.fieldGrid.ActiveCell = this.fieldGrid.ActiveRow.Cells[0];
+			if (this.fieldGrid.ActiveRow != null)
+			{
+				this.fieldGrid.ActiveCell = this.fieldGrid.ActiveRow.Cells[0];
+			}
 
 			// While a rule is broken, the request only beeps and the panel stays open.
 			if (!this.dataSource.ToRuleable().Rule.IsBroken)
