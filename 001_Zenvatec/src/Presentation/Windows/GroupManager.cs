@@ -101,6 +101,10 @@ namespace Zenvatec.Presentation.Windows
             // treeDataSource must be a Node. Any other type throws InvalidCastException here.
             treePresentationControl.SetRootNode((Node)treeDataSource);
             splitContainer.Panel1.Controls.Add(treePresentationControl);
+            if (itemDataSource == null)
+            {
+                return;
+            }
             IPresentationControl grid = ProviderCatalog.PresentationControlProvider.GetInstance(itemDataSource.GetEntityType(), DataContext, () => itemDataSource, true);
             // Adding, deleting, editing, template rows, export, filtering and the column chooser
             // are all switched off, so the grid only displays items.
