@@ -314,8 +314,8 @@ namespace Zenvatec.DataLogger.EzIpClient
                 return;
             }
 
-            // Each child is expected to hold text only; the two reads after the value step past
-            // the text node and the end tag. A child with nested elements would throw off this
+            // Each child is expected to hold text only; the reads after the value step past
+            // the text node, if any, and the end tag. A child with nested elements would throw off this
             // sequence.
             while(reader.NodeType != System.Xml.XmlNodeType.EndElement && reader.NodeType != System.Xml.XmlNodeType.None)
             {
@@ -335,7 +335,10 @@ namespace Zenvatec.DataLogger.EzIpClient
                         firmwares[localName] = reader.Value;
                     }
 
-                    reader.Read(); // Skip Value node
+                    if(reader.NodeType != System.Xml.XmlNodeType.EndElement)
+                    {
+                        reader.Read(); // Skip Value node
+                    }
                     reader.Read(); // Skip End Element node
                 }
             }
