@@ -24,7 +24,8 @@ namespace Zenvatec.EchoStream.Framework.Drivers
             double scanTime = defaults.DefaultResponseTimeout;
             if (limit != null) { scanTime = (double)limit; }
             responses = new Dictionary<string, Message>();
-            Socket listenSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            using (Socket listenSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
             listenSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, true);
             listenSocket.Blocking = false;
             Message requestMessage = new Message();
@@ -78,6 +79,7 @@ namespace Zenvatec.EchoStream.Framework.Drivers
             }
 
             return deviceHosts;
+            }
         }
     }
 }
