@@ -130,7 +130,7 @@ namespace Zenvatec.EchoStream.Framework.Drivers
                 }
                 catch (SocketException oops)
                 {
-                    throw new NetworkReadException("Write to network socket failed! " + oops.Message, data);
+                    throw new NetworkWriteException("Write to network socket failed! " + oops.Message, data);
                 }
             } while ((System.DateTime.Now < checkTime) && (writtenTotal < str.Length));
             // A timeout with bytes unsent throws rather than returning a partial write.
