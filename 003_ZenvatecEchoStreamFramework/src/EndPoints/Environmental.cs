@@ -511,7 +511,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
 
                 // Assert the unique identifier exists.
                 // If not, just drop it on the floor.
-                if ((uint)status["src_uid"] == uniqueId)
+                if ((uint?)status["src_uid"] == uniqueId)
                 {
                     MessageNames.Redundancies redundancy = evaluateMessageRedundancy(message);
                     if (redundancy != MessageNames.Redundancies.CompletelyRedundant)
