@@ -454,11 +454,11 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
             if ( incomingMessages.Count > 0 )
             {
                 Message               message      = incomingMessages.Dequeue();
-                // Both ids are cast straight to uint, so a message or status without src_uid would
-                // throw here.
+                // The message id is cast straight to uint, so a message without src_uid would
+                // throw here; a status without one yields a null id.
                 uint            messageSource =               (uint)message[ "src_uid" ];
                 SubmeteringStatus status       = (SubmeteringStatus)   lookupStatus( messageSource );
-                uint            statusSource  =               (uint)status[ "src_uid" ];
+                uint?           statusSource  =              (uint?)status[ "src_uid" ];
 
                 // An unenrolled sender gets an empty status whose id does not match, so its
                 // message is dropped.
