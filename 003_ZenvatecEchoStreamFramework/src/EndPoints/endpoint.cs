@@ -295,11 +295,16 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
     public void Export(Stream state) {
       MemoryStream memory = new MemoryStream();
       // While running, the export is done by processState on its own thread. This call sleeps
-      // until that write has finished.
+      // until that write has finished; if the end point stops first, the state is written here.
       if (this.IsRunning) {
         this.exportStream = memory;
-        while (this.exportStream != null) {
+        while ((this.exportStream != null) && this.IsRunning) {
           System.Threading.Thread.Sleep(this.defaults.EndPointSleep);
+        }
+        if (this.exportStream != null) {
+          this.exportStream = null;
+          memory = new MemoryStream();
+          this.ExportState(memory);
         }
       } else {
         this.ExportState(memory);
@@ -804,7 +809,9 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
         normallyDone = true;
         // A reset with a null id clears and refills every known end point. It stays pending until
         // fillCache or the request queue clears isPending.
-        if (modify.Action == "reset") {
+        if ((modify.Action == "reset") && (modify.UniqueId != null) && !data.ContainsKey(modify.UniqueId)) {
+          // A reset for an id that is not known is dropped without recreating its entry.
+        } else if (modify.Action == "reset") {
           this.isPending = true;
 
           this.clearCache(modify.UniqueId);
