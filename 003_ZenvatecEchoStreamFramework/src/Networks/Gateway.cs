@@ -446,7 +446,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
 			Stream temp = new MemoryStream();
 
 			// While running, serialisation is handed to the state thread, and this call blocks
-			// until that thread clears exportStream.
+			// until that thread clears exportStream or the gateway stops.
 			if (IsRunning)
 			{
 				//
@@ -459,8 +459,14 @@ namespace Zenvatec.EchoStream.Framework.Networks
 				// Then wait for done. The Processes will set this back to null when its done.
 				//
 
-				while(exportStream != null)
+				while(exportStream != null && IsRunning)
 					Thread.Sleep(defaults.GatewaySleep);
+
+				if (exportStream != null)
+				{
+					exportStream = null;
+					throw new InvalidSavedNetworkStateException("Unable to export the state! Gateway stopped before the export completed.");
+				}
 			}
 			else
 				//
