@@ -78,16 +78,16 @@ namespace Zenvatec.EchoStream.Framework.Networks.Infrastructures
             }
             else if(key == "mids")
             {
-                // Anything other than a list is refused with a config notification, and nothing is
-                // sent.
-                if(!(value is System.Collections.IList))
+                // Anything other than a list, or a list with fewer than MarketIdCount entries, is
+                // refused with a config notification, and nothing is sent.
+                if(!(value is System.Collections.IList)
+                    || ((System.Collections.IList)value).Count < defaults.MarketIdCount)
                 {
                     notify("config", false, uniqueId, key, "Market ids to screen on must be a list!");
                     return;
                 }
                 message["cfg_action"]= "scr-mids";
-                // Exactly MarketIdCount entries are read, so a list shorter than 5 throws when
-                // indexed and any items past the fifth are ignored.
+                // Exactly MarketIdCount entries are read, so any items past the fifth are ignored.
                 for(int x = 0; x < defaults.MarketIdCount; x++)
                 {
                     message[String.Format("scr_{0}_market", x)]= ((System.Collections.IList)value)[x];
