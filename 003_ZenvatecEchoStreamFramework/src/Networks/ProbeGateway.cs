@@ -188,6 +188,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
       // The probe always starts with the mux-lite query; processState steps from there to Ex4000
       // or FA403 as requests are rejected.
       this.option = "mux-lite";
+      this.isFa403Probed = false;
     }
 
     /// <summary>
@@ -452,10 +453,11 @@ namespace Zenvatec.EchoStream.Framework.Networks
                     done = true;
                   }
                   else // Our message was not understood, so we assume it doesn't understand EchoStream commands.
-                    if (this.option != NetworkNames.Kinds.FA403)
+                    if ((this.option != NetworkNames.Kinds.FA403) && !this.isFa403Probed)
                     {
                       DebugUtils.WriteLine("ProbeGateway", "Not responding to EchoStream commands, trying FA403.");
                       this.option = NetworkNames.Kinds.FA403;
+                      this.isFa403Probed = true;
                       this.request = new Message();
                       done = true;
                     }
@@ -592,6 +594,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
     private string multiplexerType;
     private string multiplexerVersion;
     private string option;
+    private bool isFa403Probed;
     private Message request;
     private int requestRetries;
     private ThreadSafeQueue<Message> incomingMessages;
