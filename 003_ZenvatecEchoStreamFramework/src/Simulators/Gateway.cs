@@ -724,7 +724,7 @@ namespace Zenvatec.EchoStream.Framework.Simulators
 
         private void validateMessage(Message message)
         {
-            if ((string)message["cmd"] == gatewayAck && (string)message["cmd"] == gatewayNotAck)
+            if ((string)message["cmd"] == gatewayAck || (string)message["cmd"] == gatewayNotAck)
                 message.Status = "unauth";
         }
 
