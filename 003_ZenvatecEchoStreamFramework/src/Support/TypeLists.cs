@@ -57,7 +57,7 @@ namespace Zenvatec.EchoStream.Framework.Support {
         public override string ToString() {
             string content = "[";
             foreach(T item in this.ToArray()) {
-                content += item.ToString() + ",";
+                content += (item != null ? item.ToString() : string.Empty) + ",";
             }
             return content.TrimEnd(',') + "]";
         }
