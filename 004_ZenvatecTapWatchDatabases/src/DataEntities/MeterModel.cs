@@ -383,14 +383,15 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 
 	        foreach (MeterModel meterModel in dataContext.MeterModels)
 	        {
-	            // Throws InvalidOperationException when LoggerWareDatabaseIndex is null. In an
-	            // unchecked context, values outside the short range wrap, so 70000 becomes 4464.
+	            // A null LoggerWareDatabaseIndex gives DefaultRdlId, and the model is left out of
+	            // ListByRdlId. In an unchecked context, values outside the short range wrap, so
+	            // 70000 becomes 4464.
 	            // If a row throws, the tables keep the rows added so far, and later calls return
 	            // early once any entry exists.
-	            meterModel.RdlId = (short) meterModel.LoggerWareDatabaseIndex;
+	            meterModel.RdlId = (short) meterModel.LoggerWareDatabaseIndex.GetValueOrDefault(DefaultRdlId);
 
                 // On a duplicate key the first model read wins, in all three tables.
-                if (!ListByRdlId.ContainsKey(meterModel.RdlId)) ListByRdlId.Add(meterModel.RdlId, meterModel);
+                if (meterModel.LoggerWareDatabaseIndex.HasValue && !ListByRdlId.ContainsKey(meterModel.RdlId)) ListByRdlId.Add(meterModel.RdlId, meterModel);
                 if (!ListById.ContainsKey(meterModel.ID)) ListById.Add(meterModel.ID, meterModel);
                 if (!ListByName.ContainsKey(meterModel.Name)) ListByName.Add(meterModel.Name, meterModel);
 	        }
