@@ -337,14 +337,12 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 
             foreach (var item in dataContext.UtilityTypes)
             {
-                // A type whose LoggerWareDatabaseIndex is null makes this cast throw
-                // InvalidOperationException.
-                item.RdlId = (short)item.LoggerWareDatabaseIndex;
-                // A duplicate index, ID or name throws ArgumentException. That leaves the tables
-                // partly filled and non-empty, so later calls do not reload them.
-                ListByRdlId.Add(item.RdlId, item);
-                ListById.Add(item.ID, item);
-                ListByName.Add(item.Name, item);  
+                // A type whose LoggerWareDatabaseIndex is null gets DefaultRdlId and is left out of
+                // ListByRdlId. On a duplicate index, ID or name the first type read wins.
+                item.RdlId = (short)item.LoggerWareDatabaseIndex.GetValueOrDefault(DefaultRdlId);
+                if (item.LoggerWareDatabaseIndex.HasValue && !ListByRdlId.ContainsKey(item.RdlId)) ListByRdlId.Add(item.RdlId, item);
+                if (!ListById.ContainsKey(item.ID)) ListById.Add(item.ID, item);
+                if (!ListByName.ContainsKey(item.Name)) ListByName.Add(item.Name, item);
             }
         }      
 
