@@ -26,8 +26,8 @@ namespace Zenvatec.TapWatch.Databases.Initializers
         }
 
         /// <summary>
-        /// With forceCheck the inserts run even when rows already exist, so the same fixed IDs are
-        /// inserted again.
+        /// With forceCheck each bug type is checked and inserted only when its fixed ID is
+        /// not yet present.
         /// </summary>
         public void Initialize( Boolean forceCheck ) {
             if( !forceCheck && DataContext.BugTypes.Count() > 0 ) return;
@@ -43,6 +43,7 @@ namespace Zenvatec.TapWatch.Databases.Initializers
         }
 
         void CreateBugType( Guid id, string name ) {
+            if( tapWatchDataContext.BugTypes.Any(b => b.ID == id) ) return;
 			var bugType = new BugType();
 	        bugType.Name       = name;
 	        bugType.CreatedBy  = "System";
