@@ -262,7 +262,7 @@ namespace Zenvatec.TapWatch.Databases
                     Version = "1.07",
                     ChangeType = ChangeType.Content,
                     Comment = "Delete default RAS entry for Idle Timeout.",
-                    PostAction = DeleteRasEntryIfExists
+                    PostAction = (s, e) => { if (DeleteRasEntryIfExists != null) DeleteRasEntryIfExists(s, e); }
                 },
                 new Details
                 {
@@ -836,7 +836,7 @@ namespace Zenvatec.TapWatch.Databases
                 ExecuteScripts(databaseVersion);
 
                 // Quit if error and this DB version is set to Stop On Error.
-                if (!(databaseVersion.Result.ResultCode == ResultCode.Failure))
+                if (databaseVersion.Result.ResultCode == ResultCode.Failure)
                     if (databaseVersion.StopAllOnError && databaseVersion.Result.ResultCode != ResultCode.Success)
                     {
                         break;
@@ -1456,13 +1456,15 @@ namespace Zenvatec.TapWatch.Databases
                     }
                     StatusFormText(Environment.NewLine + "Committing changes for " + property.Code +
                                    ", please wait...", false);
-                    // The save runs on a worker thread that is waited on for at most 10 minutes.
-                    // After that the loop goes on while the save may still be running on the
-                    // shared context, and any error on that thread is not caught here.
-                    Thread t = new Thread(submitChanges);
+                    // The save runs on a worker thread that is waited on until it ends. Any error
+                    // on that thread is passed back and caught here.
+                    Exception submitError = null;
+                    Thread t = new Thread(dc => { try { submitChanges(dc); } catch (Exception ex) { submitError = ex; } });
                     t.IsBackground = true;
                     t.Start(DataContext);
-                    t.Join(new TimeSpan(0, 10, 0));
+                    t.Join();
+                    if (submitError != null)
+                        throw submitError;
                 }
                 StatusFormText(Environment.NewLine + "Updating TransmitterPeriodicStates (Reads) complete");
             }
@@ -1503,10 +1505,13 @@ namespace Zenvatec.TapWatch.Databases
                     }
                     StatusFormText(Environment.NewLine + "Committing changes for " + property.Code +
                                    ", please wait...", false);
-                    Thread t = new Thread(submitChanges);
+                    Exception submitError = null;
+                    Thread t = new Thread(dc => { try { submitChanges(dc); } catch (Exception ex) { submitError = ex; } });
                     t.IsBackground = true;
                     t.Start(DataContext);
-                    t.Join(new TimeSpan(0, 10, 0));
+                    t.Join();
+                    if (submitError != null)
+                        throw submitError;
                 }
                 StatusFormText(Environment.NewLine + "Updating Unit and Meter tables complete");
             }
@@ -1518,7 +1523,7 @@ namespace Zenvatec.TapWatch.Databases
             return resultDetail;
         }
         /// <summary>
-        /// This is the thread entry used by the timed saves above. A null argument does nothing.
+        /// This is the thread entry of the saves that run on a worker thread. A null argument does nothing.
         /// </summary>
         private static void submitChanges(object dc)
         {
@@ -1593,9 +1598,9 @@ namespace Zenvatec.TapWatch.Databases
                             // duplicate without meters is then also checked for deletion, while
                             // before any move it is kept.
                             if (!submitChanges) continue;
-                            // The delete query counts meters as stored in the database. Meters
-                            // moved in this pass are not saved yet, so a duplicate can still look
-                            // like it has meters and be kept.
+                            // The delete query counts meters as stored in the database, so the
+                            // meters moved in this pass are saved first.
+                            dataContext.SubmitChanges();
                             var deleteUnits = dataContext.Units.Where(u => u.ID == id && u.Meters.Count == 0);
                             if (deleteUnits.Count() > 0)
                                 dataContext.Units.DeleteAllOnSubmit(deleteUnits);
@@ -1604,7 +1609,7 @@ namespace Zenvatec.TapWatch.Databases
                     if (submitChanges)
                     {
                         StatusFormText("Committing changes...", false);
-                        // Changes are saved once per building, so a failure in a later building
+                        // Deletions are saved once per building, so a failure in a later building
                         // keeps the earlier buildings' changes.
                         dataContext.SubmitChanges();
                     }
@@ -1703,10 +1708,13 @@ namespace Zenvatec.TapWatch.Databases
                     }
 
                     StatusFormText(Environment.NewLine + "Committing changes for " + property.Code + ", please wait...", false);
-                    Thread t = new Thread(submitChanges);
+                    Exception submitError = null;
+                    Thread t = new Thread(dc => { try { submitChanges(dc); } catch (Exception ex) { submitError = ex; } });
                     t.IsBackground = true;
                     t.Start(DataContext);
-                    t.Join(new TimeSpan(0, 10, 0));
+                    t.Join();
+                    if (submitError != null)
+                        throw submitError;
                 }
                 StatusFormText(Environment.NewLine + databaseversion.Comment + " complete");
             }
