@@ -61,9 +61,9 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase {
         public string[] ColumnNames { get { return new string[] {}; } }
         public string[] ReadOnlyColumnNames { get { return Enum.GetNames(typeof(ReadOnlyColumns)); } }
         /// <summary>
-        /// The parameter is typed as a Guid although the view's id column is read as an Int16 port.
+        /// The parameter is typed as Int16, matching the view's id column read as an Int16 port.
         /// </summary>
-        public NpgsqlParameter IdParameter { get { return new NpgsqlParameter(ReadOnlyColumns.MultiplexerPort.ToString(), DbType.Guid); } }
+        public NpgsqlParameter IdParameter { get { return new NpgsqlParameter(ReadOnlyColumns.MultiplexerPort.ToString(), DbType.Int16); } }
         public NpgsqlParameter[] ColumnParameters { get { return new NpgsqlParameter[] {
                }; } }
 

@@ -1,6 +1,6 @@
 using Npgsql;
 namespace Zenvatec.TapWatch.LoggerWare.PgDatabase {
-    public class GatewayStates : PgTable<GatewayState, System.Guid> {
+    public class GatewayStates : PgTable<GatewayState, short> {
         public override void SchemaCheck(SchemaVersions version, Npgsql.NpgsqlConnection committer, Npgsql.NpgsqlTransaction xaction) {
             // Versions before 0006 get the first view, which is replaced below straight away; both
             // steps run in order in the same transaction.
