@@ -112,13 +112,18 @@ namespace Zenvatec.Forms
         private void SchedulerToDoGrid_AfterRowActivate(object sender, EventArgs e)
         {
             // Delete is switched off only for rows whose status text is exactly "Completed" or
-            // "Failed". Nothing here switches it back on when a different row is activated.
+            // "Failed", and switched back on when any other row is activated while this form is
+            // the active window.
             if (this.schedulerToDoGrid.ActiveRow.Cells[Columns.SchedulerToDoStatus].Text.Equals("Completed") || this.schedulerToDoGrid.ActiveRow.Cells[Columns.SchedulerToDoStatus].Text.Equals("Failed"))
             {
                 if (this.MdiParent != null)
                 {
                     Context.MainForm.ConfigureTool("Delete", true, false);
                 }
+            }
+            else if (this.MdiParent != null && this.MdiParent.ActiveMdiChild == this)
+            {
+                Context.MainForm.ConfigureTool("Delete", true, true);
             }
         }
 
