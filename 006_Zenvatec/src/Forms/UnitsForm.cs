@@ -102,7 +102,8 @@ namespace Zenvatec.Forms {
                     UpdateStatistics();
                 }
             }
-            MdiParent.mdiManager.ActiveTab.Settings.TabAppearance.BackColor = Properties.Settings.Default.SiteInfoGroupTabsColor;
+            if (MdiParent != null)
+                MdiParent.mdiManager.ActiveTab.Settings.TabAppearance.BackColor = Properties.Settings.Default.SiteInfoGroupTabsColor;
         }
         private void Form_SyncStarted(object sender, EventArgs e) {
             // Unbound columns are dropped when a sync begins, before the data source is replaced
