@@ -53,11 +53,16 @@ namespace Zenvatec.Grids
                 // Each row's Tag is cast to Guid, so every row in this grid must carry a Guid tag.
                 TappableSiteIDs.Add((Guid)((UltraDataRow)row.ListObject).Tag);
             }
-            Guid id = (Guid)((UltraDataRow)activeRow.ListObject).Tag;
-            if (!TappableSiteIDs.Contains(id))
+            if (activeRow != null && activeRow.ListObject != null)
             {
-                TappableSiteIDs.Add((Guid)((UltraDataRow)activeRow.ListObject).Tag);
+                Guid id = (Guid)((UltraDataRow)activeRow.ListObject).Tag;
+                if (!TappableSiteIDs.Contains(id))
+                {
+                    TappableSiteIDs.Add((Guid)((UltraDataRow)activeRow.ListObject).Tag);
+                }
             }
+            // With no usable rows, no dialog opens.
+            if (TappableSiteIDs.Count == 0) return;
             Forms.AssignPropertiesToGroupsForm selectTapsForm = new Forms.AssignPropertiesToGroupsForm(TappableSiteIDs);
             // Nothing is written when the dialog is cancelled.
             if (selectTapsForm.ShowDialog() == System.Windows.Forms.DialogResult.OK)
