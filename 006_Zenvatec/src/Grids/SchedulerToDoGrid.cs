@@ -106,7 +106,7 @@ namespace Zenvatec.Grids
                 DisplayLayout.Override.AllowDelete = DefaultableBoolean.False;
                 DisplayLayout.Override.AllowUpdate = DefaultableBoolean.False;
             }
-            DisplayLayout.Override.AllowAddNew = AllowAddNew.Yes;
+            DisplayLayout.Override.AllowAddNew = SecurityClient.IsGreaterThan(Role.ViewOnly) ? AllowAddNew.Yes : AllowAddNew.No;
         }
 
         /// <summary>
