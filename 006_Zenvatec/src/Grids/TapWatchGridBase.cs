@@ -144,9 +144,9 @@ namespace Zenvatec.Grids
                 {
                     try
                     {
-                        // Column scroll regions are passed as the category to save, and the layout
-                        // is written to this grid type's file.
-                        this.DisplayLayout.Save(layoutFile, PropertyCategories.ColScrollRegions);
+                        // All property categories are saved, and the layout is written to this
+                        // grid type's file.
+                        this.DisplayLayout.Save(layoutFile, PropertyCategories.All);
                     }
                     catch (Exception)
                     {

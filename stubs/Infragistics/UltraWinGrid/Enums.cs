@@ -30,7 +30,7 @@ namespace Infragistics.Win.UltraWinGrid
 
     public enum HeaderClickAction { Default, Select, SortSingle, SortMulti }
 
-    public enum PropertyCategories { ColScrollRegions }
+    public enum PropertyCategories { ColScrollRegions, All }
 
     public enum RowSelectorHeaderStyle { Default, SeparateElement, ExtendFirstColumn, ColumnChooserButton }
 
