@@ -115,12 +115,12 @@ namespace Zenvatec
                             Context.MainForm.ConfigureTool("GoRolesAndAccess", true, false);
 
                             if (scheduleForm != null && scheduleForm.monthViewSingle != null)
-                                Context.MainForm.BeginInvokeIfRequired(() => scheduleForm.monthViewSingle.Enabled = true);
+                                Context.MainForm.BeginInvokeIfRequired(() => scheduleForm.monthViewSingle.Enabled = false);
 
 
 
                             if (scheduleSettingsForm != null)
-                                scheduleSettingsForm.BeginInvokeIfRequired(() => scheduleSettingsForm.Enabled = true);
+                                scheduleSettingsForm.BeginInvokeIfRequired(() => scheduleSettingsForm.Enabled = false);
 
                             #region prepare for this sync to run
 
