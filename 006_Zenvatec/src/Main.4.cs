@@ -89,11 +89,11 @@ namespace Zenvatec
               { if (!DataLoggerClient.IsSynchronizing)
                 { if (synchronizationWorker.IsBusy)
                   { synchronizationWorker.CancelAsync();
-                    // This waits up to about 10 seconds for the worker to acknowledge
+                    // This waits up to about 10 seconds for the worker to finish after
                     // cancellation. If the worker is still busy afterwards, the new sync is
                     // silently not started.
                     int t = 10;
-                    while (synchronizationWorker.CancellationPending && t-- > 0) Thread.Sleep(1000);
+                    while (synchronizationWorker.IsBusy && t-- > 0) { Application.DoEvents(); Thread.Sleep(1000); }
                   }
                   if (!synchronizationWorker.IsBusy) synchronizationWorker.RunWorkerAsync(newSyncForm);
                 }
@@ -440,25 +440,27 @@ namespace Zenvatec
           }
         }
         
+        private bool outOfDateWarningShown;
+
         /// <summary>
         /// checks if system is running with out of date databases.
         /// </summary>
         /// <param name="e"></param>
         protected override void OnPaint(PaintEventArgs e)
         {
-            // The check is posted onto the UI thread and runs on every paint. It does nothing
-            // until Context.ExcludingFolders has been set.
+            // The check is posted onto the UI thread and runs on every paint until the warning
+            // has been shown once. It does nothing until Context.ExcludingFolders has been set.
             this.BeginInvokeIfRequired(() =>
             {
-                if (Context.ExcludingFolders == null) return;
+                if (Context.ExcludingFolders == null || outOfDateWarningShown) return;
                   { string tapWatch3RootDirectory = null;
                     var path = System.AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
-                    // This assumes the application base ends in "\bin\" (8 characters with the
-                    // trailing separator). For example, "C:\App\bin\" gives the root "C:\App". It
-                    // also assumes the path has at least 8 characters; otherwise Substring throws.
+                    // This assumes the application base ends in "\bin\", with or without the
+                    // trailing separator. For example, "C:\App\bin\" gives the root "C:\App".
                     // When there is no match, the root stays null.
-                    if (path.Substring(path.Length - 8, 7).ToUpper() == @"\BIN".ToUpper())
-                    { tapWatch3RootDirectory = path.Substring(0, path.Length - 8);
+                    var trimmedPath = path.TrimEnd('\\');
+                    if (trimmedPath.ToUpper().EndsWith(@"\BIN".ToUpper()))
+                    { tapWatch3RootDirectory = trimmedPath.Substring(0, trimmedPath.Length - 4);
                     }
                     DateTime lastDatabaseUpdate = DataEntityResources.GetLastDatabaseUpdate(tapWatch3RootDirectory);
                     using (TapWatchDataContext cache = Context.GetCacheDataContext())
@@ -473,7 +475,7 @@ namespace Zenvatec
                                 // This takes the later of the newest insert and newest update. If
                                 // both maxima are null, .Value throws, and the empty catch below
                                 // swallows that exception, so no warning is shown.
-                                DateTime lastDatabaseEntry = (c1 > c2 ? c1 : c2).Value;
+                                DateTime lastDatabaseEntry = (c2 == null || c1 > c2 ? c1 : c2).Value;
                                 // Only calendar dates are compared, so a database update later on
                                 // the same day as the last entry does not trigger the warning.
                                 if (lastDatabaseUpdate.Date > lastDatabaseEntry.Date)
@@ -486,6 +488,7 @@ namespace Zenvatec
                                     var lines = File.ReadAllLines(Context.InstallDirectory + @"ShowOutOfDateWarning.txt");
                                     if (lines.Length == 0 || (lines.Length == 1 && lines[0].ToLower() == "true"))
                                     {
+                                        outOfDateWarningShown = true;
                                         TopMostMessageBox.Show("Database is out of date.  No data has been logged from sites since " + lastDatabaseUpdate.ToShortDateString() + ".  "
                                             + "Please visit the ReadMe.txt file for more information on how to solve typical issues.",
                                             "TapWatch3 is out-of-date.", MessageBoxButtons.OK, MessageBoxIcon.Warning);
