@@ -334,14 +334,14 @@ namespace Zenvatec
                         return;
                     }
 
-                    if (versionDetail.Version.CompareTo(linesFromServer[(int)Line.Version]) > 0 || versionDetail.Version.CompareTo("0.0.0.0") == 0)
+                    if (CompareVersionStrings(versionDetail.Version, linesFromServer[(int)Line.Version]) > 0 || versionDetail.Version.CompareTo("0.0.0.0") == 0)
                     {
                         // Local version is newer than the server's or "0.0.0.0", so this must be an Engineering Build.
                         Context.MainForm.InvokeIfRequired(() => DisplayReleaseCandidiatwWarning());
                         return;
                     }
 
-                    if (versionDetail.Version.CompareTo(linesFromServer[(int)Line.Version]) == 0)
+                    if (CompareVersionStrings(versionDetail.Version, linesFromServer[(int)Line.Version]) == 0)
                     {
                         // we're up-to-date.
                         return;
@@ -401,6 +401,21 @@ namespace Zenvatec
             public string Version { get; set; }
             public bool ShowNoConnectionMessageBox { get; set; }
             public int Pause { get; set; }
+        }
+
+        private static int CompareVersionStrings(string a, string b)
+        {
+            Version va, vb;
+            try
+            {
+                va = new Version(a);
+                vb = new Version(b);
+            }
+            catch (Exception)
+            {
+                return a.CompareTo(b);
+            }
+            return va.CompareTo(vb);
         }
 
         static void DisplayReleaseCandidiatwWarning()
