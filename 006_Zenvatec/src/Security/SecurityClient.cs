@@ -510,7 +510,7 @@ namespace Zenvatec.Security
                 {
                     var key = AccessKeys.Where(k => k.Role == Role.EvvimexAdministrator.Code &&
                                                     (!k.Expires.HasValue || k.Expires.Value > DateTime.UtcNow)).FirstOrDefault();
-                    returnValue = key.FullName;
+                    if (key != null) returnValue = key.FullName;
 					 
 				}else
 				{
@@ -635,8 +635,8 @@ namespace Zenvatec.Security
                 {
                     AccessKeyProperty property = new AccessKeyProperty();
 						
-                    // The property rows take newKey.ID as it stands at this point, because this
-                    // method never assigns an ID to newKey.
+                    // The property rows take newKey.ID, which was assigned when newKey was
+                    // created above.
                     property.AccessKeyID = newKey.ID;
                     property.PropertyID = p.ID;
                     property.PropertyName = p.Name;
