@@ -183,8 +183,13 @@ namespace Zenvatec
             using (TapWatchDataContext dataContext = new TapWatchDataContext(dialog.FileName))
             {
                 // Only the first property in the file is used. If the file has no property, this
-                // comes back null and the next line throws.
+                // comes back null and nothing is loaded.
                 Property property           = dataContext.Properties.FirstOrDefault();
+                if (property == null)
+                {
+                    MessageBox.Show("No property found");
+                    return;
+                }
                 PropertyId                  = property.ID;
                 // The label shows the type stored in the file, and the combo box holds the value
                 // to be written.
