@@ -43,20 +43,19 @@ namespace Zenvatec.Mixins
         }
 
         /// <summary>
-        /// PropertyChanged is raised only when PropertySet has subscribers, so a binding that
-        /// listens only to PropertyChanged gets no notice otherwise.
+        /// PropertyChanged is raised after any attached PropertySet handlers.
         /// </summary>
         public void RaisePropertySet(object sender, PropertySetEventArgs e)
         {
             if (PropertySet != null)
             {
                 PropertySet(sender, e);
-                if (PropertyChanged != null)
-                {
-                    // The property name comes from the PropertySet arguments, so bindings refresh
-                    // that column alone.
-                    PropertyChanged(sender, new PropertyChangedEventArgs(e.PropertyInfo.Name));
-                }
+            }
+            if (PropertyChanged != null)
+            {
+                // The property name comes from the PropertySet arguments, so bindings refresh
+                // that column alone.
+                PropertyChanged(sender, new PropertyChangedEventArgs(e.PropertyInfo.Name));
             }
         }
 
