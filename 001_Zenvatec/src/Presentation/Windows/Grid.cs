@@ -541,7 +541,8 @@ namespace Zenvatec.Presentation.Windows
 
         /// <summary>
         /// Only Delete acts here; the other known types are no-ops and unknown values throw. Delete
-        /// needs an ActiveRow. The removal then raises AfterRowsDeleted, which calls DeleteAction.
+        /// removes the selected rows, the active row among them. The removal then raises
+        /// AfterRowsDeleted, which calls DeleteAction.
         /// </summary>
         private void PresentationContext_UpdateRequested(object sender, PresentationContextUpdateRequestedEventArgs e)
         {
@@ -550,7 +551,10 @@ namespace Zenvatec.Presentation.Windows
                 case UpdateType.Apply:
                     break;
                 case UpdateType.Delete:
-                    this.ActiveRow.Selected = true;
+                    if (this.ActiveRow != null)
+                    {
+                        this.ActiveRow.Selected = true;
+                    }
                     this.DeleteSelectedRows(true);
                     break;
                 case UpdateType.UpdateAndClose:
