@@ -91,9 +91,9 @@ namespace Zenvatec.EchoStream.Framework.Networks {
             fillMessage(msg, defaults.OtherConfigOptions);
             msg[key] = value;
          } else if (key == "mids") {
-            // A value that is not a list is reported as a failed config change and no request is
-            // sent.
-            if (!(value is IList)) {
+            // A value that is not a list, or a list shorter than MarketIdCount, is reported as a
+            // failed config change and no request is sent.
+            if (!(value is IList) || ((IList)value).Count < defaults.MarketIdCount) {
                notify(
                   NetworkNames.Events.ConfigChanged,
                   false,
@@ -103,8 +103,7 @@ namespace Zenvatec.EchoStream.Framework.Networks {
                return;
             }
             msg["cfg_action"] = "scr-mids";
-            // The list must hold at least MarketIdCount entries, or the indexer throws; any extra
-            // entries are ignored.
+            // Exactly MarketIdCount entries are read; any extra entries are ignored.
             for (int i = 0; i < defaults.MarketIdCount; i++) {
                msg[string.Format("scr_{0}_market", i)] = ((IList)value)[i];
             }

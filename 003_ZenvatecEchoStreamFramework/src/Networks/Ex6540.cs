@@ -94,15 +94,15 @@ namespace Zenvatec.EchoStream.Framework.Networks
             }
             else if (key == "mids")
             {
-                // A non-list value is reported through notify and nothing is sent.
-                if (!(value is IList))
+                // A non-list value, or a list shorter than MarketIdCount, is reported through
+                // notify and nothing is sent.
+                if (!(value is IList) || ((IList)value).Count < ((Ex6540Defaults)defaults).MarketIdCount)
                 {
                     notify("config", false, key, String.Format("Market ids to screen on must be a list!"));
                     return;
                 }
                 configMessage["cfg_action"] = "scr-mids";
-                // Exactly MarketIdCount entries are read, so a shorter list throws when indexed
-                // and extra items are ignored.
+                // Exactly MarketIdCount entries are read, and extra items are ignored.
                 for (int i = 0; i < ((Ex6540Defaults)defaults).MarketIdCount; i++)
                 {
                     configMessage[String.Format("scr_{0}_market", i)] = ((IList)value)[i];
