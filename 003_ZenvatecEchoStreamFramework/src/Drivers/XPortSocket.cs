@@ -32,7 +32,7 @@ namespace Zenvatec.EchoStream.Framework.Drivers {
 			}
 			responses = new Dictionary<string, Message>();
 
-			Socket comm = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+			using (Socket comm = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp)) {
 
 			comm.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, true);
 			comm.Blocking = false;
@@ -77,6 +77,7 @@ namespace Zenvatec.EchoStream.Framework.Drivers {
 			}
 
 			return (deviceList);
+			}
 		}
 	}
 }
