@@ -361,7 +361,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
 				Message message = incomingMessages.Dequeue();
 				uint uniqueId = (uint) message["src_uid"];
 				AnalogStatus status = (AnalogStatus) lookupStatus(uniqueId);
-				uint statusId = (uint) status["src_uid"];
+				uint? statusId = (uint?) status["src_uid"];
 				
 				// This should not generally happen, but could if two sensors get the same product code.
 				

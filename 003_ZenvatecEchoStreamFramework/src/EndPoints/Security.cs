@@ -504,7 +504,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
 				SecurityStatus state = (SecurityStatus)lookupStatus(uniqueId);
 				
 				// Does the saved state already contain a value for this end point?
-				uint existingId = (uint)state["src_uid"];
+				uint? existingId = (uint?)state["src_uid"];
 				
 				// If the source unique-id contained in the incoming message
 				// is the same as the source unique-id in the device status map...

@@ -668,7 +668,7 @@ namespace Zenvatec.EchoStream.Framework.Networks.Infrastructures
                 DebugUtils.WriteLine("Repeater", "Processing @ {0}.{1}: {2}", DateTime.Now.Second, DateTime.Now.Millisecond, message);
                 uint fromId = (uint)message["src_uid"];
                 RepeaterStatus status = (RepeaterStatus)lookupStatus(fromId);
-                uint statusId = (uint)status["src_uid"];
+                uint? statusId = (uint?)status["src_uid"];
                 if (statusId == fromId)
                 {
                     MessageNames.Redundancies redundancy = evaluateMessageRedundancy(message);
