@@ -334,10 +334,10 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
             foreach (TransmitterModel t in dataContext.TransmitterModels)
             {
                 // Without overflow checking the cast keeps only the low 16 bits, e.g. 70000
-                // becomes 4464. Two models with a null index both take key 0 and collide on Add.
+                // becomes 4464. A model with a null index keeps RdlId 0 and is left out of ListByRdlId.
                 if (t.LoggerWareDatabaseIndex != null)  t.RdlId = (short)t.LoggerWareDatabaseIndex;
                                
-                ListByRdlId.Add(t.RdlId, t);
+                if (t.LoggerWareDatabaseIndex != null)  ListByRdlId.Add(t.RdlId, t);
                 ListById.Add(t.ID, t);
                 ListByName.Add(t.Name, t);
                 ListBySystemCode.Add(t.SystemCode, t);
