@@ -787,8 +787,8 @@ namespace Zenvatec.EchoStream.Framework.Networks {
             else if (requestIsNetworkIdConfig())
                 this.notify("config", false, "nid", comment);
             else if (requestIsMultiplexerConfig()) {
-                // updateMultiplexer returns false for a non-rejection failure, so a multiplexer
-                // that did not answer does not make the network not ready.
+                // updateMultiplexer returns true for an explicit rejection, which leaves readiness
+                // alone; a multiplexer that did not answer makes the network not ready.
                 if (updateMultiplexer(request, false, comment))
                     partno = false;
             } else
@@ -1579,8 +1579,8 @@ namespace Zenvatec.EchoStream.Framework.Networks {
 
             
             if ( !success ) {
-                // Only an explicit rejection counts as a real refusal. Any other failure returns
-                // false, so notifyFail keeps the network ready.
+                // Only an explicit rejection returns true, so notifyFail keeps the network ready;
+                // any other failure returns false and readiness is dropped.
                 if ( message.Status == "rejected" ) {
                     // When the multiplexer rejects a request to turn interaction on, the local
                     // mode falls back to listen-only, so IsInteractive matches the hardware.
