@@ -97,6 +97,25 @@ namespace Zenvatec.Tests
         }
 
         [Fact]
+        public void LookupTablesLoadPastAMeterModelWithoutLoggerIndex()
+        {
+            var cacheDB = new CacheDB(NewSettings());
+            cacheDB.Build();
+            using (var context = cacheDB.GetDataContext())
+            {
+                context.ExecuteCommand("UPDATE MeterModel SET LoggerWareDatabaseIndex = NULL WHERE Name = 'Osaki MTR 9124-K1 Mech.'");
+                MeterModel.ListByRdlId = null;
+                Update.LoadLookupTables(context);
+                Assert.Equal(10, MeterModel.GetRdlId(context.MeterModels.Single(m => m.Name == "Osaki MTR 9220-K1 Mech.").ID));
+
+                // The other tests read the seeded lookup tables again.
+                context.ExecuteCommand("UPDATE MeterModel SET LoggerWareDatabaseIndex = 5 WHERE Name = 'Osaki MTR 9124-K1 Mech.'");
+                MeterModel.ListByRdlId = null;
+                Update.LoadLookupTables(context);
+            }
+        }
+
+        [Fact]
         public void SiteIsSavedAndReadBackThroughItsAssociations()
         {
             var cacheDB = new CacheDB(NewSettings());

@@ -122,6 +122,16 @@ namespace Zenvatec.Tests
         }
 
         [Fact]
+        public void FirmwareWithAnEmptyComponentIsReadWhole()
+        {
+            cloud.AddFirmware("EZ-200", "Kernel", "", "LoggerWare", "3.2");
+            asUser();
+            Firmware firmware = DeviceWebClient.GetFirmware("EZ-200");
+            Assert.Equal("", firmware["Kernel"]);
+            Assert.Equal("3.2", firmware["LoggerWare"]);
+        }
+
+        [Fact]
         public void WrongCredentialsAndForeignDevicesAreRefused()
         {
             DeviceWebClient.Username = "tapwatch";

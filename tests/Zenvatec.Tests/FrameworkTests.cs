@@ -167,6 +167,31 @@ namespace Zenvatec.Tests
         }
 
         [Fact]
+        public void CancelledListChangesAreNotSavedByTheNextUpdate()
+        {
+            string sdf = NewSdf();
+            using (var context = new WidgetDataContext("Data Source=" + sdf))
+            {
+                context.CreateDatabase();
+                context.Widgets.InsertAllOnSubmit(new[] { new WidgetRow { ID = Guid.NewGuid(), Name = "A" }, new WidgetRow { ID = Guid.NewGuid(), Name = "B" } });
+                context.SubmitChanges();
+
+                var widgets = Generator.CreateInstance<EntityCollection<Widget>>();
+                widgets.ToBindable().Initialize(context);
+                widgets.ToBindable().Fetch(null);
+                widgets.Remove(widgets.First(w => w.Name == "A"));
+                Widget added = Generator.CreateInstance<Widget>(widgets);
+                widgets.Add(added);
+                added.Name = "C";
+
+                widgets.ToBindable().CancelChanges();
+                widgets.ToBindable().Update();
+                Assert.Equal(new[] { "A", "B" }, context.Widgets.Select(w => w.Name).ToList().OrderBy(n => n));
+            }
+            File.Delete(sdf);
+        }
+
+        [Fact]
         public void EntityCollectionChangesCanBeCancelled()
         {
             var list = new EntityCollection<string> { "a", "b" };
