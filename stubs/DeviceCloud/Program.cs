@@ -1,4 +1,4 @@
-// Stands in for the device cloud (REST service and relay) that 002_ZenvatecDataLoggerEzIpClient calls:
+// Stands in for the device cloud (REST service and relay) that Zenvatec.DataLogger.EzIpClient calls:
 // starts the stand-in on this machine for tries.
 using System;
 using System.Threading;
