@@ -74,10 +74,9 @@ namespace Infragistics.Win.UltraWinEditors
             }
             foreach (EditorButton editorButton in ButtonsRight)
             {
-                EditorButton clicked = editorButton;
                 var button = new CaptionButton { Caption = editorButton.Text, Dock = DockStyle.Right, BackColor = SystemColors.Control, Cursor = Cursors.Default, TabStop = false };
                 button.Width = Math.Max(20, TextRenderer.MeasureText(editorButton.Text ?? string.Empty, Font).Width + 8);
-                button.Click += (s, args) => OnEditorButtonClick(new EditorButtonEventArgs(clicked, null));
+                button.Click += (s, args) => OnEditorButtonClick(new EditorButtonEventArgs(editorButton, null));
                 Controls.Add(button);
             }
         }

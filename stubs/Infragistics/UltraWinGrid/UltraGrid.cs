@@ -1098,9 +1098,8 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 foreach (EditorButton editorButton in editor.ButtonsRight)
                 {
-                    EditorButton clicked = editorButton;
                     var button = new Button { Text = editorButton.Text, Dock = DockStyle.Right, Width = 24, Cursor = Cursors.Default };
-                    button.Click += (s, args) => editor.OnEditorButtonClick(new EditorButtonEventArgs(clicked, cell));
+                    button.Click += (s, args) => editor.OnEditorButtonClick(new EditorButtonEventArgs(editorButton, cell));
                     textBox.Controls.Add(button);
                 }
             }
