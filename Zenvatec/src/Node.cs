@@ -86,10 +86,10 @@ namespace Zenvatec
             node.ToBindable().Initialize(this.ToBindable().DataContext);
 
             // Initialize the data source and data model.
-            var item2 = item.ToBindable().DataSource;
+            var itemDataSource = item.ToBindable().DataSource;
             // The item's DataSource must have a public property named ID holding a Guid. Otherwise
             // the lookup or the cast throws before the node is added to Children.
-            object id = item2.GetType().GetProperty("ID").GetValue(item2, null);
+            object id = itemDataSource.GetType().GetProperty("ID").GetValue(itemDataSource, null);
             // The node is initialised and fetched before it joins Children, and Item is assigned
             // last.
             node.ToBindable().Fetch((Guid)id);
