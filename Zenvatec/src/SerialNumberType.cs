@@ -8,7 +8,7 @@ using Zenvatec.EchoStream.Framework.Messages;
 // Define/declare:
 using TxIdTypes = Zenvatec.TapWatch.LoggerWare.PgDatabase.TapWatchProperty.TxIdTypes;
 
-using æ = Zenvatec.Properties.Resources;               // Multilanguage-support                          \\
+using Resources = Zenvatec.Properties.Resources;       // Multilanguage-support                          \\
 
 
 namespace Zenvatec
@@ -73,7 +73,7 @@ namespace Zenvatec
                 // not convert back to the same serial. Example with the offset scheme: serial 100
                 // plus 4521984 gives 4522084, kept to its low 24 bits, giving 0xA0000000 +
                 // 4522084.
-                if (String.IsNullOrEmpty(txModelName) || txModelName == æ.UnknownText || (Description == "Enhanced + Offset" && txModelName.StartsWith("E")))
+                if (String.IsNullOrEmpty(txModelName) || txModelName == Resources.UnknownText || (Description == "Enhanced + Offset" && txModelName.StartsWith("E")))
                     txId = (uint)(0xA0000000 + ((value + Offset) & 0x00FFFFFF));
                 else if (txModelName.StartsWith("FA5200") || txModelName == "FA5525" || txModelName == "FA5570-CONV") // open fa tx
                     txId = (uint)(0xB2000000 + value);
@@ -89,7 +89,7 @@ namespace Zenvatec
             if (!txId.HasValue || txId == 0)
                 return String.Empty;
 
-            if (String.IsNullOrEmpty(txModelName) || txModelName == æ.UnknownText || (Description == "Enhanced + Offset" && txModelName.StartsWith("E")))
+            if (String.IsNullOrEmpty(txModelName) || txModelName == Resources.UnknownText || (Description == "Enhanced + Offset" && txModelName.StartsWith("E")))
                 return (((uint)((Message.SerialNumberFromUniqueId(txId)) - Offset) & 0x00FFFFFF)).ToString();
             else
                 return (((uint)Message.SerialNumberFromUniqueId(txId)) & 0x00FFFFFF).ToString();
