@@ -74,11 +74,11 @@ namespace Zenvatec
                 // plus 4521984 gives 4522084, kept to its low 24 bits, giving 0xA0000000 +
                 // 4522084.
                 if (String.IsNullOrEmpty(txModelName) || txModelName == Resources.UnknownText || (Description == "Enhanced + Offset" && txModelName.StartsWith("E")))
-                    txId = (uint)(0xA0000000 + ((value + Offset) & 0x00FFFFFF));
+                    txId = 0xA0000000 + ((value + Offset) & 0x00FFFFFF);
                 else if (txModelName.StartsWith("FA5200") || txModelName == "FA5525" || txModelName == "FA5570-CONV") // open fa tx
-                    txId = (uint)(0xB2000000 + value);
+                    txId = 0xB2000000 + value;
                 else
-                    txId = (uint)(0xA0000000 + value);
+                    txId = 0xA0000000 + value;
                 }
 
             return txId;
@@ -90,9 +90,9 @@ namespace Zenvatec
                 return String.Empty;
 
             if (String.IsNullOrEmpty(txModelName) || txModelName == Resources.UnknownText || (Description == "Enhanced + Offset" && txModelName.StartsWith("E")))
-                return (((uint)((Message.SerialNumberFromUniqueId(txId)) - Offset) & 0x00FFFFFF)).ToString();
+                return ((Message.SerialNumberFromUniqueId(txId) - Offset) & 0x00FFFFFF).ToString();
             else
-                return (((uint)Message.SerialNumberFromUniqueId(txId)) & 0x00FFFFFF).ToString();
+                return (Message.SerialNumberFromUniqueId(txId) & 0x00FFFFFF).ToString();
             }
 
         public string TxIdToSerialNumber(string txId, string txModelName)
