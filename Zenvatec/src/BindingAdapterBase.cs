@@ -29,8 +29,7 @@ namespace Zenvatec
 		{
 			get
 			{
-				TDataContext dataContext = DataContext;
-				return dataContext.GetTable<TDataSource>();
+				return DataContext.GetTable<TDataSource>();
 			}
 		}
 
@@ -203,10 +202,9 @@ namespace Zenvatec
 
 		protected T GetDataSourcePropertyValue<T>( string propertyName )
 		{
-			TDataSource dataSource = DataSource;
 			// Reflection by name; a missing property name makes GetProperty return null and the
 			// call throws.
-			return (T)dataSource.GetType().GetProperty( propertyName ).GetValue( DataSource, null );
+			return (T)DataSource.GetType().GetProperty( propertyName ).GetValue( DataSource, null );
 		}
 
         /// <summary>
@@ -233,8 +231,7 @@ namespace Zenvatec
 			{
                 TDataSource dataSource = CreateDataSource();
                 
-                TDataContext dataContext = DataContext;
-                dataContext.GetTable<TDataSource>().InsertOnSubmit( dataSource );
+                DataContext.GetTable<TDataSource>().InsertOnSubmit( dataSource );
 
                 IBindable parent = BoundEntity.ToBindable();
                 parent.Initialize( DataContext, dataSource );
@@ -255,8 +252,7 @@ namespace Zenvatec
 			{
                 TDataSource dataSource = CreateDataSource();
                 
-                TDataContext dataContext = DataContext;
-				dataContext.GetTable<TDataSource>().InsertOnSubmit( dataSource );
+				DataContext.GetTable<TDataSource>().InsertOnSubmit( dataSource );
 
                 IBindable parent = BoundEntity.ToBindable();
 				parent.Initialize( DataContext, dataSource );
@@ -282,8 +278,7 @@ namespace Zenvatec
 
 		protected void SetDataSourcePropertyValue( string propertyName, object value )
 		{
-			TDataSource dataSource = DataSource;
-			dataSource.GetType().GetProperty( propertyName ).SetValue( DataSource, value, null );
+			DataSource.GetType().GetProperty( propertyName ).SetValue( DataSource, value, null );
 		}
 
 		#region IConcreteDataAdapter Members
@@ -336,8 +331,7 @@ namespace Zenvatec
                 // If this is an entity adapter, refresh all changes to the object, but
                 // there is no need to restore deleted items because deleted items are not
                 // removed; instead they are simply marked as deleted.
-                TDataContext dataContext = DataContext;
-                dataContext.Refresh( RefreshMode.OverwriteCurrentValues, DataSource );
+                DataContext.Refresh( RefreshMode.OverwriteCurrentValues, DataSource );
 			}
 		}
 
@@ -434,8 +428,7 @@ namespace Zenvatec
             // Attempt to fetch data source.
             if( boundEntity.Implements( typeof( IList ) ) )
             {
-                TDataContext dataContext = DataContext;
-                dataContext.Refresh( RefreshMode.OverwriteCurrentValues, DataSourceTable );
+                DataContext.Refresh( RefreshMode.OverwriteCurrentValues, DataSourceTable );
                 // The list is cleared and marked not filled before the fetch so items are not
                 // added twice.
                 BoundList.Clear();
@@ -444,17 +437,15 @@ namespace Zenvatec
             }
             else
             {
-                TDataContext dataContext = DataContext;
-                dataContext.Refresh( RefreshMode.OverwriteCurrentValues, DataSource );
+                DataContext.Refresh( RefreshMode.OverwriteCurrentValues, DataSource );
             }
 		}
 
 		public void Update()
 		{
             // Submit changes to the database.
-            TDataContext dataContext = DataContext;
             // If SubmitChanges throws, MarkClean is skipped and the entity stays dirty.
-            dataContext.SubmitChanges();
+            DataContext.SubmitChanges();
 
 			// Merge any accepted pending changes back into the object model.
             boundEntity.ToBindable().MarkClean();
