@@ -10,15 +10,13 @@ namespace Zenvatec.Mixins
         public IRule Rule { get; set; }
 
         /// <summary>
-        /// Leaves Rule unchanged when there is no provider catalog; if the provider returns
-        /// something that is not an IRule, Rule becomes null.
+        /// Leaves Rule unchanged when there is no provider catalog.
         /// </summary>
         public void InitializeRule(object target)
         {
             if (ApplicationContext.ProviderCatalog != null)
             {
-                var instance = ApplicationContext.ProviderCatalog.RuleProvider.GetInstance(target.GetEntityType());
-                this.Rule = instance as IRule;
+                this.Rule = ApplicationContext.ProviderCatalog.RuleProvider.GetInstance(target.GetEntityType());
                 if (this.Rule != null)
                 {
                     this.Rule.Initialize(target);
