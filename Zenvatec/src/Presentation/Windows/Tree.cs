@@ -346,7 +346,7 @@ namespace Zenvatec.Presentation.Windows
             {
                 e.Effect = DragDropEffects.None;
             }
-            else if (destinationNode.IsRootLevelNode || !((Object)destinationNode.Tag).Implements(typeof(Group)) || sourceArray == null || sourceArray.Count == 0)
+            else if (destinationNode.IsRootLevelNode || !destinationNode.Tag.Implements(typeof(Group)) || sourceArray == null || sourceArray.Count == 0)
             {
                 e.Effect = DragDropEffects.None;
             }
