@@ -99,8 +99,7 @@ namespace Zenvatec.Presentation.Windows
                 IPresentationControl control =
                     ProviderCatalog.PresentationControlProvider.GetInstance(presentationList.DataSourceType, DataContext,                        
                                                                             instanceGetDataSource, false, null);
-                var tab = tabControl.Tabs.Add(control.Key, control.Title);
-                tab.TabPage.Controls.Add((Control)control);
+                tabControl.Tabs.Add(control.Key, control.Title).TabPage.Controls.Add((Control)control);
             }
             
             // When focus enters the control, it moves on to the first control of the active tab.
