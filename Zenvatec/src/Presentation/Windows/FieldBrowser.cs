@@ -157,8 +157,7 @@ namespace Zenvatec.Presentation.Windows
 						// dropdown.
 						if (presentationField.SelectionDataSource != null)
 						{
-							Combo comboBox = new Combo(this.ProviderCatalog, presentationField.SelectionDataSource);
-							cell.EditorControl = comboBox;
+							cell.EditorControl = new Combo(this.ProviderCatalog, presentationField.SelectionDataSource);
 						}
 
 						// A field without a setter can still be activated and copied but not
