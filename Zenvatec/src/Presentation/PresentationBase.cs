@@ -260,8 +260,7 @@ namespace Zenvatec.Presentation
                 // of the type specified by T.
                 if (attributes.Length == 0 && propertyInfo.PropertyType == typeof(T))
                 {
-                    T t = (T)propertyInfo.GetValue(this, null);
-                    allProperties.Add(t);
+                    allProperties.Add((T)propertyInfo.GetValue(this, null));
                 }
                 // One attribute means the current property is a presentation element that can by sorted.
                 // There can't be more than attribute because the base attribute class is not 
@@ -284,8 +283,7 @@ namespace Zenvatec.Presentation
             {
                 if (item.Value.PropertyType == typeof(T))
                 {
-                    T t = (T)item.Value.GetValue(this, null);
-                    sortedProperties.Add(t);
+                    sortedProperties.Add((T)item.Value.GetValue(this, null));
                 }
             }
             // The allProperties sequence will contain values unless the assumption above, 
