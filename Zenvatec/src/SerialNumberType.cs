@@ -122,9 +122,9 @@ namespace Zenvatec
                 {
                 switch (value)
                     {
-                    case 2:
+                    case (int)TxIdTypes.Enhanced:
                         return SerialNumberType.EnhancedOnly;
-                    case 3:
+                    case (int)TxIdTypes.EnhancedPlusOffset:
                         return SerialNumberType.EchostreamTW2;
                     default:
                         return SerialNumberType.EnhancedOnly;
