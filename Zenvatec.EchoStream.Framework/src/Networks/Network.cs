@@ -898,7 +898,7 @@ namespace Zenvatec.EchoStream.Framework.Networks {
                             nidCfgSent.Add("nid");
                             // The network id is passed on explicitly here, because updateConfig
                             // removes "nid" from what it passes on.
-                            rippleConfig(nidCfgSent);   //#4521
+                            rippleConfig(nidCfgSent);
                         } else if (this.requestIsMultiplexerConfig()) {
                             updateMultiplexer(request, true, string.Empty);
                             request = new Message();
@@ -1084,7 +1084,7 @@ namespace Zenvatec.EchoStream.Framework.Networks {
 
             // Nothing is passed on when only new values were cached.
             if (done.Count > 0)
-                this.rippleConfig(done);   //#4521
+                this.rippleConfig(done);
         } /* updateConfig */
 
 
