@@ -70,11 +70,7 @@ namespace Zenvatec.EchoStream.Framework.Messages
 			internal const string FA403Ping = "fa403-ping";
             internal const string FA403Supervision = "fa403-sup";
             internal const string FA403TxProgrammed = "fa403-pgmd";
-			/// <summary>
-			/// The string value is "fa403-nid-cfg", matching FA403 messages, so matching depends on
-			/// the value and not on the FA430 spelling of the name.
-			/// </summary>
-			internal const string FA430NetworkIdConfig = "fa403-nid-cfg";
+			internal const string FA403NetworkIdConfig = "fa403-nid-cfg";
 			public const string FA403ApplicationSupervision = "fa403-app-sup";
 			/// <summary>
 			/// Note the asymmetry: the gateway not-ack is "gw-nak", while the FA403 one is
