@@ -427,10 +427,7 @@ namespace Zenvatec.EchoStream.Framework.Messages
             public const string BadData = "bad-data";
             public const string UnknownCommand = "unk-cmd";
             public const string UnknownError = "unknown";
-            /// <summary>
-            /// The name is spelled as it stands; callers refer to it by this exact name.
-            /// </summary>
-            public const string MuliplexerRefused = "mux-refused";
+            public const string MultiplexerRefused = "mux-refused";
         }
 
         public static class MultiplexerTypes
