@@ -382,7 +382,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
     /// isRunning is set last, so operations guarded by checkRunning fail until setup is done.
     /// </summary>
     private void startup() {
-      this.networkIdConfigCommnand = (string)this.network.NetwordIdConfigMessage(null)["cmd"];
+      this.networkIdConfigCommnand = (string)this.network.NetworkIdConfigMessage(null)["cmd"];
       this.isPending = true;
 
       this.clearCache(null);

@@ -53,7 +53,7 @@ namespace Zenvatec.EchoStream.Framework.Networks {
       }
 
       /// <inheritdoc/>
-      public override Message NetwordIdConfigMessage(uint? uniqueId) {
+      public override Message NetworkIdConfigMessage(uint? uniqueId) {
          Message query = new Message();
          query["cmd"] = "ex6040b-nid-cfg";
          query["dst_radio"] = "two-way";

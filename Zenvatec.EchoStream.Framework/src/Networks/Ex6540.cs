@@ -46,7 +46,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
             optReportMessage["cfg_action"] = "rpt-opts";
             sendRequestMessage(String.Empty, optReportMessage);
         }
-        public override Message NetwordIdConfigMessage(uint? uniqueId)
+        public override Message NetworkIdConfigMessage(uint? uniqueId)
         {
             Message nidConfigMessage = new Message();
             nidConfigMessage["cmd"] = "ex6540-nid-cfg";

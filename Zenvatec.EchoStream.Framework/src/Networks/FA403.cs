@@ -99,7 +99,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
             sendRequestMessage(String.Empty, lockQueryMessage);
         }
 
-        public override Message NetwordIdConfigMessage(uint? uniqueId)
+        public override Message NetworkIdConfigMessage(uint? uniqueId)
         {
             Message nidConfigMessage = new Message();
             nidConfigMessage["cmd"] = "fa403-nid-cfg";

@@ -514,10 +514,10 @@ namespace Zenvatec.EchoStream.Framework.Networks {
         #region Drivers exposed messages
 
         // These just produce the right answer, so make them available for override
-        public virtual Message NetwordIdConfigMessage( UInt32? uniqueId ) {
+        public virtual Message NetworkIdConfigMessage( UInt32? uniqueId ) {
             Message m = new Message();
             return m;
-        } /* NetwordIdConfigMessage */
+        } /* NetworkIdConfigMessage */
 
 
         public virtual Message AppCheckinMessage {

@@ -96,7 +96,7 @@ namespace Zenvatec.EchoStream.Framework.Networks.Infrastructures
             else if(key == "nid")
             {
                 // The network builds the whole message for "nid", replacing the one started above.
-                message = network.NetwordIdConfigMessage(uniqueId);
+                message = network.NetworkIdConfigMessage(uniqueId);
             }
 			// A key that matches no branch is still sent, carrying only the base fields and no
 			// cfg_action.
