@@ -64,7 +64,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
     private double redundantMessageWindow;
     private Dictionary<uint, MessagesRedundantInfo> redundantMessages;
 
-    private string networkIdConfigCommnand;
+    private string networkIdConfigCommand;
 
     private object backReference;
 
@@ -382,7 +382,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
     /// isRunning is set last, so operations guarded by checkRunning fail until setup is done.
     /// </summary>
     private void startup() {
-      this.networkIdConfigCommnand = (string)this.network.NetworkIdConfigMessage(null)["cmd"];
+      this.networkIdConfigCommand = (string)this.network.NetworkIdConfigMessage(null)["cmd"];
       this.isPending = true;
 
       this.clearCache(null);
@@ -675,7 +675,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
     }
 
     internal bool isNetworkConfigMessage(Message message) {
-      return (this.networkIdConfigCommnand != null) && ((string)message["cmd"] == this.networkIdConfigCommnand);
+      return (this.networkIdConfigCommand != null) && ((string)message["cmd"] == this.networkIdConfigCommand);
     }
 
     /// <summary>
