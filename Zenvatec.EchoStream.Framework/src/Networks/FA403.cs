@@ -29,7 +29,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
             productModelNumber = defaults.ProductModelNumber;
             gatewayAck = defaults.GatewayAck;
             gatewayNotAck = defaults.GatewayNotAck;
-            queryReponses = defaults.QueryReponses;
+            queryResponses = defaults.QueryResponses;
             whenMessageHeard = new ThreadSafeQueue<DateTime>();
             pingRequest = String.Empty;
             faRequest = new Message();

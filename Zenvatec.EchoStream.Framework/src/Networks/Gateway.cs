@@ -49,7 +49,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
 
 		internal string					gatewayAck = string.Empty;
 		internal string					gatewayNotAck = string.Empty;
-		internal Dictionary<string,string>	queryReponses = new Dictionary<string,string>();
+		internal Dictionary<string,string>	queryResponses = new Dictionary<string,string>();
 
 		//
 		// Underlying driver (port).
@@ -174,7 +174,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
 
 			gatewayAck = defaults.GatewayAck;
 			gatewayNotAck = defaults.GatewayNotAck;
-			queryReponses = defaults.QueryReponses;
+			queryResponses = defaults.QueryResponses;
 
 			timeoutMultipler = 1.0;
             logNAcksToSystem = true;
@@ -851,8 +851,8 @@ namespace Zenvatec.EchoStream.Framework.Networks
 
 			// Commands with a special expected reply wait for that reply. All others wait for the
 			// generic gateway ack.
-			if (this.queryReponses.ContainsKey(cmd))
-				this.TransmitMessage(message, queryReponses[cmd]);
+			if (this.queryResponses.ContainsKey(cmd))
+				this.TransmitMessage(message, queryResponses[cmd]);
 			else
 				this.TransmitMessage(message, this.gatewayAck);
 		}

@@ -17,7 +17,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
 
 		public string GatewayAck { get { return gatewayAck; } }
 		public string GatewayNotAck { get { return gatewayNotAck; } }
-		public Dictionary<string, string> QueryReponses { get { return queryResponses; } }
+		public Dictionary<string, string> QueryResponses { get { return queryResponses; } }
 
 		/// <summary>
 		/// These replies mark a soft failure, unlike the hard gw-nak. A new list is built on each
