@@ -641,7 +641,7 @@ public sealed class Message : BasicDictionary<string>
                 }
                 else
                 {
-                    var parsed = Parser.EncodeMesssage(data);
+                    var parsed = Parser.EncodeMessage(data);
                     message = parsed.Message;
                     errorMessage = parsed.Error;
                 }

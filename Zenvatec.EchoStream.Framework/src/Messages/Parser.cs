@@ -382,7 +382,7 @@ namespace Zenvatec.EchoStream.Framework.Messages
 			return String.Empty;
 		}
 
-		public static ParsedMessage EncodeMesssage(SortedDictionary<String, Object> fields)
+		public static ParsedMessage EncodeMessage(SortedDictionary<String, Object> fields)
 		{
 			BitString msg = new BitString();
 
