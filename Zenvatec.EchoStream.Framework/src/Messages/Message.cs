@@ -252,14 +252,14 @@ public sealed class Message : BasicDictionary<string>
         Message message, Dictionary<uint, MessagesRedundantInfo> messages, double window
     )
     {
-        return evaulateMessageRedundancy(message, messages, window, false);
+        return evaluateMessageRedundancy(message, messages, window, false);
     }
 
     public static MessageNames.Redundancies MessageRedundancyWithFirstHop(
         Message message, Dictionary<uint, MessagesRedundantInfo> messages, double window
     )
     {
-        return evaulateMessageRedundancy(message, messages, window, true);
+        return evaluateMessageRedundancy(message, messages, window, true);
     }
 
     /// <summary>
@@ -268,7 +268,7 @@ public sealed class Message : BasicDictionary<string>
     /// place, so callers must keep the same dictionary across calls. A message with no source id is
     /// never recorded.
     /// </summary>
-    private static MessageNames.Redundancies evaulateMessageRedundancy(
+    private static MessageNames.Redundancies evaluateMessageRedundancy(
         Message message, Dictionary<uint, MessagesRedundantInfo> messages, double window, bool firstHop
     )
     {
