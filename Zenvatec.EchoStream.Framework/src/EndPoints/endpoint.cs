@@ -924,7 +924,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
         DateTime lastStatus = this.requestSent.LastChanged;
         // The timeout is RfTimeout times the network's multiplier. With RequestRetries = 2 the
         // message is sent at most 3 times before it is reported as failed.
-        if ((lastStatus.AddMilliseconds(this.defaults.RfTimeout * this.network.TimeoutMultipler) < DateTime.Now)) {
+        if ((lastStatus.AddMilliseconds(this.defaults.RfTimeout * this.network.TimeoutMultiplier) < DateTime.Now)) {
           normallyDone = true;
           if (this.requestRetries < this.defaults.RequestRetries) {
             this.requestSent.Status = "unsent";

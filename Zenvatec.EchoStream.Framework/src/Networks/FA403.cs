@@ -67,7 +67,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
         private void setupState()
         {
             // Doubles the base timeout multiplier each time the state machine starts.
-            TimeoutMultipler *= 2;
+            TimeoutMultiplier *= 2;
         }
 
         #region Abstract Methods

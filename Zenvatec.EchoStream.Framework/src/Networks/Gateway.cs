@@ -61,7 +61,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
 		// Multipler for timeout time.
 		//
 
-		double				timeoutMultipler = 1.0;
+		double				timeoutMultiplier = 1.0;
 
 		//
 		// Used to indicate if messages with the 'msg_error' parameter should be logged to the system log.
@@ -176,7 +176,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
 			gatewayNotAck = defaults.GatewayNotAck;
 			queryResponses = defaults.QueryResponses;
 
-			timeoutMultipler = 1.0;
+			timeoutMultiplier = 1.0;
             logNAcksToSystem = true;
 
             threads = new List<Thread>();
@@ -516,10 +516,10 @@ namespace Zenvatec.EchoStream.Framework.Networks
 				this.driver = value;
 
 				if (driver is SerialPort)
-					this.TimeoutMultipler = 1.0;
+					this.TimeoutMultiplier = 1.0;
 
 				else if (driver is NetworkSocket)
-					this.TimeoutMultipler = 2.5;
+					this.TimeoutMultiplier = 2.5;
 			}
 
 			get
@@ -528,21 +528,21 @@ namespace Zenvatec.EchoStream.Framework.Networks
 			}
 		}
 
-		public double TimeoutMultipler
+		public double TimeoutMultiplier
 		{
 			set
 			{
 				// Values below 1.0 are refused, so timeouts can only be lengthened from the
 				// defaults.
 				if (value >= 1.0)
-					this.timeoutMultipler = value;
+					this.timeoutMultiplier = value;
 				else
 					throw new ArgumentOutOfRangeException("Timeout multipler must be 1.0 or greater!");
 			}
 
 			get
 			{
-				return this.timeoutMultipler;
+				return this.timeoutMultiplier;
 			}
 		}
 
@@ -931,10 +931,10 @@ namespace Zenvatec.EchoStream.Framework.Networks
 			}
 			else
 			{
-				// If no byte has arrived within the byte timeout (scaled by TimeoutMultipler), a
+				// If no byte has arrived within the byte timeout (scaled by TimeoutMultiplier), a
 				// partly read frame is abandoned. The next byte is then treated as a new command
 				// byte.
-				if (this.inputWhen.AddMilliseconds((double)defaults.GatewayByteTimeout * TimeoutMultipler) < DateTime.Now)
+				if (this.inputWhen.AddMilliseconds((double)defaults.GatewayByteTimeout * TimeoutMultiplier) < DateTime.Now)
 					this.inputState = inputStates.Idle;
 
 				return isAnyWorkDone;
@@ -1388,7 +1388,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
 					// The timeout is measured from the query's last status change. With
 					// GatewayCommandRetries N, a query is written at most N + 1 times before it is
 					// given up as "timeout".
-					if (temp.AddMilliseconds((double)defaults.GatewayTimeout * TimeoutMultipler) < DateTime.Now)
+					if (temp.AddMilliseconds((double)defaults.GatewayTimeout * TimeoutMultiplier) < DateTime.Now)
 					{
 						result = true;
 

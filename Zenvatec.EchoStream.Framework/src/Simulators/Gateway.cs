@@ -24,7 +24,7 @@ namespace Zenvatec.EchoStream.Framework.Simulators
         internal string gatewayAck = defaults.GatewayAck;
         internal string gatewayNotAck = defaults.GatewayNotAck;
         private Driver driver = null;
-        private double timeoutMultipler = 1.0;
+        private double timeoutMultiplier = 1.0;
         internal bool logNAcksToSystem = true;
 
         // These are the queues of work to be done by the background threads. 
@@ -268,23 +268,23 @@ namespace Zenvatec.EchoStream.Framework.Simulators
                 // Network links get a longer inter-byte timeout than serial links. Other driver
                 // types keep the current multiplier.
                 if (driver is SerialPort)
-                    TimeoutMultipler = 1;
+                    TimeoutMultiplier = 1;
                 else if (driver is NetworkSocket)
-                    TimeoutMultipler = 2.5;
+                    TimeoutMultiplier = 2.5;
             }
         }
 
-        public double TimeoutMultipler
+        public double TimeoutMultiplier
         {
             get
             {
-                return timeoutMultipler;
+                return timeoutMultiplier;
             }
             set
             {
                 // Values below 1.0 would shorten the configured byte timeout and are rejected.
                 if (value >= 1)
-                    timeoutMultipler = value;
+                    timeoutMultiplier = value;
                 else
                     throw new ArgumentOutOfRangeException("Timeout multipler must be 1.0 or greater!");
             }
@@ -537,7 +537,7 @@ namespace Zenvatec.EchoStream.Framework.Simulators
             {
                 // No, we didn't read a byte... If we waited too long since the last byte, reset the input state.
 
-                if (inputWhen.AddMilliseconds(defaults.GatewayByteTimeout * TimeoutMultipler) < DateTime.Now)
+                if (inputWhen.AddMilliseconds(defaults.GatewayByteTimeout * TimeoutMultiplier) < DateTime.Now)
                     inputState = inputStates.Idle;
 
                 return isWorking;
