@@ -17,7 +17,7 @@ namespace Zenvatec.EchoStream.Framework.Drivers {
 		private SerialPortDefaults defaults;
 
 		private Thread manageConnectionThread;
-		private ThreadSafeQueue<byte> recievedData;
+		private ThreadSafeQueue<byte> receivedData;
 		private ThreadSafeQueue<byte> transmitData;
 		private bool isRunning;
 
@@ -30,7 +30,7 @@ namespace Zenvatec.EchoStream.Framework.Drivers {
 			this.data["baud"] = this.defaults.DefaultBaudRate;
 
 			this.manageConnectionThread = null;
-			this.recievedData = new ThreadSafeQueue<byte>(this.defaults.MaxReceivedDataSize);
+			this.receivedData = new ThreadSafeQueue<byte>(this.defaults.MaxReceivedDataSize);
 			this.transmitData = new ThreadSafeQueue<byte>(this.defaults.MaxReceivedDataSize);
 			this.isRunning = false;
 			this.commError = null;
@@ -66,7 +66,7 @@ namespace Zenvatec.EchoStream.Framework.Drivers {
 				return;
 			}
 
-			this.recievedData.Clear();
+			this.receivedData.Clear();
 			this.transmitData.Clear();
 
 			this.isOpen = false;
@@ -118,7 +118,7 @@ namespace Zenvatec.EchoStream.Framework.Drivers {
 				throw (this.commError);
 			}
 
-			this.recievedData.Clear();
+			this.receivedData.Clear();
 		}
 
 		protected override byte[] readData(int length, double timeout) {
@@ -135,14 +135,14 @@ namespace Zenvatec.EchoStream.Framework.Drivers {
 			// With length 0 this makes one pass and returns whatever is queued, possibly nothing.
 			// Otherwise it spins until length bytes have arrived or the time limit passes.
 			do {
-				bytesToRead = this.recievedData.Count;
+				bytesToRead = this.receivedData.Count;
 
 				if ((length != 0) && (length < bytesToRead)) {
 					bytesToRead = length;
 				}
 
 				if (bytesToRead > 0) {
-					result = this.recievedData.BulkDequeue(bytesToRead);
+					result = this.receivedData.BulkDequeue(bytesToRead);
 					results.AddRange(result);
 					length -= result.Length;
 				}
@@ -200,12 +200,12 @@ namespace Zenvatec.EchoStream.Framework.Drivers {
 						byte[] buffer = new byte[bytesRead];
 
 						port.Read(buffer, 0, bytesRead);
-						this.recievedData.BulkEnqueue(buffer);
+						this.receivedData.BulkEnqueue(buffer);
 
 						// This keeps only the newest MaxReceivedDataSize bytes (128 KiB). The
 						// oldest unread bytes are dropped when the caller falls behind.
-						if (this.recievedData.Count > this.defaults.MaxReceivedDataSize) {
-							this.recievedData.BulkDequeue(this.recievedData.Count - this.defaults.MaxReceivedDataSize);
+						if (this.receivedData.Count > this.defaults.MaxReceivedDataSize) {
+							this.receivedData.BulkDequeue(this.receivedData.Count - this.defaults.MaxReceivedDataSize);
 						}
 
 						hadActivity = true;
