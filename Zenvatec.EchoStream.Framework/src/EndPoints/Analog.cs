@@ -289,7 +289,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
 					// Certain status flags are transistory and many immediately go false; this allows us to at
 					// least inform the application even if the changer is missed between application poll times.
 					
-					if (defaults.TransistoryStatusFields.Contains(key))
+					if (defaults.TransitoryStatusFields.Contains(key))
 					{
 						// Delta flags notify on every true report even when the stored value was
 						// already true, so each change is reported.

@@ -120,13 +120,13 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
 			}
 		}
 
-		protected Strings transistoryStatusFields = new Strings();
+		protected Strings transitoryStatusFields = new Strings();
 
-		public Strings TransistoryStatusFields
+		public Strings TransitoryStatusFields
 		{
 			get
 			{
-				return transistoryStatusFields;
+				return transitoryStatusFields;
 			}
 		}
 
@@ -160,11 +160,11 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
 
 			// The delta fields are both transitory and status fields, so updateStatus notifies on
 			// every true report.
-			transistoryStatusFields.AddRange(new string[] {"delta_ch1","delta_ch2"}); 
+			transitoryStatusFields.AddRange(new string[] {"delta_ch1","delta_ch2"}); 
 			
 			// Added after low_bat and reset, so StatusFields ends up with four entries for this
 			// model.
-			statusFields.AddRange(transistoryStatusFields.ToArray());
+			statusFields.AddRange(transitoryStatusFields.ToArray());
 			
 			// These keys are copied into AnalogOptions when a message sets options_here.
 			optionFields.AddRange(new string[] {"app_id","ana_delta_trig","measure_time","xmit_time"});

@@ -452,7 +452,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
                     // The old value must be read before this overwrite, or the change test below
                     // would always compare the value with itself.
                     status[s] = updateValue;
-                    if (defaults.TransistoryStatusFields.Contains(s))
+                    if (defaults.TransitoryStatusFields.Contains(s))
                     {
                         // Transitory fields such as delta_temp_int or reset raise their event
                         // every time a message carries them as true, even if the stored value was
@@ -701,7 +701,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
         /// <summary>Gets the status fields for our Environmental type.</summary>
         public Strings StatusFields { get { return statusFields; } }
         /// <summary>Gets the transistory status fields for our Environmental type.</summary>
-        public Strings TransistoryStatusFields { get { return transistoryStatusFields; } }
+        public Strings TransitoryStatusFields { get { return transitoryStatusFields; } }
         /// <summary>Gets the option fields for our Environmental type.</summary>
         public Strings OptionFields { get { return optionFields; } }
 
@@ -710,7 +710,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
         /// <summary>Internal use property that holds our status fields.</summary>
         protected Strings statusFields = new Strings();
         /// <summary>Internal use property that holds our transistory status fields.</summary>
-        protected Strings transistoryStatusFields = new Strings();
+        protected Strings transitoryStatusFields = new Strings();
         /// <summary>Internal use property that holds our option fields.</summary>
         protected Strings optionFields = new Strings();
 
@@ -734,10 +734,10 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
         {
             productModelNumber = "Ex1710";
             sensors.AddRange(new string[] { "temp_int" });
-            transistoryStatusFields.AddRange(new string[] { "delta_temp_int" });
+            transitoryStatusFields.AddRange(new string[] { "delta_temp_int" });
             // Transitory fields are also status fields, so they are stored and cleared like the
             // rest, while still following the notify-on-true rule in updateStatus.
-            statusFields.AddRange(transistoryStatusFields.ToArray());
+            statusFields.AddRange(transitoryStatusFields.ToArray());
             optionFields.AddRange(new string[] { "app_id", "env_delta_trig", "measure_time", "temp_unit", "xmit_time" });
         }
     }
@@ -751,8 +751,8 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
         {
             productModelNumber = "Ex1721";
             sensors.AddRange(new string[] { "hum_int", "temp_int" });
-            transistoryStatusFields.AddRange(new string[] { "delta_hum_int", "delta_temp_int" });
-            statusFields.AddRange(transistoryStatusFields.ToArray());
+            transitoryStatusFields.AddRange(new string[] { "delta_hum_int", "delta_temp_int" });
+            statusFields.AddRange(transitoryStatusFields.ToArray());
             optionFields.AddRange(new string[] { "app_id", "env_delta_trig", "measure_time", "temp_unit", "xmit_time" });
         }
     }
@@ -766,8 +766,8 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
         {
             productModelNumber = "Ex1722";
             sensors.AddRange(new string[] { "hum_ext", "temp_ext" });
-            transistoryStatusFields.AddRange(new string[] { "delta_hum_ext", "delta_temp_ext" });
-            statusFields.AddRange(transistoryStatusFields.ToArray());
+            transitoryStatusFields.AddRange(new string[] { "delta_hum_ext", "delta_temp_ext" });
+            statusFields.AddRange(transitoryStatusFields.ToArray());
             optionFields.AddRange(new string[] { "app_id", "env_delta_trig", "measure_time", "temp_unit", "xmit_time" });
         }
     }
@@ -781,8 +781,8 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
         {
             productModelNumber = "Ex1723";
             sensors.AddRange(new string[] { "temp_int", "temp_ext" });
-            transistoryStatusFields.AddRange(new string[] { "delta_temp_int", "delta_temp_ext" });
-            statusFields.AddRange(transistoryStatusFields.ToArray());
+            transitoryStatusFields.AddRange(new string[] { "delta_temp_int", "delta_temp_ext" });
+            statusFields.AddRange(transitoryStatusFields.ToArray());
             // Only this kind reports ext_unit. Other kinds leave ExternalSensorUnit null in their
             // options.
             optionFields.AddRange(new string[] { "app_id", "ext_unit", "env_delta_trig", "measure_time", "temp_unit", "xmit_time" });

@@ -97,7 +97,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
         /// These strings are the keys read from incoming messages and stored per device, so
         /// changing one silently stops that field updating.
         /// </summary>
-        public static class Statuses // Update SecurityDefaults.statusFields and SecurityDefaults.transistoryStatusFields list with any statuses added or removed.
+        public static class Statuses // Update SecurityDefaults.statusFields and SecurityDefaults.transitoryStatusFields list with any statuses added or removed.
         {
             public const string IsEndOfLineTampered   = "eol_tamper";
             public const string IsCleaningNeeded      = "clean_me";

@@ -55,7 +55,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
         /// Keys read from incoming messages and stored per meter; each must also be an event name
         /// so field changes can be dispatched.
         /// </summary>
-        public static class Statuses // Update SubmeteringDefaults.statusFields and SubmeteringDefaults.transistoryStatusFields list with any statuses added or removed.
+        public static class Statuses // Update SubmeteringDefaults.statusFields and SubmeteringDefaults.transitoryStatusFields list with any statuses added or removed.
         {
             public const string AccumulatorCount                 = "submeter_count";
             public const string FlowCount                        = "submeter_leaks";
@@ -395,7 +395,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
 
                     // Transitory fields fire whenever the message reports them true, even if
                     // unchanged; they assume a bool value or the cast throws.
-                    if ( defaults.TransistoryStatusFields.Contains( field ) )
+                    if ( defaults.TransitoryStatusFields.Contains( field ) )
                     {
                         if ( (bool)messageValue )
                         {

@@ -21,14 +21,14 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
 		/// Fields that a model also lists in StatusFields, kept apart so callers can tell which
 		/// values are only momentary.
 		/// </summary>
-		public Strings TransistoryStatusFields {
+		public Strings TransitoryStatusFields {
 			get {
-				return (this.transistoryStatusFields);
+				return (this.transitoryStatusFields);
 			}
 		}
 
 		protected Strings statusFields = new Strings();
-		protected Strings transistoryStatusFields = new Strings();
+		protected Strings transitoryStatusFields = new Strings();
 
 		public SubmeteringDefaults() : base() {
 			marketId = "submeter";
@@ -44,8 +44,8 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
 	internal sealed class Ex1501Defaults : SubmeteringDefaults {
 		public Ex1501Defaults() : base() {
 			productModelNumber = "Ex1501";
-			transistoryStatusFields.AddRange(new string[] { "delta_count", "will_sleep" });
-			statusFields.AddRange(transistoryStatusFields.ToArray());
+			transitoryStatusFields.AddRange(new string[] { "delta_count", "will_sleep" });
+			statusFields.AddRange(transitoryStatusFields.ToArray());
             statusFields.AddRange(new string[] {"submeter_count", "submeter_leaks", "rapid"});
 		}
 	}
@@ -53,8 +53,8 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
 	internal sealed class Ex1501_EXTDefaults : SubmeteringDefaults {
 		public Ex1501_EXTDefaults() : base() {
 			productModelNumber = "Ex1501_EXT";
-			transistoryStatusFields.AddRange(new string[] { "delta_count", "will_sleep" });
-			statusFields.AddRange(transistoryStatusFields.ToArray());
+			transitoryStatusFields.AddRange(new string[] { "delta_count", "will_sleep" });
+			statusFields.AddRange(transitoryStatusFields.ToArray());
             statusFields.AddRange(new string[] { "submeter_count", "submeter_leaks", "rapid" });
 		}
 	}
@@ -62,8 +62,8 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
 	internal sealed class Ex1501_XLDefaults : SubmeteringDefaults {
 		public Ex1501_XLDefaults() : base() {
 			productModelNumber = "Ex1501_XL";
-			transistoryStatusFields.AddRange(new string[] { "delta_count", "will_sleep" });
-			statusFields.AddRange(transistoryStatusFields.ToArray());
+			transitoryStatusFields.AddRange(new string[] { "delta_count", "will_sleep" });
+			statusFields.AddRange(transitoryStatusFields.ToArray());
             statusFields.AddRange(new string[] { "submeter_count", "submeter_leaks", "rapid" });
 		}
 	}
@@ -71,8 +71,8 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
 	internal sealed class Ex1550Defaults : SubmeteringDefaults {
 		public Ex1550Defaults() : base() {
 			productModelNumber = "Ex1550";
-			transistoryStatusFields.AddRange(new string[] { "delta_count", "will_sleep" });
-			statusFields.AddRange(transistoryStatusFields.ToArray());
+			transitoryStatusFields.AddRange(new string[] { "delta_count", "will_sleep" });
+			statusFields.AddRange(transitoryStatusFields.ToArray());
             statusFields.AddRange(new string[] { "submeter_count", "submeter_leaks", "rapid" });
 		}
 	}
