@@ -781,7 +781,7 @@ namespace Zenvatec.EchoStream.Framework.Networks {
         private void notifyFail(String comment) {
             // This stays true, so readiness is dropped, unless updateMultiplexer reports that the
             // failure should leave readiness alone.
-            Boolean partno = true;
+            Boolean dropReady = true;
             if (requestIsReport())
                 this.notify("check-in", false, (String)request["cfg_action"], comment);
             else if (requestIsNetworkIdConfig())
@@ -790,10 +790,10 @@ namespace Zenvatec.EchoStream.Framework.Networks {
                 // updateMultiplexer returns true for an explicit rejection, which leaves readiness
                 // alone; a multiplexer that did not answer makes the network not ready.
                 if (updateMultiplexer(request, false, comment))
-                    partno = false;
+                    dropReady = false;
             } else
                 updateConfig(request, false, comment);
-            if (partno) {
+            if (dropReady) {
                 isReady = false;
                 // The request's own status, such as "unauth" or "rejected", goes into the field
                 // slot of the ready event.
@@ -1570,7 +1570,7 @@ namespace Zenvatec.EchoStream.Framework.Networks {
         /// <returns>Boolean</returns>
         public Boolean updateMultiplexer(Message message, Boolean success, String comment) {
             // If this fails because the RF link couldn't be disabled, shouldn't reset pending status like might normally occur.
-            Boolean partno = true;
+            Boolean keepReady = true;
 
             string notificationField = string.Empty;
             // For non-interact actions, the event goes out with an empty field.
@@ -1588,16 +1588,16 @@ namespace Zenvatec.EchoStream.Framework.Networks {
                         lock (interactionMode)
                             interactionMode = "listen-only";
                         comment = "Multiplexer refused to grant interactive mode!";
-                        partno = true;
+                        keepReady = true;
                     } /* if */
                 } else {
-                    partno = false;
+                    keepReady = false;
                 } /* if - else */
             } /* if */
 
             // Success and failure both notify "mux-config" subscribers.
             this.notify("mux-config", success, notificationField, comment);
-            return partno;
+            return keepReady;
         } /* updateMultiplexer */
 
 
