@@ -367,9 +367,9 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
 				
 				if (statusId == uniqueId)
 				{
-					MessageNames.Redundancies warranty = evaluateMessageRedundancy(message);
+					MessageNames.Redundancies redundancy = evaluateMessageRedundancy(message);
 
-					if (warranty != MessageNames.Redundancies.CompletelyRedundant)
+					if (redundancy != MessageNames.Redundancies.CompletelyRedundant)
 					{
 						AnalogOptions options;
 						
@@ -382,7 +382,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
 							// Do not bother double-processing data that is redundant.  Reject all completely
 							// redundant messages and those we believe might be spoofed.
 
-							if (warranty != MessageNames.Redundancies.StrongerSignal)
+							if (redundancy != MessageNames.Redundancies.StrongerSignal)
 							{
 								updateSensors(status,message);
 								updateStatus(status,message);
