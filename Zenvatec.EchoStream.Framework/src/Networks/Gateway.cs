@@ -1177,16 +1177,16 @@ namespace Zenvatec.EchoStream.Framework.Networks
 					if (!isAllowed)
 						return;
 
-					MessageNames.Redundancies way_redundant;
+					MessageNames.Redundancies redundancy;
 
 					if (this.redundantMessagesWithFirstHop)
-						way_redundant = Message.MessageRedundancyWithFirstHop(message, redundantMessages, redundantMessageWindow);
+						redundancy = Message.MessageRedundancyWithFirstHop(message, redundantMessages, redundantMessageWindow);
 					else
-						way_redundant = Message.MessageRedundancy(message, redundantMessages, redundantMessageWindow);
+						redundancy = Message.MessageRedundancy(message, redundantMessages, redundantMessageWindow);
 
 					// Messages more redundant than the configured threshold are dropped before any
 					// event is raised.
-					if (way_redundant > this.redundantMessagesThreshold)
+					if (redundancy > this.redundantMessagesThreshold)
 						return;
 				}
 
