@@ -590,12 +590,12 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
                 DebugUtils.WriteLine("Environmental", "Callback for event: {0} was {1} for {2}. {3} {4}", ev.Type, ev.Success, ev.Field, ev.Notes, ev.Status);
                 // The indexer throws for unknown keys. Every type passed to notify must be one of
                 // the keys seeded in the constructor.
-                EnvironmentalEvent xc = callbacks[type];
-                if (xc != null)
+                EnvironmentalEvent callback = callbacks[type];
+                if (callback != null)
                 {
                     // Handlers run on the callback pass, not on the thread that parsed the
                     // message, one queued event per pass.
-                    try { xc(this, ev); }
+                    try { callback(this, ev); }
                     catch (Exception ex) { try { eventExceptionOccurred(this, ex); } catch { } }
                     // Work is only counted when a handler existed. An event with no subscribers is
                     // dequeued and dropped without marking the pass useful.
