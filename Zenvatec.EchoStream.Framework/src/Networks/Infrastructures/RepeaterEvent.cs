@@ -7,5 +7,5 @@ namespace Zenvatec.EchoStream.Framework.Networks.Infrastructures
 	/// <summary>
 	/// The first parameter is the repeater that raised the event.
 	/// </summary>
-	public delegate void RepeaterEvent(Repeater analog, RepeaterEventInfo evt);
+	public delegate void RepeaterEvent(Repeater repeater, RepeaterEventInfo evt);
 }
