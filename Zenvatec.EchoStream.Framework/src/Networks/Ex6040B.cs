@@ -106,9 +106,9 @@ namespace Zenvatec.EchoStream.Framework.Networks {
             msg["cfg_action"] = "set-nid";
             // The nid is sent alone, with its cached value filled in first and then replaced by
             // the new one.
-            Strings both = new Strings();
-            both.Add("nid");
-            fillMessage(msg, both);
+            Strings keyToFillMessageWith = new Strings();
+            keyToFillMessageWith.Add("nid");
+            fillMessage(msg, keyToFillMessageWith);
             msg[key] = value;
          }
 
