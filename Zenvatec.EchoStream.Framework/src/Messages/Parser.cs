@@ -210,12 +210,12 @@ namespace Zenvatec.EchoStream.Framework.Messages
 
 		public static UInt32 UniqueIdFromMarketSerialNumber(String market, UInt32 serialNumber)
 		{
-			UInt32 uniqueId = 0;
+			UInt32 marketId = 0;
 
-			uniqueId = Market(market);
+			marketId = Market(market);
 			// Serial bits above 24 are dropped, and the market code is shifted into the top byte.
 			// Market 5 with serial 0x123456 gives 0x05123456.
-			return (serialNumber & 0x00FFFFFF) + (uniqueId << 24);
+			return (serialNumber & 0x00FFFFFF) + (marketId << 24);
 		}
 
 		public static ParsedMessage DecodeMessage(byte[] message, String commandName, bool parse)
