@@ -472,7 +472,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
       // Here we check if we have any messages to process.
       if (this.incomingMessages.Count > 0)
       {
-        Message message = (Message)this.incomingMessages.Dequeue();
+        Message message = this.incomingMessages.Dequeue();
         DebugUtils.WriteLine("ProbeGateway", "Processing @ {0}.{1}: {2}",
                              DateTime.Now.Second, DateTime.Now.Millisecond, message);
         done = true;
