@@ -1027,47 +1027,47 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
      * Status informational read only accessors
      * */
     public uint? SerialNumber(uint uniqueId) {
-      return (uint?)((EndPointStatus)lookupStatus(uniqueId))["src_ser_num"];
+      return (uint?)lookupStatus(uniqueId)["src_ser_num"];
     }
 
     public DateTime? LastCheckIn(uint uniqueId) {
-      return (DateTime?)((EndPointStatus)lookupStatus(uniqueId))["last_check_in"];
+      return (DateTime?)lookupStatus(uniqueId)["last_check_in"];
     }
 
     public string Name(uint uniqueId) {
-      return (string)((EndPointStatus)lookupStatus(uniqueId))["name"];
+      return (string)lookupStatus(uniqueId)["name"];
     }
 
     public string Location(uint uniqueId) {
-      return (string)((EndPointStatus)lookupStatus(uniqueId))["loc"];
+      return (string)lookupStatus(uniqueId)["loc"];
     }
 
     public string Notes(uint uniqueId) {
-      return (string)((EndPointStatus)lookupStatus(uniqueId))["notes"];
+      return (string)lookupStatus(uniqueId)["notes"];
     }
 
     public bool? IsSupervisionMessage(uint uniqueId) {
-      return (bool?)((EndPointStatus)lookupStatus(uniqueId))["sup_msg"];
+      return (bool?)lookupStatus(uniqueId)["sup_msg"];
     }
 
     public List<uint> FirstHopUniqueIds(uint uniqueId) {
-      return (List<uint>)((EndPointStatus)lookupStatus(uniqueId))["hop_uid"];
+      return (List<uint>)lookupStatus(uniqueId)["hop_uid"];
     }
 
     public List<uint> FirstHopSerialNumbers(uint uniqueId) {
-      return (List<uint>)((EndPointStatus)lookupStatus(uniqueId))["hop_ser_num"];
+      return (List<uint>)lookupStatus(uniqueId)["hop_ser_num"];
     }
 
     public uint? HopCount(uint uniqueId) {
-      return (uint?)((EndPointStatus)lookupStatus(uniqueId))["hops"];
+      return (uint?)lookupStatus(uniqueId)["hops"];
     }
 
     public uint? RfSignalMargin(uint uniqueId) {
-      return (uint?)((EndPointStatus)lookupStatus(uniqueId))["rf_sig_margin"];
+      return (uint?)lookupStatus(uniqueId)["rf_sig_margin"];
     }
 
     public uint? RfSignalLevel(uint uniqueId) {
-      return (uint?)((EndPointStatus)lookupStatus(uniqueId))["rf_sig_level"];
+      return (uint?)lookupStatus(uniqueId)["rf_sig_level"];
     }
   }
 }
