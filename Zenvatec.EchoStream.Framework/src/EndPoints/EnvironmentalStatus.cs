@@ -20,7 +20,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints
 		/// <summary>
 		/// This constructor copies the values from one instance into a new one.
 		/// </summary>
-		public EnvironmentalStatus(EnvironmentalStatus original) : base((EndPointStatus) original)
+		public EnvironmentalStatus(EnvironmentalStatus original) : base(original)
 		{
 			// This space intentionally left blank.		
 		}
