@@ -100,12 +100,12 @@ namespace Zenvatec.EchoStream.Framework.Drivers
         public double ReadTimeout
         {
             get { return (double)this["read_time"]; }
-            set { this["read_time"] = (double)value; }
+            set { this["read_time"] = value; }
         }
         public double WriteTimeout
         {
             get { return (double)this["write_time"]; }
-            set { this["write_time"] = (double)value; }
+            set { this["write_time"] = value; }
         }
         /// <summary>
         /// No baud key is seeded here, so this setter does nothing unless a subclass adds the key,
