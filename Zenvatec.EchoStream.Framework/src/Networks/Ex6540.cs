@@ -74,36 +74,36 @@ namespace Zenvatec.EchoStream.Framework.Networks
             Message configMessage = new Message();
             configMessage["cmd"] = "ex6540-cfg";
 
-            if (((Ex6540Defaults)defaults).TimingConfigOptions.Contains(key))
+            if (defaults.TimingConfigOptions.Contains(key))
             {
                 configMessage["cfg_action"] = "timing";
-                fillMessage(configMessage, ((Ex6540Defaults)defaults).TimingConfigOptions);
+                fillMessage(configMessage, defaults.TimingConfigOptions);
                 configMessage[key] = value;
             }
-            else if (((Ex6540Defaults)defaults).RfConfigOptions.Contains(key))
+            else if (defaults.RfConfigOptions.Contains(key))
             {
                 configMessage["cfg_action"] = "rf-params";
-                fillMessage(configMessage, ((Ex6540Defaults)defaults).RfConfigOptions);
+                fillMessage(configMessage, defaults.RfConfigOptions);
                 configMessage[key] = value;
             }
-            else if (((Ex6540Defaults)defaults).OtherConfigOptions.Contains(key))
+            else if (defaults.OtherConfigOptions.Contains(key))
             {
                 configMessage["cfg_action"] = "options";
-                fillMessage(configMessage, ((Ex6540Defaults)defaults).OtherConfigOptions);
+                fillMessage(configMessage, defaults.OtherConfigOptions);
                 configMessage[key] = value;
             }
             else if (key == "mids")
             {
                 // A non-list value, or a list shorter than MarketIdCount, is reported through
                 // notify and nothing is sent.
-                if (!(value is IList) || ((IList)value).Count < ((Ex6540Defaults)defaults).MarketIdCount)
+                if (!(value is IList) || ((IList)value).Count < defaults.MarketIdCount)
                 {
                     notify("config", false, key, String.Format("Market ids to screen on must be a list!"));
                     return;
                 }
                 configMessage["cfg_action"] = "scr-mids";
                 // Exactly MarketIdCount entries are read, and extra items are ignored.
-                for (int i = 0; i < ((Ex6540Defaults)defaults).MarketIdCount; i++)
+                for (int i = 0; i < defaults.MarketIdCount; i++)
                 {
                     configMessage[String.Format("scr_{0}_market", i)] = ((IList)value)[i];
                 }
