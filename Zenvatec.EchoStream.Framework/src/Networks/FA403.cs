@@ -60,7 +60,7 @@ namespace Zenvatec.EchoStream.Framework.Networks
             }
             while (pingRequest == ping)
             {
-                Thread.Sleep(((FA403Defaults)defaults).GatewaySleep);
+                Thread.Sleep(defaults.GatewaySleep);
             }
         }
 
