@@ -1383,12 +1383,10 @@ namespace Zenvatec.EchoStream.Framework.Networks
 					// Check if query needs to be retried.
 					//
 
-					DateTime temp = query.LastChanged;
-
 					// The timeout is measured from the query's last status change. With
 					// GatewayCommandRetries N, a query is written at most N + 1 times before it is
 					// given up as "timeout".
-					if (temp.AddMilliseconds((double)defaults.GatewayTimeout * TimeoutMultiplier) < DateTime.Now)
+					if (query.LastChanged.AddMilliseconds((double)defaults.GatewayTimeout * TimeoutMultiplier) < DateTime.Now)
 					{
 						result = true;
 
