@@ -852,8 +852,7 @@ namespace Zenvatec.EchoStream.Framework.EndPoints {
       // Idle. A new request is taken only after RfTimeout milliseconds have passed since
       // requestLastResponse.
       if (this.request["cmd"] == null) {
-        DateTime lastSend = this.requestLastResponse;
-        if ((lastSend.AddMilliseconds(this.defaults.RfTimeout) < DateTime.Now) && (this.outgoingMessages.Count > 0)) {
+        if ((this.requestLastResponse.AddMilliseconds(this.defaults.RfTimeout) < DateTime.Now) && (this.outgoingMessages.Count > 0)) {
           RequestMessage next = this.outgoingMessages.Dequeue();
           this.requestField = next.Field;
           this.request = next.Message;
