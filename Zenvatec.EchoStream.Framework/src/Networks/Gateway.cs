@@ -420,12 +420,12 @@ namespace Zenvatec.EchoStream.Framework.Networks
 		{
 			try
 			{
-				CultureInfo defaults;
-				XmlReader reader = XmlSerialize.CreateReader(state, out defaults);
+				CultureInfo culture;
+				XmlReader reader = XmlSerialize.CreateReader(state, out culture);
 
 				Deserialize(reader.ReadSubtree());
 
-				XmlSerialize.CloseReader(reader, defaults);
+				XmlSerialize.CloseReader(reader, culture);
 			}
 			catch (Exception exc)
 			{
@@ -489,12 +489,12 @@ namespace Zenvatec.EchoStream.Framework.Networks
 		{
 			try
 			{
-				CultureInfo defaults;
-				XmlWriter writer = XmlSerialize.CreateWriter(state, out defaults);
+				CultureInfo culture;
+				XmlWriter writer = XmlSerialize.CreateWriter(state, out culture);
 
 				this.Serialize(writer);
 
-				XmlSerialize.CloseWriter(writer, defaults);
+				XmlSerialize.CloseWriter(writer, culture);
 			}
 			catch (Exception exc)
 			{
