@@ -2,7 +2,7 @@ namespace Zenvatec.EchoStream.Framework.Drivers {
 	internal sealed class SerialPortDefaults : DriverDefaults {
 		public int DefaultBaudRate {
 			get {
-				return (9600);
+				return (DriverNames.BaudRates.B9600);
 			}
 		}
 
