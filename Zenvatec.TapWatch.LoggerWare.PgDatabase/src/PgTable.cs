@@ -491,13 +491,13 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
 
         if (details.Action == PgTableActions.Add)
           {
-          ((T)details.Row).Fill(insert.Parameters);
+          details.Row.Fill(insert.Parameters);
 
           count = insert.ExecuteNonQuery();
           }
         else if (details.Action == PgTableActions.Update)
           {
-          ((T)details.Row).Fill(update.Parameters);
+          details.Row.Fill(update.Parameters);
 
           count = update.ExecuteNonQuery();
           }
