@@ -30,8 +30,8 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
       string rowText = string.Empty;
       // Column list shared by the row-returning queries, e.g. " ID, Name, Note, Modified" once the
       // trailing comma is trimmed.
-      foreach (var item in (schema as IPgRow).ColumnNames) { rowText += string.Format(" {0},", item); }
-      foreach (var item in (schema as IPgRow).ReadOnlyColumnNames) { rowText += string.Format(" {0},", item); }
+      foreach (var item in schema.ColumnNames) { rowText += string.Format(" {0},", item); }
+      foreach (var item in schema.ReadOnlyColumnNames) { rowText += string.Format(" {0},", item); }
       rowText = rowText.TrimEnd(new char[] { ',' });
 
       NpgsqlParameter limitParameter() => new NpgsqlParameter(limitName, DbType.Int64);
@@ -69,7 +69,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
       // Finds the smallest id among the newest @Limit rows and deletes every row below it. With
       // ids 1..10 and a limit of 3, the cutoff is 8 and rows 1..7 are deleted. A limit of 0 yields
       // no cutoff, so nothing is deleted.
-      older = new NpgsqlCommand(string.Format("DELETE FROM {0} WHERE {1} <(SELECT {1} FROM (SELECT {1} FROM {0} ORDER BY {1} DESC LIMIT @{2}) AS Newest ORDER BY {1} ASC LIMIT 1)", (schema as IPgRow).TableName, (schema as IPgRow).IdName, limitName));
+      older = new NpgsqlCommand(string.Format("DELETE FROM {0} WHERE {1} <(SELECT {1} FROM (SELECT {1} FROM {0} ORDER BY {1} DESC LIMIT @{2}) AS Newest ORDER BY {1} ASC LIMIT 1)", schema.TableName, schema.IdName, limitName));
       older.Parameters.Add(limitParameter());
     }
     NpgsqlCommand newerIds;
@@ -143,7 +143,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
       actionsToTake.Add(new PgTableActionDetails<T, K>()
       {
         Action = PgTableActions.DeleteOlder,
-        Count = (long)count
+        Count = count
       });
 
     }
