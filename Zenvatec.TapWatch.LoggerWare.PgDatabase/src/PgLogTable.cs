@@ -42,27 +42,27 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
       insert.CommandText = Regex.Replace(insert.CommandText, string.Format(@"\( *{0} *,", schema.IdName), "(");
       insert.CommandText = Regex.Replace(insert.CommandText, string.Format(@"\( *@{0} *,", schema.IdName), "(");
 
-      { var a = "SELECT {1} FROM {0} WHERE ({2} > @{2}) ORDER BY {2} DESC LIMIT @{3}";
-        newerIds = new NpgsqlCommand(string.Format(a, schema.TableName, schema.IdName, schema.IdName, limitName));
+      { var format = "SELECT {1} FROM {0} WHERE ({2} > @{2}) ORDER BY {2} DESC LIMIT @{3}";
+        newerIds = new NpgsqlCommand(string.Format(format, schema.TableName, schema.IdName, schema.IdName, limitName));
         newerIds.Parameters.AddRange(new NpgsqlParameter[] { schema.IdParameter, limitParameter() });
 
         // Cutting everything from ORDER BY onward leaves a plain count with the same WHERE clause,
         // so the count takes no limit parameter.
-        newerCount = new NpgsqlCommand(string.Format(Regex.Replace(a, @"ORDER BY.*", string.Empty), schema.TableName, @"count(1)", schema.IdName));
+        newerCount = new NpgsqlCommand(string.Format(Regex.Replace(format, @"ORDER BY.*", string.Empty), schema.TableName, @"count(1)", schema.IdName));
         newerCount.Parameters.Add(schema.IdParameter);
 
-        newer = new NpgsqlCommand(string.Format(a, schema.TableName, rowText, schema.IdName, limitName));
+        newer = new NpgsqlCommand(string.Format(format, schema.TableName, rowText, schema.IdName, limitName));
         newer.Parameters.AddRange(new NpgsqlParameter[] { schema.IdParameter, limitParameter() });
       }
 
-      { var a = "SELECT {1} FROM {0} WHERE ({2} <> ALL (@{3})) ORDER BY {2} DESC LIMIT @{4}";
-        missingIds = new NpgsqlCommand(string.Format(a, schema.TableName, schema.IdName, schema.IdName,alreadyHaveName, limitName));
+      { var format = "SELECT {1} FROM {0} WHERE ({2} <> ALL (@{3})) ORDER BY {2} DESC LIMIT @{4}";
+        missingIds = new NpgsqlCommand(string.Format(format, schema.TableName, schema.IdName, schema.IdName,alreadyHaveName, limitName));
         missingIds.Parameters.AddRange(new NpgsqlParameter[] { alreadyHaveParameter(), limitParameter() });
 
-        missingCount = new NpgsqlCommand(string.Format(Regex.Replace(a, @"ORDER BY.*", string.Empty), schema.TableName, "count(1)", schema.IdName,alreadyHaveName));
+        missingCount = new NpgsqlCommand(string.Format(Regex.Replace(format, @"ORDER BY.*", string.Empty), schema.TableName, "count(1)", schema.IdName,alreadyHaveName));
         missingCount.Parameters.AddRange(new NpgsqlParameter[] { alreadyHaveParameter() });
 
-        missing = new NpgsqlCommand(string.Format(a, schema.TableName, rowText, schema.IdName,alreadyHaveName, limitName));
+        missing = new NpgsqlCommand(string.Format(format, schema.TableName, rowText, schema.IdName,alreadyHaveName, limitName));
         missing.Parameters.AddRange(new NpgsqlParameter[] { alreadyHaveParameter(), limitParameter() });
       }
 
