@@ -248,8 +248,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
                 parameters.Add(new NpgsqlParameter(Columns.FieldsChanged.ToString(), DbType.String));
                 parameters.Add(new NpgsqlParameter(Columns.ReadsPeriod.ToString(), DbType.Int32));
 
-                // ToArray already returns NpgsqlParameter[], so the cast changes nothing.
-                return parameters.ToArray() as NpgsqlParameter[];
+                return parameters.ToArray();
             }
         }
         /// <summary>
