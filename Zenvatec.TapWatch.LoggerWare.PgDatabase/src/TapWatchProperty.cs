@@ -409,7 +409,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
         #endregion
 
         #region Transmitter enumerators
-        public Transmitter NewTransmitter() { Transmitter t = PgTables.Transmitters.New(); return t; }
+        public Transmitter NewTransmitter() { return PgTables.Transmitters.New(); }
         public IEnumerable<Guid> TransmitterIDs { get { return PgTables.Transmitters.Ids; } }
         public long TransmitterCount { get { return PgTables.Transmitters.Count; } }
         public IEnumerable<Transmitter> Transmitters { get { return PgTables.Transmitters.Rows; } }
@@ -418,7 +418,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
         #endregion
 
         #region TransmittersPeriodicState enumerators
-        public TransmittersPeriodicState NewTransmittersPeriodicState() { TransmittersPeriodicState tps = PgTables.TransmittersPeriodicStates.New(); return tps; }
+        public TransmittersPeriodicState NewTransmittersPeriodicState() { return PgTables.TransmittersPeriodicStates.New(); }
         public IEnumerable<long> TransmittersPeriodicStateIDs { get { return PgTables.TransmittersPeriodicStates.Ids; } }
         public long TransmittersPeriodicStateCount { get { return PgTables.TransmittersPeriodicStates.Count; } }
         public IEnumerable<TransmittersPeriodicState> TransmittersPeriodicStates { get { return PgTables.TransmittersPeriodicStates.Rows; } }
