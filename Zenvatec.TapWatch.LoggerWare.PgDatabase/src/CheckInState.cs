@@ -247,11 +247,11 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase {
 
         //Do 'Any'-style check up...  
         public bool CheckUpAny(CheckInState.Kinds kind) {
-            bool zz = false;
+            bool found = false;
             // Stopping at the first id avoids reading the whole result just to learn that one
             // exists.
-            foreach (int idchk in CheckUp(kind)) { zz = true; break; } //"break" since one match is enough
-            if (zz == true) return true;
+            foreach (int id in CheckUp(kind)) { found = true; break; } //"break" since one match is enough
+            if (found == true) return true;
             return false;
         }
 
