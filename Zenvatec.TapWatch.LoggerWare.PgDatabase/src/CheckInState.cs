@@ -187,8 +187,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase {
         }
         public Gateway LastHeardGateway {
             get {
-                int? port = GatewayPort;
-                if (port == null) return new Gateway(); //Total faux gateway with a zero communication port
+                if (GatewayPort == null) return new Gateway(); //Total faux gateway with a zero communication port
                 // GatewayPort is used as the gateway's id here, not as a port number.
                 return PgTables.Gateways.GetById(GatewayPort.Value);
             }
