@@ -194,9 +194,9 @@ public class Gateway : IPgRow
 	{
 		get
 		{
-			string[] test = new string[1];
-			test[0] = Columns.NetworkModelID.ToString();
-			return test;
+			string[] foreignIdNames = new string[1];
+			foreignIdNames[0] = Columns.NetworkModelID.ToString();
+			return foreignIdNames;
 		}
 	}
 
