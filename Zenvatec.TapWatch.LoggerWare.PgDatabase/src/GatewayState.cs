@@ -77,7 +77,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase {
             NetworkModelID = (row.IsDBNull((int)ReadOnlyColumns.NetworkModelID)) ? System.Int16.MinValue : row.GetInt16((int)ReadOnlyColumns.NetworkModelID);
             SerialNumber = (row.IsDBNull((int)ReadOnlyColumns.SerialNumber)) ? 0 : row.GetInt32((int)ReadOnlyColumns.SerialNumber);
             DriverKind = (row.IsDBNull((int)ReadOnlyColumns.DriverKind)) ? (Gateway.DriverKinds?)null : (Gateway.DriverKinds?)row.GetInt16((int)ReadOnlyColumns.DriverKind);
-            DriverDevice = (row.IsDBNull((int)ReadOnlyColumns.DriverDevice)) ? (string)null : row.GetString((int)ReadOnlyColumns.DriverDevice);
+            DriverDevice = (row.IsDBNull((int)ReadOnlyColumns.DriverDevice)) ? null : row.GetString((int)ReadOnlyColumns.DriverDevice);
             MultiplexerType = (row.IsDBNull((int)ReadOnlyColumns.MultiplexerType)) ? (Gateway.MultiplexerTypes?)null : (Gateway.MultiplexerTypes?)row.GetInt16((int)ReadOnlyColumns.MultiplexerType);
             Modified = (row.IsDBNull((int)ReadOnlyColumns.Modified)) ? DateTime.MinValue : row.GetDateTime((int)ReadOnlyColumns.Modified);
             // The view aliases CheckInState.SerialNumber as CheckInNotEmpty; under the LEFT JOIN

@@ -78,8 +78,8 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase {
         public void Initialize(NpgsqlDataReader row) {
             ID = (row.IsDBNull((int)ReadOnlyColumns.ID)) ? Guid.Empty : row.GetGuid((int)ReadOnlyColumns.ID);
             NetworkModelID = (row.IsDBNull((int)ReadOnlyColumns.NetworkModelID)) ? System.Int16.MinValue : row.GetInt16((int)ReadOnlyColumns.NetworkModelID);
-            Comments = (row.IsDBNull((int)ReadOnlyColumns.Comments)) ? (string)null : row.GetString((int)ReadOnlyColumns.Comments);
-            Location = (row.IsDBNull((int)ReadOnlyColumns.Location)) ? (string)null : row.GetString((int)ReadOnlyColumns.Location);
+            Comments = (row.IsDBNull((int)ReadOnlyColumns.Comments)) ? null : row.GetString((int)ReadOnlyColumns.Comments);
+            Location = (row.IsDBNull((int)ReadOnlyColumns.Location)) ? null : row.GetString((int)ReadOnlyColumns.Location);
             SerialNumber = (row.IsDBNull((int)ReadOnlyColumns.SerialNumber)) ? 0 : row.GetInt32((int)ReadOnlyColumns.SerialNumber);
             Modified = (row.IsDBNull((int)ReadOnlyColumns.Modified)) ? DateTime.MinValue : row.GetDateTime((int)ReadOnlyColumns.Modified);
             // The view aliases CheckInState.SerialNumber as CheckInNotEmpty; it is null only when
