@@ -169,7 +169,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
 
     public override void SchemaCheck(SchemaVersions version, NpgsqlConnection committer, NpgsqlTransaction xaction)
     {
-      if ( (int)version < 1 )
+      if ( version < SchemaVersions.Initial )
       {
         NpgsqlCommand             create         = new NpgsqlCommand(@"CREATE TABLE TapWatchCommand (
                                       ID UUID NOT NULL PRIMARY KEY,

@@ -19,7 +19,7 @@ namespace Zenvatec.TapWatch.LoggerWare.PgDatabase
     /// </summary>
     public override void SchemaCheck(SchemaVersions version, NpgsqlConnection committer, NpgsqlTransaction xaction)
     {
-      if ((int)version < 1)
+      if (version < SchemaVersions.Initial)
       {
         // The sequence has to exist before the table whose default calls nextval on it.
         NpgsqlCommand             create         = new NpgsqlCommand("CREATE SEQUENCE TransmittersPeriodicState_PeriodNumber;", committer, xaction);
