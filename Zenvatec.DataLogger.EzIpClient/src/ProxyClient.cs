@@ -221,7 +221,7 @@ namespace Zenvatec.DataLogger.EzIpClient
                 if( client.Client.Poll( 0, SelectMode.SelectRead ) )
                 {
                     data = new byte[ ProxyMessages.MaxData ];
-                    bytesRead = client.GetStream().Read( data, 0, (int)ProxyMessages.MaxData );
+                    bytesRead = client.GetStream().Read( data, 0, ProxyMessages.MaxData );
                     Tracing.LogLocalTransfer( this, false, connectionId, this.tunneledServiceIds[ connectionId ], data, bytesRead );
                     // A readable socket that yields zero bytes has been closed by the peer. It is
                     // reported as a failure so the tunnel gets torn down.
