@@ -658,9 +658,7 @@ namespace Zenvatec.DataLogger.EzIpClient
 
             // configure the response and send it
 
-            Response resp = requestPOST(uri, sl, typeof(SystemLog));
-
-            return resp;
+            return requestPOST(uri, sl, typeof(SystemLog));
         }
 
         /// <summary>
@@ -681,9 +679,7 @@ namespace Zenvatec.DataLogger.EzIpClient
 
             // configure the response and send it
 
-            Response resp = requestPOST(uri, report, typeof(HealthReport));
-
-            return resp;
+            return requestPOST(uri, report, typeof(HealthReport));
         }
 
         /// <summary>
