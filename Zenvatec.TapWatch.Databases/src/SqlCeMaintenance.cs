@@ -218,7 +218,7 @@ namespace Zenvatec.TapWatch.Databases
             {
                 FileInfo finfo = new FileInfo(productionDbFullFilePath);
                 double dbSizeBytes = finfo.Length;
-                double dbSizeTemp = (double)(((double)dbSizeBytes) / mbDivider);
+                double dbSizeTemp = dbSizeBytes / mbDivider;
                 dbSizeMB = Math.Round(dbSizeTemp, decimals);
             }
             catch (Exception e)
@@ -239,9 +239,9 @@ namespace Zenvatec.TapWatch.Databases
                 FileInfo productionFinfo = new FileInfo(productionDbFullFilePath);
                 FileInfo maintenanceFinfo = new FileInfo(maintDbFullFilePath);
                 double dbSizeBytes = productionFinfo.Length;
-                originalDbSizeMB = (double)((double)dbSizeBytes / mbDivider);
+                originalDbSizeMB = dbSizeBytes / mbDivider;
                 dbSizeBytes = maintenanceFinfo.Length;
-                newDbSizeMB = (double)((double)dbSizeBytes / mbDivider);
+                newDbSizeMB = dbSizeBytes / mbDivider;
                 // Positive when compaction shrank the file, for example 12.4 MB - 9.1 MB = 3.3 MB.
                 sizeDiff = originalDbSizeMB - newDbSizeMB;
                 soFarSoGood = String.Format(Zenvatec.Properties.Resources.DbMaintCompactResults, Math.Round(originalDbSizeMB), Math.Round(newDbSizeMB), sizeDiff);
@@ -438,11 +438,11 @@ namespace Zenvatec.TapWatch.Databases
             if (compact) 
             {
                 // Better than 2 times is possible, but can't regain more space than we loose to ensure we are conservative.  Note this is a minimum, no vacuum space can ever be regained with a SQLCE database.
-                minSpaceNeeded = (long)(dbSize * 2) + driveSpaceBuffer;
+                minSpaceNeeded = dbSize * 2 + driveSpaceBuffer;
             }
             else if (repair) 
             {
-                minSpaceNeeded = (long)(dbSize * 2) + driveSpaceBuffer;
+                minSpaceNeeded = dbSize * 2 + driveSpaceBuffer;
             }
 
             long availDriveSpace = Utility.GetAvailDriveSpace (productionDbFullFilePath);
