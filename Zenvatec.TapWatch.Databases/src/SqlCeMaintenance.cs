@@ -218,8 +218,7 @@ namespace Zenvatec.TapWatch.Databases
             {
                 FileInfo finfo = new FileInfo(productionDbFullFilePath);
                 double dbSizeBytes = finfo.Length;
-                double dbSizeTemp = dbSizeBytes / mbDivider;
-                dbSizeMB = Math.Round(dbSizeTemp, decimals);
+                dbSizeMB = Math.Round(dbSizeBytes / mbDivider, decimals);
             }
             catch (Exception e)
             {
