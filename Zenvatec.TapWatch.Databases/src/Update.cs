@@ -1008,11 +1008,11 @@ namespace Zenvatec.TapWatch.Databases
         {
             // Get date of last global purge.
             var globalLastPurgeDate = DateTime.UtcNow.AddDays(-lastPurgeCheckDays);
-            string decription = string.Format(Properties.Resources.DbMaintStartGlobalPurge, lastPurgeCheckDays);
+            string description = string.Format(Properties.Resources.DbMaintStartGlobalPurge, lastPurgeCheckDays);
             if (status != null)
-                status.AddStatusMsgLine(decription);
+                status.AddStatusMsgLine(description);
             
-            Utility.TraceInformation(decription);
+            Utility.TraceInformation(description);
 
             int successCount = 0;
             // Only sites that have both a positive retention and PurgeDataAfterSync set to true
@@ -1034,11 +1034,11 @@ namespace Zenvatec.TapWatch.Databases
                 }
                 catch (Exception ex)
                 {
-                    decription = "Purge failed for property: " + property.Code + ". Exception: " + ex;
+                    description = "Purge failed for property: " + property.Code + ". Exception: " + ex;
                     if (logger != null)
-                        logger.Log(decription);
+                        logger.Log(description);
 
-                    Utility.TraceInformation(decription);
+                    Utility.TraceInformation(description);
                 }
             }
 
@@ -1056,12 +1056,12 @@ namespace Zenvatec.TapWatch.Databases
                                + ". Auto: " + a.PurgeDataAfterSync);
                 }
             }
-            decription = string.Format(Properties.Resources.DbMaintGlobalPurgeDone, successCount);
+            description = string.Format(Properties.Resources.DbMaintGlobalPurgeDone, successCount);
 
             if (status != null)
-                status.AddStatusMsgLine(decription);
+                status.AddStatusMsgLine(description);
             
-            Utility.TraceInformation(decription);
+            Utility.TraceInformation(description);
         }
 
         public static bool PurgeLogData(DataEntities.TapWatchDataContext dataContext, Property property,
@@ -1086,11 +1086,11 @@ namespace Zenvatec.TapWatch.Databases
         public static bool PurgeLogData(DataEntities.TapWatchDataContext dataContext, Property property, PurgeType purgeType, object device,
                                         IStatus status, ILog logger)
         {
-            string decription = string.Format(Properties.Resources.DbMaintPurgingProperty, property.Code);
+            string description = string.Format(Properties.Resources.DbMaintPurgingProperty, property.Code);
             if (status != null)
-                status.AddStatusMsgLine(decription);
+                status.AddStatusMsgLine(description);
             
-            Utility.TraceInformation(decription);
+            Utility.TraceInformation(description);
             bool purgedCheckin = PurgeData(dataContext, LogTable.CheckinState, property, purgeType, device, status, logger);
             bool purgedMessage = PurgeData(dataContext, LogTable.DataLoggerMessage, property, purgeType, null, status, logger);
             // No point in purging if only a repeater since these transmitter tables don't have repeater ids.
@@ -1126,9 +1126,9 @@ namespace Zenvatec.TapWatch.Databases
         public static bool PurgeData(DataEntities.TapWatchDataContext dataContext, LogTable logTable, Property property,
                                      PurgeType purgeType, object device, IStatus status, ILog logger)
         {
-            string decription = string.Format(Properties.Resources.DbMaintPurgingTable, logTable, property.Code);
+            string description = string.Format(Properties.Resources.DbMaintPurgingTable, logTable, property.Code);
             if (status != null)
-                status.AddStatusMsgLine(decription);
+                status.AddStatusMsgLine(description);
             // The description is already posted before this check, so a skipped purge still shows
             // its "purging" line.
             if (dataContext == null || property == null || property.ID.IsEmpty())
@@ -1166,33 +1166,33 @@ namespace Zenvatec.TapWatch.Databases
                     // The method then reports success without deleting anything.
                     if (deviceId.IsEmpty()) return true;
 
-                    decription = "Purging data in " + logTable + " for device " + serialNumber + " in " + property.Code;
+                    description = "Purging data in " + logTable + " for device " + serialNumber + " in " + property.Code;
                     if (logger != null)
-                        logger.Log(decription);
+                        logger.Log(description);
 
-                    Utility.TraceInformation(decription);
+                    Utility.TraceInformation(description);
                     rowsAffected = dataContext.ExecuteCommand(command, property.ID, deviceId);
 
-                    decription = "Purging " + logTable + " for device " + serialNumber + " in " + property.Code + " complete.";
+                    description = "Purging " + logTable + " for device " + serialNumber + " in " + property.Code + " complete.";
                     if (logger != null)
-                        logger.Log(decription);
+                        logger.Log(description);
 
-                    Utility.TraceInformation(decription);
+                    Utility.TraceInformation(description);
                 }
                 else
                 {
-                    decription = "Purging all data in " + logTable + " for " + property.Code;
+                    description = "Purging all data in " + logTable + " for " + property.Code;
                     if (logger != null)
-                        logger.Log(decription);
+                        logger.Log(description);
 
-                    Utility.TraceInformation(decription);
+                    Utility.TraceInformation(description);
                     rowsAffected = dataContext.ExecuteCommand(command, property.ID);
 
-                    decription = "Purging " + logTable + " for " + property.Code + " complete.";
+                    description = "Purging " + logTable + " for " + property.Code + " complete.";
                     if (logger != null)
-                        logger.Log(decription);
+                        logger.Log(description);
 
-                    Utility.TraceInformation(decription);
+                    Utility.TraceInformation(description);
                 }
                 return true;
             }
@@ -1205,11 +1205,11 @@ namespace Zenvatec.TapWatch.Databases
                 if (property.LogDataRetentionDays.IsNullOrZero())
                     return false;
 
-                decription = "Purging data older than " + property.LogDataRetentionDays + " days in " + logTable + " for " + property.Code;
+                description = "Purging data older than " + property.LogDataRetentionDays + " days in " + logTable + " for " + property.Code;
                 if (logger != null)
-                    logger.Log(decription);
+                    logger.Log(description);
 
-                Utility.TraceInformation(decription);
+                Utility.TraceInformation(description);
                 // The cutoff is the current time minus the retention days. For example, a
                 // retention of 90 at 12:00 UTC deletes rows stamped at or before 12:00 UTC 90 days
                 // earlier. The default-period fallback is never reached, since a null value
@@ -1217,29 +1217,29 @@ namespace Zenvatec.TapWatch.Databases
                 rowsAffected = dataContext.ExecuteCommand(command,
                     property.ID, DateTime.UtcNow.Subtract(new TimeSpan(property.LogDataRetentionDays.HasValue ? property.LogDataRetentionDays.Value : (int)Properties.Settings.Default.LogDataRetentionPeriod.TotalDays, 0, 0, 0)));
 
-                decription = "Purging " + logTable + " for " + property.Code + " complete.";
+                description = "Purging " + logTable + " for " + property.Code + " complete.";
                 if (logger != null)
-                    logger.Log(decription);
+                    logger.Log(description);
 
-                Utility.TraceInformation(decription);
+                Utility.TraceInformation(description);
                 return true;
             }
             if (purgeType == PurgeType.DefaultPeriod)
             {
-                decription = "Purging data older than " + Properties.Settings.Default.LogDataRetentionPeriod.TotalDays + " days in " + logTable + " for " + property.Code;
+                description = "Purging data older than " + Properties.Settings.Default.LogDataRetentionPeriod.TotalDays + " days in " + logTable + " for " + property.Code;
                 if (logger != null)
-                    logger.Log(decription);
-                Utility.TraceInformation(decription);
+                    logger.Log(description);
+                Utility.TraceInformation(description);
 
                 // Get the current date then subtract our constant time period.
                 rowsAffected = dataContext.ExecuteCommand(command,
                     property.ID, DateTime.UtcNow.Subtract(Properties.Settings.Default.LogDataRetentionPeriod));
 
-                decription = "Purging " + logTable + " for " + property.Code + " complete.";
+                description = "Purging " + logTable + " for " + property.Code + " complete.";
                 if (logger != null)
-                    logger.Log(decription);
+                    logger.Log(description);
 
-                Utility.TraceInformation(decription);
+                Utility.TraceInformation(description);
                 return true;
             }
             return false;
