@@ -886,7 +886,7 @@ namespace Zenvatec.TapWatch.Databases
             if (!sqlCeMaintenance.IsMaintanable)
                 return;
 
-            var updateRDLCDataStatus = new UpdateDatabaseCompactStatus(sqlCeMaintenance);
+            var updateDatabaseCompactStatus = new UpdateDatabaseCompactStatus(sqlCeMaintenance);
 
             if (Properties.Settings.Default.RunDbCompactAuto || Properties.Settings.Default.RunDbRepairAuto)
             {
