@@ -1101,10 +1101,9 @@ namespace Zenvatec.TapWatch.Databases
                 purgedState = PurgeData(dataContext, LogTable.TransmitterPeriodicState, property, purgeType, device, status, logger);
 
             // Update timestamp to be current.
-            var now = DateTime.UtcNow;
             // The timestamp is set even when nothing was deleted. That pushes the site's next
             // automatic purge back by lastPurgeCheckDays.
-            property.LogDataLastPurged = now;
+            property.LogDataLastPurged = DateTime.UtcNow;
             dataContext.SubmitChanges();
             
             Utility.TraceInformation("UpdateDatabase.PurgeLogData() Completed purging log data.");
