@@ -1842,7 +1842,7 @@ namespace Zenvatec.TapWatch.Databases
                         bool skipInactive = false;
                         // Only count checkins within the supervision window.
                         if (checkin.Received >= latestReceived) {
-                            // Bug 265 - Remove mux checkins.
+                            // Remove mux checkins.
                             if (checkin.TransmitterID == null && checkin.RepeaterID == null &&
                                 (checkin.GatewayPort != null && 
                                  checkin.GatewayPort == MuxPorts[0] || 
