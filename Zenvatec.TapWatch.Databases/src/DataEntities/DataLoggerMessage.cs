@@ -4,7 +4,7 @@ using System.Data.Linq.Mapping;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
-using LoggerModelLegacy = Zenvatec.TapWatch.LoggerWare.PgDatabase.Exception;
+using RdlException = Zenvatec.TapWatch.LoggerWare.PgDatabase.Exception;
 
 namespace Zenvatec.TapWatch.Databases.DataEntities
 {
@@ -382,7 +382,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
       /// Created and Description are left as they are. PropertyID is set first, so the call throws
       /// before changing anything if Property is already loaded for a different site.
       /// </summary>
-      public void Synchronize(LoggerModelLegacy rdlDataLoggerMessage, Guid propertyID)
+      public void Synchronize(RdlException rdlDataLoggerMessage, Guid propertyID)
       {
          PropertyID = propertyID;
          Modified = Utility.VerifyDateIsUtc(rdlDataLoggerMessage.Modified);
@@ -393,7 +393,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
          Kind = rdlDataLoggerMessage.Kind.HasValue ? rdlDataLoggerMessage.Kind.ToString() : null;
          Code = rdlDataLoggerMessage.Code.HasValue ? rdlDataLoggerMessage.Code.ToString() : null;
          // Recomputed on every call from Kind alone, so any MarketID set elsewhere is overwritten.
-         MarketID = rdlDataLoggerMessage.Kind == LoggerModelLegacy.Kinds.Transmitter ? 160 : (rdlDataLoggerMessage.Kind == LoggerModelLegacy.Kinds.Repeater ? 1 : 0);
+         MarketID = rdlDataLoggerMessage.Kind == RdlException.Kinds.Transmitter ? 160 : (rdlDataLoggerMessage.Kind == RdlException.Kinds.Repeater ? 1 : 0);
 
          // Received is taken from the source's Modified, so both fields hold the same value after
          // this call.
