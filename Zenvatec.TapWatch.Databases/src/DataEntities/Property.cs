@@ -2994,10 +2994,10 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
                        where r.PropertyID == localProperty.ID
                        orderby r.SequenceNumber descending
                        select (long?)r.SequenceNumber).Distinct();
-          List<long> rdlSequenceNumberList = new List<long>();
+          List<long> localSequenceNumberList = new List<long>();
           foreach (var x in reads)
             if (x.HasValue)
-              rdlSequenceNumberList.Add(x.Value);
+              localSequenceNumberList.Add(x.Value);
 
           int counter3 = 0;
           // Counts the logger's latest read sequences that are not stored locally. Example: logger
@@ -3005,7 +3005,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
           var lastReads = PgTables.TransmittersPeriodicStates.GetNewerIds(0, periods);
           foreach (var lastRead in lastReads)
           {
-            if (!rdlSequenceNumberList.Contains(lastRead))
+            if (!localSequenceNumberList.Contains(lastRead))
               counter3++;
           }
 
@@ -3014,7 +3014,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
           if (counter3 != 0)
           {
             int counter4 = 0;
-            var missing = PgTables.TransmittersPeriodicStates.GetMissing(rdlSequenceNumberList, counter3);
+            var missing = PgTables.TransmittersPeriodicStates.GetMissing(localSequenceNumberList, counter3);
             foreach (var rdlState in missing)
             {
               foreach (var read in rdlState.Reads)
