@@ -3247,10 +3247,10 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
     /// </summary>
     public static DateTime ConvertToRdlTime(Property property, DateTime? dateTime)
     {
-      var localTime = dateTime.VerifyDateIsUtc();
+      var utcTime = dateTime.VerifyDateIsUtc();
       // TimeZoneInfo.ConvertTime takes the source zone from the value's Kind. The input must carry
       // Kind Utc, or it is treated as machine-local time and the result is shifted.
-      var time = property.RdlTimeZoneInfo != null ? TimeZoneInfo.ConvertTime(localTime, property.RdlTimeZoneInfo) : localTime.ToLocalTime();
+      var time = property.RdlTimeZoneInfo != null ? TimeZoneInfo.ConvertTime(utcTime, property.RdlTimeZoneInfo) : utcTime.ToLocalTime();
       // The test `!property.DSTEnabled != false` is true when DSTEnabled is false or null, and
       // false only when it is true. The daylight delta is therefore removed only for properties
       // without DST enabled, so the logger keeps standard time all year.
@@ -3278,8 +3278,8 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
     /// </summary>
     public static DateTimeOffset ConvertToRdlTimeOffset(Property property, DateTime? dateTime)
     {
-      DateTimeOffset localTime = dateTime.VerifyDateIsUtc();
-      DateTimeOffset time = property.RdlTimeZoneInfo != null ? TimeZoneInfo.ConvertTime(localTime, property.RdlTimeZoneInfo) : localTime.ToLocalTime();
+      DateTimeOffset utcTime = dateTime.VerifyDateIsUtc();
+      DateTimeOffset time = property.RdlTimeZoneInfo != null ? TimeZoneInfo.ConvertTime(utcTime, property.RdlTimeZoneInfo) : utcTime.ToLocalTime();
       // RdlTimeZoneInfo falls back to the local zone and never returns null. That is why this test
       // has no null check in front of it.
       if (property.RdlTimeZoneInfo.IsDaylightSavingTime(time) &&
