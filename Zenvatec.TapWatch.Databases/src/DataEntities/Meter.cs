@@ -10,7 +10,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
 	using System.ComponentModel;
 	using System;
     using System.Runtime.Serialization;
-	using PdlMeter = Zenvatec.TapWatch.LoggerWare.PgDatabase.Meter;
+	using RdlMeter = Zenvatec.TapWatch.LoggerWare.PgDatabase.Meter;
 	using WtTransmitter = Zenvatec.TapWatch.Databases.DataEntities.Transmitter;
 
 	/// <summary>
@@ -624,7 +624,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
         /// the logger index UtilityType.DefaultRdlId (7). Created, CreatedBy, LastCheckedIn,
         /// PropertyID and Action are not copied.
         /// </summary>
-        public static void Synchronize(PdlMeter rdlMeter, Meter meter)
+        public static void Synchronize(RdlMeter rdlMeter, Meter meter)
         {
             rdlMeter.UnitID = meter.UnitID.Value;
             rdlMeter.ID = meter.ID;
@@ -642,7 +642,7 @@ namespace Zenvatec.TapWatch.Databases.DataEntities
         /// Setting the keys throws ForeignKeyReferenceAlreadyHasValueException if the matching
         /// references are already loaded. Created is left as is.
         /// </summary>
-        public void Synchronize(PdlMeter meter, Guid propertyID)
+        public void Synchronize(RdlMeter meter, Guid propertyID)
         {
             UnitID = meter.UnitID;
             ID = meter.ID;
