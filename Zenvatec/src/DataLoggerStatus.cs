@@ -2,7 +2,7 @@ namespace Zenvatec
 {
 	using System;
 
-	using TapProto = TapWatch.LoggerWare.PgDatabase;
+	using PgDatabase = TapWatch.LoggerWare.PgDatabase;
 
 	public class DataLoggerStatus
 	{
@@ -15,14 +15,14 @@ namespace Zenvatec
             Message = String.Empty;
             DatabaseStatus = new DatabaseStatus();
             Data = null;
-            Result = TapProto.TapWatchCommand.Results.Failure;
+            Result = PgDatabase.TapWatchCommand.Results.Failure;
 		}
 
 		public bool IsAuthenticated { get; set; }
 
 		public bool  IsReady  { get; set; }
 
-		public TapProto.TapWatchCommand.Results Result { get; set; }
+		public PgDatabase.TapWatchCommand.Results Result { get; set; }
 
 		public String Message { get; set; }
 
