@@ -36,10 +36,10 @@ namespace Zenvatec.DataSources
                     var propertyGroupNameList = new StringCollection();
                     // A property is shown by its code, falling back to its name when the code is
                     // null; the list is ordered the same way.
-                    var query2 = from pg in context.PropertyGroups orderby pg.Property.Code ?? pg.Property.Name where pg.GroupID.Equals(propertyGroup.ID) select new { GroupName = pg.Property.Code ?? pg.Property.Name };
+                    var query2 = from pg in context.PropertyGroups orderby pg.Property.Code ?? pg.Property.Name where pg.GroupID.Equals(propertyGroup.ID) select new { PropertyName = pg.Property.Code ?? pg.Property.Name };
                     foreach (var item in query2)
                     {
-                        propertyGroupNameList.Add(item.GroupName);
+                        propertyGroupNameList.Add(item.PropertyName);
                     }
 
                     string propertyGroupString = Utility.GetCommaSeparatedList(propertyGroupNameList);
