@@ -75,14 +75,14 @@ namespace Zenvatec.Forms
                 string dlgMessage = String.Format(Properties.Resources.BugReportErrorNeedMSOutlook, Properties.Resources.BugReportRecipient, Properties.Resources.BugReportSubject);
                 string message = String.Format(Properties.Resources.BugReportContent, bugTypeEditor.Text, descriptionEditor.Text, Assembly.GetExecutingAssembly().GetName().Version, versionString);
                 
-                using (GenericDialogForm boldlyGoIfTheyWant = new GenericDialogForm())
+                using (GenericDialogForm outlookRequiredDialog = new GenericDialogForm())
                 {
-                    boldlyGoIfTheyWant.TopMost = true;
-                    boldlyGoIfTheyWant.StartPosition = FormStartPosition.CenterParent;
-                    boldlyGoIfTheyWant.PopulateDialog("Microsoft Outlook Required!", dlgMessage, message);
-                    boldlyGoIfTheyWant.Focus();
-                    boldlyGoIfTheyWant.cmdOK.Focus();
-                    boldlyGoIfTheyWant.ShowDialog();
+                    outlookRequiredDialog.TopMost = true;
+                    outlookRequiredDialog.StartPosition = FormStartPosition.CenterParent;
+                    outlookRequiredDialog.PopulateDialog("Microsoft Outlook Required!", dlgMessage, message);
+                    outlookRequiredDialog.Focus();
+                    outlookRequiredDialog.cmdOK.Focus();
+                    outlookRequiredDialog.ShowDialog();
                 }
 
                 this.Close();
