@@ -179,10 +179,10 @@ namespace Zenvatec.Forms
             // without touching it and schedulerGrabbed stays false.
             if (Context.MainForm.InScheduler)
             {
-                DialogResult msg = MessageBox.Show(  Properties.Resources.DbMaintSchedulerActive 
-                                                   , Properties.Resources.WarningCaption
-                                                   , MessageBoxButtons.OK
-                                                   , MessageBoxIcon.Warning);
+                MessageBox.Show(  Properties.Resources.DbMaintSchedulerActive 
+                                , Properties.Resources.WarningCaption
+                                , MessageBoxButtons.OK
+                                , MessageBoxIcon.Warning);
                 this.Close();
             }
             else
