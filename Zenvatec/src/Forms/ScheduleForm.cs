@@ -16,7 +16,7 @@ namespace Zenvatec.Forms
         UltraCalendarLook calendarLook;
         UltraCalendarInfo calendarInfo;
         public UltraMonthViewSingle monthViewSingle;
-        private Zenvatec.Forms.DayViewForm sl;
+        private Zenvatec.Forms.DayViewForm dayViewForm;
         private System.ComponentModel.IContainer components = null;
 
         public ScheduleForm()
@@ -49,11 +49,11 @@ namespace Zenvatec.Forms
         {
             get
             {
-                return sl;
+                return dayViewForm;
             }
             set
             {
-                sl = value;
+                dayViewForm = value;
             }
         }
 
