@@ -45,20 +45,20 @@ namespace Zenvatec.Forms {
             // without one.
             if (MdiParent != null){
                 // Disable/enable connect button
-                var userIsAtLeastSupervisor = SecurityClient.IsGreaterThan(Role.ViewOnly, Context.ActiveProperty);
+                var canEdit = SecurityClient.IsGreaterThan(Role.ViewOnly, Context.ActiveProperty);
                 Context.MainForm.ConfigureTool("ConnectTo", true, true);
                 Context.MainForm.ConfigureTool("Disconnect", true, true);
                 Context.MainForm.ConfigureTool("FileConnectSynchronize", true, true);
-                Context.MainForm.ConfigureTool("Delete", true, userIsAtLeastSupervisor, "Delete Units");
+                Context.MainForm.ConfigureTool("Delete", true, canEdit, "Delete Units");
                 Context.MainForm.ConfigureTool("Export", true, true);
                 Context.MainForm.ConfigureTool("ExportBackupFile", true, true);
                 Context.MainForm.ConfigureTool("ExportCurrentToExcel", true, true, "Export Unit List");
-                Context.MainForm.ConfigureTool("FileImportFromExcel", userIsAtLeastSupervisor, userIsAtLeastSupervisor, "Import Units");
+                Context.MainForm.ConfigureTool("FileImportFromExcel", canEdit, canEdit, "Import Units");
                 Context.MainForm.ConfigureTool("New", true, true);
                 Context.MainForm.ConfigureTool("ClearGridFilters",true,true);
                 ManualConnectivityManager.UpdateConnectivityButtonsEnabledStatus();
 
-                if (userIsAtLeastSupervisor){
+                if (canEdit){
                     Context.MainForm.ConfigureTool("NewItem", true, true, "Unit");
                     Context.MainForm.ConfigureTool("FileConnectEnableRF", true, true);
                 }else{
