@@ -34,10 +34,10 @@ namespace Zenvatec.Forms {
         }
         internal override string MdiFormTitle {
             get {
-                var sensorNetworkName = Context.ActiveProperty != null ? Context.ActiveProperty.Name : string.Empty;
-                var sensorNetworkCode = Context.ActiveProperty != null ? Context.ActiveProperty.Code : string.Empty;
+                var propertyName = Context.ActiveProperty != null ? Context.ActiveProperty.Name : string.Empty;
+                var propertyCode = Context.ActiveProperty != null ? Context.ActiveProperty.Code : string.Empty;
                 return String.Format(Resources.ApplicationTitleSiteSummary, Resources.ApplicationTitleCaption,
-                                     sensorNetworkName, sensorNetworkCode);
+                                     propertyName, propertyCode);
             }
         }
         internal override void InitializeToolbar(){
