@@ -25,7 +25,7 @@ namespace Zenvatec.Grids
 {
     class RepeaterGrid : TapWatchGridBase
     {
-        string LastCelllActivated = string.Empty;
+        string lastCellActivated = string.Empty;
 
         private static bool IsProcessingMessage = false;
         private UltraGridRow errorRow = null;
@@ -304,7 +304,7 @@ namespace Zenvatec.Grids
             // the serial cell again subscribes again.
             if ((ActiveCell != null) && (ActiveCell.Column.Key.Equals(Columns.RepeatersSerialNumber) == false))
             {
-                if (LastCelllActivated.Equals(Columns.RepeatersSerialNumber)) UnsubscribeToRepeaterAddedEvent();
+                if (lastCellActivated.Equals(Columns.RepeatersSerialNumber)) UnsubscribeToRepeaterAddedEvent();
             }
         }
 
@@ -370,9 +370,9 @@ namespace Zenvatec.Grids
         {
             // This records which cell focus is leaving, so HandleActivatedCell can tell whether
             // focus has just left the serial cell.
-            LastCelllActivated = ActiveCell.Column.Key;
+            lastCellActivated = ActiveCell.Column.Key;
 
-            if (LastCelllActivated == Columns.RepeatersSerialNumber && Context.MainForm.statusBar.Panels[1].Text == Resources.StatusBarWaitingforRepeaterReset)
+            if (lastCellActivated == Columns.RepeatersSerialNumber && Context.MainForm.statusBar.Panels[1].Text == Resources.StatusBarWaitingforRepeaterReset)
                 Context.SetStatusMessage(string.Empty);
         }
 
