@@ -28,7 +28,7 @@ namespace Zenvatec
             // Becomes true once an event actually starts. From then on it gates the final
             // disconnect, the purge and maintenance, and the toolbar restore, so a run that found
             // nothing to do or bailed out at the connectivity prompt skips all of them.
-            var doRenameLogFile = false;
+            var eventStarted = false;
             // Cancel flags left over from an earlier run are cleared first, or the first sync and
             // the loop condition would stop at once.
             DataLoggerClient.ClearCancelSynchronization();
@@ -78,7 +78,7 @@ namespace Zenvatec
                                 if (connectivityControlMessageAlreadyDisplayed)
                                 {
                                     InScheduler = false;
-                                    // An early return leaves doRenameLogFile false, so the cleanup
+                                    // An early return leaves eventStarted false, so the cleanup
                                     // blocks that disconnect, purge and restore the toolbar are
                                     // skipped.
                                     return;
@@ -107,7 +107,7 @@ namespace Zenvatec
 
 
 
-                            doRenameLogFile = true;
+                            eventStarted = true;
                             // While the scheduler runs, the Disconnect button shows the cancel
                             // caption. It is put back to the disconnect text after the loop.
                             this.BeginInvokeIfRequired(() => ToolbarsManager.Tools["Disconnect"].SharedProps.Caption = Resources.CancelSchedulerText);
@@ -425,7 +425,7 @@ namespace Zenvatec
 
                     // The device is disconnected only when at least one event started, so a manual
                     // connection the user chose to keep is left alone.
-                    if (doRenameLogFile)
+                    if (eventStarted)
                     {
                         if (!IsCancelScheduler)
                             Context.SetStatusMessage("Scheduler complete");
@@ -440,7 +440,7 @@ namespace Zenvatec
             }
             // Purge and maintenance run only after a run that started at least one event and was
             // not cancelled. They use a new context because cdc is disposed by now.
-            if (!IsCancelScheduler && doRenameLogFile)
+            if (!IsCancelScheduler && eventStarted)
             {
                 TapWatchDataContext retentionCdc = Context.GetCacheDataContext();
                 using (retentionCdc)
@@ -463,7 +463,7 @@ namespace Zenvatec
 
             // Undoes the UI changes made when the first event started. On cancel it also runs so
             // the toolbar comes back even if no event had started.
-            if (doRenameLogFile || IsCancelScheduler)
+            if (eventStarted || IsCancelScheduler)
             {
                 if (scheduleForm != null && scheduleForm.monthViewSingle != null)
                     Context.MainForm.BeginInvokeIfRequired(() => scheduleForm.monthViewSingle.Enabled = true);
