@@ -65,9 +65,9 @@ namespace Zenvatec {
                                                 // each property and group pair. A failure partway
                                                 // leaves the earlier pairs already saved.
                                                 using (Zenvatec.TapWatch.Databases.DataEntities.TapWatchDataContext tapWatchDataContext = Context.GetCacheDataContext()) {
-                                                    var query = tapWatchDataContext.PropertyGroups.Where(pg => (pg.PropertyID.Equals(propertyID)) && (pg.GroupID.Equals(groupID))).FirstOrDefault();
+                                                    var existing = tapWatchDataContext.PropertyGroups.Where(pg => (pg.PropertyID.Equals(propertyID)) && (pg.GroupID.Equals(groupID))).FirstOrDefault();
 
-                                                    bool exists = query != null;
+                                                    bool exists = existing != null;
 
                                                     // Only a change in state is written. A ticked pair
                                                     // that is already linked gets no duplicate row, and
@@ -82,7 +82,7 @@ namespace Zenvatec {
                                                         tapWatchDataContext.PropertyGroups.InsertOnSubmit(propertyGroup);
                                                     }
                                                     else if (!isSelected && exists) {
-                                                        tapWatchDataContext.PropertyGroups.DeleteOnSubmit(query);
+                                                        tapWatchDataContext.PropertyGroups.DeleteOnSubmit(existing);
                                                     }
 
                                                     tapWatchDataContext.SubmitChanges();
@@ -139,9 +139,9 @@ namespace Zenvatec {
                                                 bool isSelected = (bool)isSelectedValue;
 
                                                 using (Zenvatec.TapWatch.Databases.DataEntities.TapWatchDataContext tapWatchDataContext = Context.GetCacheDataContext()) {
-                                                    var query = tapWatchDataContext.PropertyGroups.Where(pg => pg.PropertyID.Equals(propertyID) && pg.GroupID.Equals(groupID)).FirstOrDefault();
+                                                    var existing = tapWatchDataContext.PropertyGroups.Where(pg => pg.PropertyID.Equals(propertyID) && pg.GroupID.Equals(groupID)).FirstOrDefault();
 
-                                                    bool exists = query != null;
+                                                    bool exists = existing != null;
 
                                                     if (isSelected && !exists) {
                                                         Zenvatec.TapWatch.Databases.DataEntities.PropertyGroup propertyGroup = new Zenvatec.TapWatch.Databases.DataEntities.PropertyGroup();
@@ -153,7 +153,7 @@ namespace Zenvatec {
                                                         tapWatchDataContext.PropertyGroups.InsertOnSubmit(propertyGroup);
                                                     }
                                                     else if (!isSelected && exists) {
-                                                        tapWatchDataContext.PropertyGroups.DeleteOnSubmit(query);
+                                                        tapWatchDataContext.PropertyGroups.DeleteOnSubmit(existing);
                                                     }
 
                                                     tapWatchDataContext.SubmitChanges();
