@@ -259,12 +259,12 @@ namespace Zenvatec {
                     }
 
                     using (Zenvatec.TapWatch.Databases.DataEntities.TapWatchDataContext tapWatchDataContext = Context.GetCacheDataContext()) {
-                        foreach (Infragistics.Win.UltraWinGrid.UltraGridRow activeRow in schedulerEventHistoryForm.schedulerEventHistoryGrid.Selected.Rows) {
-                            Guid activeRowID = (Guid)((Infragistics.Win.UltraWinDataSource.UltraDataRow)activeRow.ListObject).Tag;
+                        foreach (Infragistics.Win.UltraWinGrid.UltraGridRow selectedRow in schedulerEventHistoryForm.schedulerEventHistoryGrid.Selected.Rows) {
+                            Guid selectedRowID = (Guid)((Infragistics.Win.UltraWinDataSource.UltraDataRow)selectedRow.ListObject).Tag;
 
                             // History rows hold log entry IDs, so the event is found through its
                             // log entry's AppointmentEventID.
-                            var appointmentEventLogEntry = tapWatchDataContext.AppointmentEventLogs.Where(ael => ael.ID.Equals(activeRowID)).FirstOrDefault();
+                            var appointmentEventLogEntry = tapWatchDataContext.AppointmentEventLogs.Where(ael => ael.ID.Equals(selectedRowID)).FirstOrDefault();
 
                             Zenvatec.TapWatch.Databases.DataEntities.AppointmentEvent appointmentEvent = tapWatchDataContext.AppointmentEvents.Where(ae => ae.ID.Equals(appointmentEventLogEntry.AppointmentEventID)).FirstOrDefault();
 
@@ -295,12 +295,12 @@ namespace Zenvatec {
                     }
 
                     using (Zenvatec.TapWatch.Databases.DataEntities.TapWatchDataContext tapWatchDataContext = Context.GetCacheDataContext()) {
-                        foreach (Infragistics.Win.UltraWinGrid.UltraGridRow activeRow in schedulerToDoForm.schedulerToDoGrid.Selected.Rows) {
-                            Guid activeRowID = (Guid)((Infragistics.Win.UltraWinDataSource.UltraDataRow)activeRow.ListObject).Tag;
+                        foreach (Infragistics.Win.UltraWinGrid.UltraGridRow selectedRow in schedulerToDoForm.schedulerToDoGrid.Selected.Rows) {
+                            Guid selectedRowID = (Guid)((Infragistics.Win.UltraWinDataSource.UltraDataRow)selectedRow.ListObject).Tag;
 
                             // To-do rows carry the event ID itself, so no log lookup is needed
                             // here.
-                            Zenvatec.TapWatch.Databases.DataEntities.AppointmentEvent appointmentEvent = tapWatchDataContext.AppointmentEvents.Where(ae => ae.ID.Equals(activeRowID)).FirstOrDefault();
+                            Zenvatec.TapWatch.Databases.DataEntities.AppointmentEvent appointmentEvent = tapWatchDataContext.AppointmentEvents.Where(ae => ae.ID.Equals(selectedRowID)).FirstOrDefault();
 
                             if (appointmentEvent != null) {
                                 appointmentEvent.SortOrder = 0;
