@@ -107,8 +107,8 @@ namespace Zenvatec
               bF.ShowDialog();
               break;
             case "HelpCheckForUpdates":
-              { WaitCursor hCFU = new WaitCursor();
-                try { Program.CheckForNewerTW3Version(true, 0); } finally { hCFU.Dispose(); }
+              { WaitCursor waitCursor = new WaitCursor();
+                try { Program.CheckForNewerTW3Version(true, 0); } finally { waitCursor.Dispose(); }
               }
               break;
             case "About":
@@ -278,7 +278,7 @@ namespace Zenvatec
               if ((e.Tool is StateButtonTool && 
                   ((StateButtonTool)e.Tool).OptionSetKey == "Navigation") && ((StateButtonTool)e.Tool).Checked)
               { if (DidUserCancel(e)) break; 
-                using (WaitCursor waiT = new WaitCursor())
+                using (WaitCursor waitCursor = new WaitCursor())
                 { mdiManager.BeginUpdate(); Program.SuspendDataSourceInitialization();
                   Context.InitializingSiteForms = true;
                   foreach (var f in MdiChildren) { f.Close(); }
