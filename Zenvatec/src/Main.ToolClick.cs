@@ -384,9 +384,9 @@ namespace Zenvatec
                 { Canceling = true;
                   // If LastActiveToolKey is unset or unknown, the lookup or cast throws. The catch
                   // below then clears Canceling so that later clicks are not swallowed.
-                  StateButtonTool thisTool = (StateButtonTool)ToolbarsManager.Tools[LastActiveToolKey];
-                  Utility.TraceInformation("Main.Entering UserOperationCancelled() Button: " + e.Tool.Key + " is a StateButtonTool. Turn on cancelling. Previous button: " + LastActiveToolKey + " Activating previous tool: " + thisTool.Key);
-                  thisTool.Checked = true;
+                  StateButtonTool lastActiveTool = (StateButtonTool)ToolbarsManager.Tools[LastActiveToolKey];
+                  Utility.TraceInformation("Main.Entering UserOperationCancelled() Button: " + e.Tool.Key + " is a StateButtonTool. Turn on cancelling. Previous button: " + LastActiveToolKey + " Activating previous tool: " + lastActiveTool.Key);
+                  lastActiveTool.Checked = true;
                 }
                 else
                 { Utility.TraceInformation("Button: " + e.Tool.Key + " is NOT StateButtonTool. Turn off cancelling. Previous button: " + LastActiveToolKey);
