@@ -323,18 +323,18 @@ namespace Zenvatec
                     // Only Network Administrators and above get the key history form. Only for
                     // them is initialization suspended and resumed around the loads; lower roles
                     // load AccessKeyForm with initialization left running.
-                    bool isAtLeast = SecurityClient.IsGreaterThanOrEquals(Role.NetworkAdministrator);
-                    if (isAtLeast)
+                    bool isAtLeastNetworkAdministrator = SecurityClient.IsGreaterThanOrEquals(Role.NetworkAdministrator);
+                    if (isAtLeastNetworkAdministrator)
                     { Program.SuspendDataSourceInitialization(); Context.InitializingSiteForms = true;
                     }
                     ManualConnectivityManager.DisconnectAll();
                     AccessKeyForm akf = new AccessKeyForm();
                     akf.MdiParent = this; akf.Show();
-                    if (isAtLeast)
+                    if (isAtLeastNetworkAdministrator)
                     { AccessKeyHistoryForm akHF = new AccessKeyHistoryForm(); akHF.MdiParent = this;
                       akHF.Show();
                     }
-                    if (isAtLeast)
+                    if (isAtLeastNetworkAdministrator)
                     { Program.ResumeDataSourceInitialization(); Context.LoadingRolesAndAccessForms = true;
                       // LoadingRolesAndAccessForms is held only while the access key form is
                       // selected, and it is cleared together with InitializingSiteForms.
