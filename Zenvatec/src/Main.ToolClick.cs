@@ -114,7 +114,7 @@ namespace Zenvatec
             case "About":
               using (About a = new About())
               { a.TopMost = true;
-                DialogResult dr = a.ShowDialog();
+                a.ShowDialog();
               }
               break;
             case "NewItem":
