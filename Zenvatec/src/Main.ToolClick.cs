@@ -470,12 +470,12 @@ namespace Zenvatec
                         {
                             try
                             {
-                                DateTime? c1 = siteInfos.Select(s => s.LastDbInsert).Max();
-                                DateTime? c2 = siteInfos.Select(s => s.LastDbUpdate).Max();
+                                DateTime? newestInsert = siteInfos.Select(s => s.LastDbInsert).Max();
+                                DateTime? newestUpdate = siteInfos.Select(s => s.LastDbUpdate).Max();
                                 // This takes the later of the newest insert and newest update. If
                                 // both maxima are null, .Value throws, and the empty catch below
                                 // swallows that exception, so no warning is shown.
-                                DateTime lastDatabaseEntry = (c2 == null || c1 > c2 ? c1 : c2).Value;
+                                DateTime lastDatabaseEntry = (newestUpdate == null || newestInsert > newestUpdate ? newestInsert : newestUpdate).Value;
                                 // Only calendar dates are compared, so a database update later on
                                 // the same day as the last entry does not trigger the warning.
                                 if (lastDatabaseUpdate.Date > lastDatabaseEntry.Date)
