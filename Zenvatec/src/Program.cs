@@ -337,7 +337,7 @@ namespace Zenvatec
                     if (CompareVersionStrings(versionDetail.Version, linesFromServer[(int)Line.Version]) > 0 || versionDetail.Version.CompareTo("0.0.0.0") == 0)
                     {
                         // Local version is newer than the server's or "0.0.0.0", so this must be an Engineering Build.
-                        Context.MainForm.InvokeIfRequired(() => DisplayReleaseCandidiatwWarning());
+                        Context.MainForm.InvokeIfRequired(() => DisplayReleaseCandidateWarning());
                         return;
                     }
 
@@ -418,7 +418,7 @@ namespace Zenvatec
             return va.CompareTo(vb);
         }
 
-        static void DisplayReleaseCandidiatwWarning()
+        static void DisplayReleaseCandidateWarning()
         {
             using (CancelDialogForm form = new CancelDialogForm())
             {
@@ -435,7 +435,7 @@ namespace Zenvatec
                 }
                 catch (Exception ex)
                 {
-                    Utility.TraceInformation("Program.DisplayReleaseCandidiatwWarning() Failed.  Exception: " + ex);
+                    Utility.TraceInformation("Program.DisplayReleaseCandidateWarning() Failed.  Exception: " + ex);
                 }
             }
         }
