@@ -1,7 +1,7 @@
 namespace Zenvatec.RFNetwork {
 	/// <summary>Event args for requesting a control object to provide its latest input value.</summary>
 	public class InputRequestedEventArgs : System.EventArgs {
-		private object kv; // KnownValue
+		private object _value;
 
 		/// <summary>Constructor specifying the input value that is being requested (latest value).
 		/// Value of null means to use the control's own default value such as a particular address.</summary>
@@ -12,10 +12,10 @@ namespace Zenvatec.RFNetwork {
 		/// <summary>The input value that is being requested (latest value). Value of null means to use
 		/// the control's own default value, such as the default network ID.</summary>
 		public object Value {
-			get { return kv; }
+			get { return _value; }
 			// The setter is public, so the receiving control can write its latest input back. A
 			// null value is stored unchanged.
-			set { kv = value; }
+			set { _value = value; }
 		}
 	} // InputRequestedEventArgs
 } // Zenvatec.RFNetwork
