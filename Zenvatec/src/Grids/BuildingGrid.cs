@@ -78,10 +78,10 @@ namespace Zenvatec.Grids
             DisplayLayout.Bands[0].Columns[Columns.BuildingsNumberOfUnits].TabStop = false;
             
             // Ensure all fields are bound to database limitations.
-            DisplayLayout.Bands[0].Columns[Columns.BuildingsBuildingName].MaxLength = 25;
+            DisplayLayout.Bands[0].Columns[Columns.BuildingsBuildingName].MaxLength = ColumnLength.BuildingGrid.Name;
             // These lengths follow the database limits, so a longer value is stopped in the grid
             // rather than rejected when it is saved.
-            DisplayLayout.Bands[0].Columns[Columns.BuildingsNotes].MaxLength = 512;
+            DisplayLayout.Bands[0].Columns[Columns.BuildingsNotes].MaxLength = ColumnLength.BuildingGrid.Comments;
             DisplayLayout.Bands[0].Columns[Columns.BuildingsNumberOfUnits].CellActivation = Activation.NoEdit;
 
             // Only roles above ViewOnly can add, edit or delete; the template add row is shown at

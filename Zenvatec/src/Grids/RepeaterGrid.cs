@@ -188,7 +188,7 @@ namespace Zenvatec.Grids
             DisplayLayout.Bands[0].Columns[Columns.IsValid].Hidden = true;
             // Location is limited to 25 characters and notes to 512.
             DisplayLayout.Bands[0].Columns[Columns.RepeatersLocation].MaxLength = 25;
-            DisplayLayout.Bands[0].Columns[Columns.RepeatersNotes].MaxLength = 512;
+            DisplayLayout.Bands[0].Columns[Columns.RepeatersNotes].MaxLength = ColumnLength.RepeaterGrid.Notes;
             DisplayLayout.Bands[0].Columns[Columns.RepeatersNotes].CellMultiLine = DefaultableBoolean.True;
 
             // Roles above view-only can add, delete and update rows. View-only gets a read-only

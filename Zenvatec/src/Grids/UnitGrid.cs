@@ -127,7 +127,7 @@ namespace Zenvatec.Grids
             DisplayLayout.Override.RowSizing = RowSizing.AutoFree;
             DisplayLayout.TabNavigation = TabNavigation.NextCell;
             // A building name is as long as the buildings grid lets it be.
-            DisplayLayout.Bands[0].Columns[Columns.UnitsBuildingName].MaxLength = 25;
+            DisplayLayout.Bands[0].Columns[Columns.UnitsBuildingName].MaxLength = ColumnLength.UnitGrid.BuildingName;
             DisplayLayout.Bands[0].Columns[Columns.UnitsNotes].CellMultiLine = DefaultableBoolean.True;
 
             // Roles above view-only add, delete and edit units; view-only gets a read-only grid.
