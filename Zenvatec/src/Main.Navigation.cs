@@ -113,7 +113,7 @@ namespace Zenvatec
             foreach (TapWatchGridBase grid in GridsOf(activeForm))
             {
                 grid.DisplayLayout.Bands[0].ColumnFilters.ClearAllFilters();
-                grid.RaiseAllFiltersClearing();
+                grid.RaiseAllFiltersCleared();
             }
             if (activeForm is TapWatchFormBase)
                 ((TapWatchFormBase)activeForm).GridFiltersCleared();

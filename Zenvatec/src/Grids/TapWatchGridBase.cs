@@ -158,7 +158,7 @@ namespace Zenvatec.Grids
         /// <summary>
         /// Raises the AllFiltersCleared event
         /// </summary>
-        public void RaiseAllFiltersClearing()
+        public void RaiseAllFiltersCleared()
         {
             // The event is raised with a null sender and null args, so handlers must not rely on
             // either.
