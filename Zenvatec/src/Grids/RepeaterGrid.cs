@@ -30,7 +30,7 @@ namespace Zenvatec.Grids
         private static bool IsProcessingMessage = false;
         private UltraGridRow errorRow = null;
         private EventHandler<RepeaterRegisteredEventArgs> _repeaterRegistered;
-        private Guid CurrentCell;
+        private Guid serialEditMarker;
         private bool escapeKeyPressed = false;
         private delegate void InvokeDelegate(string serialNumber, Guid? networkModel);
 
@@ -391,8 +391,8 @@ namespace Zenvatec.Grids
             if (ActiveRow != null)
             {
                 if (ActiveRow.Cells[Columns.RepeatersSerialNumber].Tag != null) return;
-                CurrentCell = Guid.NewGuid();
-                ActiveRow.Cells[Columns.RepeatersSerialNumber].Tag = CurrentCell;
+                serialEditMarker = Guid.NewGuid();
+                ActiveRow.Cells[Columns.RepeatersSerialNumber].Tag = serialEditMarker;
             }
 
             var newSerialNumber = !Utility.IsNullOrDBNullOrEmpty(e.NewValue) ? (string)e.NewValue : string.Empty;
