@@ -20,7 +20,7 @@ namespace Zenvatec
             this.sqlCeMaintenance = sqlCeMaintenance;
             // Registers itself as the sink at construction, so one instance must exist per
             // maintenance object.
-            this.sqlCeMaintenance.StatusSink = (IStatus)this;
+            this.sqlCeMaintenance.StatusSink = this;
           }
 
 
