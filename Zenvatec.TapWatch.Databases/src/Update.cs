@@ -1455,15 +1455,8 @@ namespace Zenvatec.TapWatch.Databases
                     }
                     StatusFormText(Environment.NewLine + "Committing changes for " + property.Code +
                                    ", please wait...", false);
-                    // The save runs on a worker thread that is waited on until it ends. Any error
-                    // on that thread is passed back and caught here.
-                    Exception submitError = null;
-                    Thread t = new Thread(dc => { try { submitChanges(dc); } catch (Exception ex) { submitError = ex; } });
-                    t.IsBackground = true;
-                    t.Start(DataContext);
-                    t.Join();
-                    if (submitError != null)
-                        throw submitError;
+                    // The save is waited on until it ends, and any error is caught here.
+                    DataContext.SubmitChanges();
                 }
                 StatusFormText(Environment.NewLine + "Updating TransmitterPeriodicStates (Reads) complete");
             }
@@ -1504,13 +1497,7 @@ namespace Zenvatec.TapWatch.Databases
                     }
                     StatusFormText(Environment.NewLine + "Committing changes for " + property.Code +
                                    ", please wait...", false);
-                    Exception submitError = null;
-                    Thread t = new Thread(dc => { try { submitChanges(dc); } catch (Exception ex) { submitError = ex; } });
-                    t.IsBackground = true;
-                    t.Start(DataContext);
-                    t.Join();
-                    if (submitError != null)
-                        throw submitError;
+                    DataContext.SubmitChanges();
                 }
                 StatusFormText(Environment.NewLine + "Updating Unit and Meter tables complete");
             }
@@ -1520,15 +1507,6 @@ namespace Zenvatec.TapWatch.Databases
                 return resultDetail;
             }
             return resultDetail;
-        }
-        /// <summary>
-        /// This is the thread entry of the saves that run on a worker thread. A null argument does nothing.
-        /// </summary>
-        private static void submitChanges(object dc)
-        {
-            if (dc == null)
-                return;
-            ((TapWatchDataContext)dc).SubmitChanges();
         }
 
         private static void UpdateRepeaterTable(object sender, EventArgs e)
@@ -1707,13 +1685,7 @@ namespace Zenvatec.TapWatch.Databases
                     }
 
                     StatusFormText(Environment.NewLine + "Committing changes for " + property.Code + ", please wait...", false);
-                    Exception submitError = null;
-                    Thread t = new Thread(dc => { try { submitChanges(dc); } catch (Exception ex) { submitError = ex; } });
-                    t.IsBackground = true;
-                    t.Start(DataContext);
-                    t.Join();
-                    if (submitError != null)
-                        throw submitError;
+                    DataContext.SubmitChanges();
                 }
                 StatusFormText(Environment.NewLine + databaseversion.Comment + " complete");
             }
