@@ -49,7 +49,7 @@ namespace Zenvatec
             object oldValue = null;
             PropertyReadingEventArgs propertyReadingEventArgs;
             PropertySettingEventArgs propertySettingEventArgs;
-            MethodCallingEventArgs methodCallingEventArgs;
+            MethodCallingEventArgs methodCallingEventArgs = null;
 
             if (isGetter)
             {
@@ -73,9 +73,10 @@ namespace Zenvatec
                 returnValue = methodCallingEventArgs.OverrideValue;
             }
 
-            // Proceed always runs, even when a handler supplied an override. The underlying member
-            // still executes, and an override only replaces what it returns.
-            object proceedValue = invocation.Proceed(args);
+            // Proceed runs unless a method-calling handler set Cancel. An override only replaces
+            // what the underlying member returns.
+            bool cancelled = methodCallingEventArgs != null && methodCallingEventArgs.Cancel;
+            object proceedValue = cancelled ? null : invocation.Proceed(args);
 
             // A null override means none was given, so Proceed's result is kept. This is also the
             // path for add_, remove_ and Raise calls.
@@ -91,7 +92,7 @@ namespace Zenvatec
                 // The Set event reports args[0], the value that was passed in, not any override.
                 entity.RaisePropertySet(invocation.Proxy, new PropertySetEventArgs(invocation.Proxy, invocation.PropertyInfo, oldValue, args[0], args));
             }
-            else if (isMethod)
+            else if (isMethod && !cancelled)
             {
                 entity.RaiseMethodCalled(invocation.Proxy, new MethodCalledEventArgs(invocation.Proxy, invocation.Method, proceedValue, args));
             }

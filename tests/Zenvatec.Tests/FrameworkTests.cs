@@ -111,6 +111,13 @@ namespace Zenvatec.Tests
                 Assert.True(bindable.IsDirty);
                 Assert.Empty(widget.ToRuleable().Rule.PropertyErrors);
 
+                // A method-calling handler that sets Cancel stops the call.
+                EventHandler<MethodCallingEventArgs> cancelUpdate = (s, e) => e.Cancel = e.MethodInfo.Name == "Update";
+                entity.MethodCalling += cancelUpdate;
+                bindable.Update();
+                Assert.True(bindable.IsDirty);
+                entity.MethodCalling -= cancelUpdate;
+
                 bindable.Update();
                 Assert.False(bindable.IsDirty);
                 Assert.False(bindable.IsNew);
