@@ -113,10 +113,12 @@ namespace Zenvatec
 		/// </summary>
 		public void Initialize( object dataContext, object dataSource )
 		{
-            // Unlike the overload below, this assumes the provider returns an adapter; a null
-            // result throws here.
+            // An entity type with no adapter still takes the data context and data source.
             this.bindingAdapter = ApplicationContext.ProviderCatalog.BindingAdapterProvider.GetInstance( BoundEntity.GetEntityType() );
-            this.bindingAdapter.Initialize( BoundEntity );
+            if( this.bindingAdapter != null )
+            {
+                this.bindingAdapter.Initialize( BoundEntity );
+            }
             BindingAdapter = this.bindingAdapter;
 			// Setting DataSource raises DataSourceChanged before DataContext is assigned, so
 			// handlers still see the earlier context.

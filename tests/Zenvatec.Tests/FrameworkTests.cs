@@ -169,6 +169,11 @@ namespace Zenvatec.Tests
 
                 widgets.ToBindable().Refresh();
                 Assert.Equal("B", widgets.Single().Name);
+
+                // A list of a type with no adapter is filled with its records all the same.
+                var readings = Generator.CreateInstance<EntityCollection<MeterReading>>();
+                readings.ToBindable().Initialize(context, context.Widgets.ToList());
+                Assert.Single(readings);
             }
             File.Delete(sdf);
         }

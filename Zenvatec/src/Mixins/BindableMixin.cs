@@ -81,13 +81,16 @@ namespace Zenvatec.Mixins
         }
 
         /// <summary>
-        /// Requires BoundEntity to be set first. Unlike the single-argument overload, this one does
-        /// not check for a null adapter.
+        /// Requires BoundEntity to be set first. An entity type with no adapter still takes the
+        /// data context and data source.
         /// </summary>
         public void Initialize(object dataContext, object dataSource)
         {
             var adapter = ApplicationContext.ProviderCatalog.BindingAdapterProvider.GetInstance(this.BoundEntity.GetEntityType());
-            adapter.Initialize(this.BoundEntity);
+            if (adapter != null)
+            {
+                adapter.Initialize(this.BoundEntity);
+            }
             this.BindingAdapter = adapter;
             // The adapter is assigned before DataSource, so DataSourceChanged handlers already see
             // a ready adapter.
