@@ -95,10 +95,11 @@ namespace Zenvatec.DataLogger.EzIpClient
         public string ModeName { get { if( this.deviceMode ) return "Device"; else return "Client"; } }
         public bool Active { get { return this.manageRelayThread.IsAlive; } }
         /// <summary>
-        /// These return copies, so callers cannot change the relay's tables.
+        /// These return copies, so callers cannot change the relay's tables. They are taken under
+        /// the lock that the relay thread holds while it fills in the local ports.
         /// </summary>
-        public List<ushort> ServicePorts { get { return new List<ushort>( this.serviceIds.Keys ); } }
-        public Dictionary<ushort, ushort> LocalPorts { get { return new Dictionary<ushort, ushort>( this.serviceIds ); } }
+        public List<ushort> ServicePorts { get { lock( this.serviceIds ) return new List<ushort>( this.serviceIds.Keys ); } }
+        public Dictionary<ushort, ushort> LocalPorts { get { lock( this.serviceIds ) return new Dictionary<ushort, ushort>( this.serviceIds ); } }
 
         /// <summary>
         /// When the log is empty, an empty entry is returned instead of null.
@@ -305,7 +306,7 @@ namespace Zenvatec.DataLogger.EzIpClient
                 }
                 // In client mode each service id is mapped to the local port it listens on. In
                 // device mode the value set in the constructor stays 0.
-                foreach( ushort localPort in this.serviceLocalPorts.Keys ) this.serviceIds[ this.serviceLocalPorts[ localPort ] ] = localPort;
+                lock( this.serviceIds ) foreach( ushort localPort in this.serviceLocalPorts.Keys ) this.serviceIds[ this.serviceLocalPorts[ localPort ] ] = localPort;
             }
 
             this.logRelayEvent( ProxyLogActions.RelayStart, this.deviceMode ? "Device" : "Client", new List<ushort>( this.serviceIds.Keys ).ToArray() );
