@@ -520,6 +520,23 @@ namespace Zenvatec.Tests
         }
 
         [Fact]
+        public void GroupRenamedWhileANewGroupIsPendingIsRenamedAndNotInserted()
+        {
+            WithMain(() =>
+            {
+                Go("GoScheduler");
+                User.Click(main, "NewScheduleGroup");
+                var groups = (Infragistics.Win.UltraWinDataSource.UltraDataSource)Form<SchedulerGroupingForm>().schedulerGroupGroupViewGrid.DataSource;
+                var existing = groups.Rows.Cast<Infragistics.Win.UltraWinDataSource.UltraDataRow>().Single();
+                groups.Rows.Add(true, null);
+                existing[Resource("SchedulerGroupsGroupViewGroupName")] = "Renamed";
+                ((System.ComponentModel.IEditableObject)existing).EndEdit();
+                using (var context = Context.GetCacheDataContext())
+                    Assert.Equal(new[] { "Renamed" }, context.Groups.Select(g => g.Name).ToArray());
+            });
+        }
+
+        [Fact]
         public void KeyMadeForARequestIsWrittenRecordedAndImported()
         {
             WithMain(() =>

@@ -155,9 +155,9 @@ namespace Zenvatec.DataSources
             Guid currentID = (Guid)e.Row.Tag;
             using (TapWatchDataContext context = Context.GetCacheDataContext())
             {
-                // A pending new group is inserted; otherwise the row's group is looked up by ID
-                // and renamed.
-                if (this.newGroup != null)
+                // The pending new group of this row is inserted; otherwise the row's group is
+                // looked up by ID and renamed.
+                if (this.newGroup != null && this.newGroup.ID == currentID)
                 {
                     context.Groups.InsertOnSubmit(newGroup);
                     FillGroup(newGroup, e.Row);
